@@ -1,0 +1,1021 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+public class CMrBot : CRelator
+{
+	private const float WAIT_TIME = 0.1f;
+	private struct repl
+	{
+		public int x;
+		public int y;
+		public int  action1;
+		public string kind;
+	}	
+	private repl[] time_log = new repl[10000];
+	float[,] map = new float[15,8];
+	float[,] map_way = new float[15,8];
+	float[,] map_line = new float[15,8];
+	float best_point;
+	float best_way;
+	float best_free;
+	public int mode;
+	CStaticText t0;
+	CStaticText[,] h_text = new CStaticText[15,8];
+	int l_x = 14;
+	int l_y = 7;
+	int x1,y1;
+	int wn;
+	float wdt,wp;
+	int wn2;
+	float wdt2,wp2;
+
+	string sh = "10";
+	string sh2 = "1.0";
+	string sh3 = "0";
+	string sh4 = "direct";
+
+	string s2h = "0";
+	string s2h2 = "1.0";
+	string s2h3 = "10";
+	string s2h4 = "heavy";
+	
+	float t1,t2;
+
+	bool replay;
+	public int moment1,moment2;
+	CLevel level;
+	
+	public CMrBot(CLevel _level)
+	{
+		level = _level;
+		replay = false;
+	}
+	bool enabled = false;
+	float leftTime;
+	
+	public override void onGui()
+	{
+		if(level.getScene().getEditor() != null)
+		{
+			sh = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-270,100,20),sh);
+			sh2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-300,100,20),sh2);
+			sh3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-330,100,20),sh3);
+			sh4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-360,100,20),sh4);
+
+			s2h = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-270,100,20),s2h);
+			s2h2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-300,100,20),s2h2);
+			s2h3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-330,100,20),s2h3);
+			s2h4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-360,100,20),s2h4);
+	
+			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 180, 100, 50),
+				!enabled ? "AI Off" : "AI On"))
+			{
+				enabled = !enabled;
+			}
+			
+			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 120, 100, 50), "Refresh"))
+			{
+				level.getScene().refreshLevel();
+			}
+			
+			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 60, 100, 50), "Return"))
+			{
+				level.getScene().getMgr().switchScene(typeof(CSelectScene));
+			}
+			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 210, 100, 25), "Log load"))
+			{
+				readLog();
+			}
+			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 245, 100, 25), "Calc Wave"))
+			{
+				calcWave();
+			}
+		}
+	}
+
+	public void process()
+	{
+		if(!enabled)
+		{
+			return;
+		}
+
+			leftTime -= UnityEngine.Time.deltaTime;
+			if(leftTime <= 0)
+			{
+				leftTime = WAIT_TIME;
+				action();
+			}
+	}
+	public void readLog()
+	{
+		try
+		{
+			replay = true;
+			StreamReader tr = new StreamReader("log.txt",false);
+			string s = string.Empty;
+			string[] data1,data2;
+			int step = 0;
+			UnityEngine.MonoBehaviour.print("Read begin \n");
+			while (!tr.EndOfStream)
+			{
+				s = tr.ReadLine(); 
+				if(s.Length>0)
+				{
+					data1 = s.Split(';');
+					if(data1[0] == level.getName())
+					{
+						if(data1.Length>1 && data1[1] != " pauseoff")
+						step = (int)Convert.ToDouble(data1[1]);
+						if(data1.Length>2)// action type
+						{
+							if(data1[2] == " build")
+							{
+								time_log[step].action1 = 1;
+								time_log[step].kind = data1[3];
+								data2 = data1[4].Split(',');
+								time_log[step].x = Convert.ToInt16(data2[0]);
+								time_log[step].y = Convert.ToInt16(data2[1]);
+							}
+							if(data1[2] == " upgrade")
+							{
+								time_log[step].action1 = 2;
+								data2 = data1[3].Split(',');
+								time_log[step].x = Convert.ToInt16(data2[0]);
+								time_log[step].y = Convert.ToInt16(data2[1]);
+							}
+							if(data1[2] == " sell")
+							{
+								time_log[step].action1 = 3;
+								data2 = data1[3].Split(',');
+								time_log[step].x = Convert.ToInt16(data2[0]);
+								time_log[step].y = Convert.ToInt16(data2[1]);
+							}
+							if(data1[2] == " beginwave")
+							{
+								time_log[step].action1 = 4;
+							}
+							if(data1[2] == " timescale")
+							{
+								time_log[step].action1 = 5;
+								time_log[step].kind = data1[3];
+							}
+							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+data1[3]+"\n");
+						}
+					}
+				}
+			}
+			tr.Close();
+		}
+		catch(System.Exception)
+		{
+			UnityEngine.MonoBehaviour.print(" file not found!\n");
+		}
+	}
+
+	public int sandboxProcess()
+	{
+		return (sandboxProcess(1/30f, level.getData()));
+	}
+
+	public int sandboxProcess(CLevelData levelData)
+	{
+		return (sandboxProcess(1 / 30f, levelData));
+	}
+
+	public int sandboxProcess(float frameTime, CWaveData wave)
+	{
+		CLevelData levelData = new CLevelData();
+		levelData.startGold = this.level.getData().startGold;
+		levelData.startLifes = this.level.getData().startLifes;
+		levelData.waves = new CWaveData[1];
+		levelData.waves[0] = wave;
+		return (this.sandboxProcess(frameTime, levelData));
+	}
+	
+	public int sandboxProcess(float frameTime, CLevelData levelData)
+	{
+		if (levelData == null)
+		{
+			throw new System.Exception("level data is null");
+		}
+		Fwk.getSndMgr().setEnabled(false);
+		Timer.enableManual(frameTime);
+		level.getGame().getCollector().disable();
+
+		MemoryStream tempLevelStream = new MemoryStream();
+		this.level.saveToStream(tempLevelStream, true);
+		tempLevelStream.Position = 0;
+		
+		CLevel mirage = new CLevel(this.level.getScene(), this.level.getName(), tempLevelStream);
+		mirage.setData(levelData);
+		tempLevelStream.Close();
+		
+		while (mirage.isPlaying())
+		{
+			mirage.process(false);
+		}
+		
+		mirage.release();
+		mirage.getGame().getCollector().enable();
+		Timer.disableManual();
+		Fwk.getSndMgr().setEnabled(true);
+		return (mirage.getLifes());
+
+	}
+
+	public void setPoint(int x,int y,float k)
+	{
+		map[x,y]+=k;
+	}
+
+	public float getPoint2(int x,int y)
+	{
+		float total_point = 0;
+		SHex h1 = new SHex();
+		h1.x = x;
+		h1.y = y;
+
+		UnityEngine.MonoBehaviour.print("S "+x.ToString()+","+y.ToString());
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+				if(i%2==1 && j == l_y-1)
+					continue;
+				SHex h2 = new SHex();
+				h2.x = i;
+				h2.y = j;
+				if(getDist(h1,h2)<1.5f)//по соседству
+				{
+					total_point+=map[i,j];
+				}
+			}
+		}
+		return total_point;
+	}
+	public float getPoint(int x,int y)
+	{
+		float total_point = 0;
+		if(y>0)
+		total_point += map[x,y-1];
+		if(x>0)
+		total_point += map[x-1,y];
+		if(y<l_y-x%2)//чет/нечет
+		total_point += map[x,y+1];
+		if(x<l_x)
+		total_point += map[x+1,y];
+		if(x%2==0)
+		{
+			if(x>0 && y<l_y-1)
+			total_point += map[x-1,y];
+			if(x<l_x && y<l_y-1)
+			total_point += map[x+1,y];
+		}
+		else
+		{
+			if(x>0 && y<l_y-1)
+			total_point += map[x-1,y+1];
+			if(x<l_x && y<l_y-1)
+			total_point += map[x+1,y+1];
+		}
+		return total_point;
+	}
+
+	
+	public float getDist(SHex h1,SHex h2)
+	{
+		return (level.getGrid().fromHex(h1)-level.getGrid().fromHex(h2)).magnitude/level.getGrid().getHexLength();
+	}
+
+	void upgrade_and_sell()
+	{
+		int total_upg = 0;
+		int total_sell = 0;
+		CTower t;
+        foreach (IParty opp in this.level.getPartys(E_PARTY.TOWER))
+        {
+            t = (CTower)opp;
+			if(t.isUpgradable() && getPoint(t.getHexX(),t.getHexY()) > best_point/1.1f && best_point>0 && level.isHaveGold(t.getUpgradeGold()))
+			{
+				if(level.getWavesMgr().getCurWave() < 1)
+				{
+					total_upg = 10;
+				}
+				if(t.getHexX() == x1 && t.getHexY() == y1)
+				continue;
+				if(total_upg<1)
+				{
+					level.changeGold(-t.getUpgradeGold());
+					t.upgrade();
+					total_upg++;
+
+				}
+			}
+			total_sell = 10;
+			if(getPoint(t.getHexX(),t.getHexY())==0 && best_point>0 && total_sell<5 && !t.isReleased())
+			{
+				t.sell();
+				total_sell++;
+			}
+		}
+	}
+
+	void find_best_way()
+	{
+		for(int i=l_x-1;i>-1;i--)
+		{
+			for(int j=l_y-1;j>-1;j--)
+			{
+				
+				if(i%2==1 && j == l_y-1)
+					continue;
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				SHex h = new SHex();
+				h.x = i;
+				h.y = j;
+				if(map_way[i,j]>best_way && level.isCanBuild(h, t))//ставить вышку
+				{
+					best_way = map_way[i,j];
+					x1=i;y1=j;
+				
+				}								
+			}
+		}
+		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+				
+	}
+	
+	void find_best_point()
+	{
+		SHex h;
+		System.IO.StreamWriter str = new StreamWriter("lg.txt",false);
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+
+				
+				h.x = i;
+				h.y = j;
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				if(j == 0)
+				str.WriteLine();
+				if(level.isCanBuild(h,t))
+				{
+					str.Write(getPoint(i,j)+" ");
+				}
+				else
+				{
+					str.Write(0+" ");
+				}
+				if(getPoint(i,j)>best_point && level.isCanBuild(h,t))//ставить вышку
+				{
+					best_point = getPoint(i,j);
+					x1=i;y1=j;
+				}								
+			}
+		}
+		str.WriteLine();
+		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Close();
+	}
+
+	void set_hex_text()
+	{
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+			
+				
+				if(i%2==1 && j == l_y-1)
+					continue;
+				SHex h = new SHex();
+				h.x = i;
+				h.y = j;
+				SHex h2 = new SHex();
+				h2.x = 4;
+				h2.y = 3;
+				if(h_text[i,j] == null)
+				{
+					h_text[i,j] = new CStaticText(level.getScene().getFont1());
+				}
+				h_text[i,j].setText(map_way[i,j].ToString());
+				h_text[i,j].setPosite2(MainCamera.toScreenCoords(level.getPlainGraphics(), level.getGrid().fromHex(h)));								
+			}
+		}
+	}
+
+	void check_ways()
+	{
+		System.IO.StreamWriter str = new StreamWriter("way.txt",false);
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+
+				if(i%2==1 && j == l_y-1)
+					continue;
+				SHex h,h2;
+				h2.x = i;
+				h2.y = j;
+				
+				if(j == 0)
+				str.WriteLine();
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				float total_way = 0;
+				if(level.isCanBuild(h2,t))
+				{
+					t.setPosite2(level.getGrid().fromHex(h2));
+					t.activate();
+					for(int z=0;z<level.getData().waves.Length;z++)//wave number
+					{
+					if(level.getWavesMgr().getCurWave()<=z)
+						{
+							h = level.getData().waves[z].subWaves[0].startHex;//escape
+							LinkedList<SHex> ways = new LinkedList<SHex>();//path
+							if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+							{
+								foreach(SHex o in ways)
+								{
+								total_way += getPoint(o.x,o.y);
+								}
+							}
+						}
+					}
+					t.release();
+				}
+				if(total_way<1)
+				total_way = 1;
+				map_way[i,j]=total_way;
+				str.Write(map_way[i,j]+" ");
+			}
+		}
+		str.WriteLine();
+		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Close();
+	}
+	
+	void check_ways2()
+	{
+		System.IO.StreamWriter str = new StreamWriter("way.txt",false);
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+
+				if(i%2==1 && j == l_y-1)
+					continue;
+				for(int j2=0;j2<14;j2++)
+				{
+					for(int j3=0;j3<7;j3++)
+					{
+						map[j2,j3]=0;
+					}
+				}
+				SHex h,h2;
+				h2.x = i;
+				h2.y = j;
+								
+				if(j == 0)
+				str.WriteLine();
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				float total_way = 0;
+				if(level.isCanBuild(h2,t))
+				{
+					t.setPosite2(level.getGrid().fromHex(h2));
+					t.activate();
+					
+					int NWW = 0;
+					if(level.getWavesMgr().getCurWave()>=0)
+					NWW = level.getWavesMgr().getCurWave();
+					h = level.getData().waves[NWW].subWaves[0].startHex;//escape
+					LinkedList<SHex> ways = new LinkedList<SHex>();//path
+					if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+					{
+						float way_num = 10;
+						foreach(SHex o in ways)
+						{
+							
+							setPoint(o.x,o.y,(10f+way_num)/10f);
+							if(way_num>1)
+								way_num--;
+						}
+					}
+					//'base'points
+					total_way = 0;
+                    foreach (CTower t2 in level.getPartys(E_PARTY.TOWER))
+                    {
+						if(!t2.isReleased())
+						{
+							total_way += getPoint(t2.getHexX(),t2.getHexY());
+							for(int i2 =0;i2<l_x;i2++)
+							{
+								for(int j2=0;j2<l_y;j2++)
+								{
+									if(i2%2==1 && j2 == l_y-1)//skip
+										continue;
+									SHex hh1,hh2;
+									hh1.x = i2;
+									hh1.y = j2;
+									hh2.x = t2.getHexX();
+									hh2.y = t2.getHexY();
+									if(getDist(hh2,hh1)<1.5f)//my neigh
+									{
+										total_way += map[i2,j2];
+									}
+								}
+							}
+						}
+					}				
+					t.release();
+				}
+				if(total_way<1)
+				total_way = 1;
+				map_way[i,j]=total_way;			
+				str.Write(map_way[i,j]+" ");															
+			}
+		}
+		str.Close();
+	}
+
+	void check_waves()
+	{
+		int i = 0;
+		float kkk = 0;
+		for(i=0;i<level.getData().waves.Length;i++)
+		{
+			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
+			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
+			if(level.getWavesMgr().getCurWave()<=i)
+			{
+				kkk = 0.25f;
+				if(i==level.getWavesMgr().getCurWave()-1)
+				kkk = 1;
+				LinkedList<SHex> ways = new LinkedList<SHex>();//path
+				string s = string.Empty;
+				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+				{
+					int way_num = 0;
+					foreach(SHex h2 in ways)
+					{
+						way_num++;
+					}
+					if(way_num<1)
+					way_num = 1;
+					if(kkk == 1)
+					best_way = way_num;
+					
+					s += "\n";
+				}
+					UnityEngine.MonoBehaviour.print(s);
+			}
+			
+		}
+		UnityEngine.MonoBehaviour.print("WN="+i.ToString()+"\n");
+	}
+	
+	void check_lines()
+	{
+		int i = 0;
+		float kkk = 0;
+		for(i=0;i<level.getData().waves.Length;i++)
+		{
+			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
+			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
+			if(level.getWavesMgr().getCurWave()<=i)
+			{
+				kkk = 0;
+				if(i==level.getWavesMgr().getCurWave()-1)
+				kkk = 1;
+				LinkedList<SHex> ways = new LinkedList<SHex>();//path
+				string s = string.Empty;
+				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+				{
+					int way_num = 0;
+					if(kkk == 1)
+					best_way = way_num;
+					var fe0 = ways.First;
+					SHex h0 = new SHex();
+					h0.x = fe0.Value.x;
+					h0.y = fe0.Value.y;
+					int lw = 0;
+					for(var fe = ways.First;fe!=null;fe = fe.Next)
+					{
+						s = s +fe.Value+"; ";
+						if(fe.Value.x == h0.x && Math.Abs(fe.Value.y - h0.y) == 1 )
+						{
+							lw++;
+							map_line[fe.Value.x,fe.Value.y] = lw;
+						}
+						else
+						{
+							lw = 0;
+						}
+						h0.x = fe.Value.x;
+						h0.y = fe.Value.y;
+						
+					}
+						
+					s += "\n";
+				}
+				UnityEngine.MonoBehaviour.print(s);
+			}
+			
+		}
+		UnityEngine.MonoBehaviour.print("WN="+i.ToString()+"\n");
+	}
+	
+	int ways_rec(int iter)
+	{
+		System.IO.StreamWriter str = new StreamWriter("way.txt",false);
+		if(iter==0)
+		{
+			t1 = UnityEngine.Time.time;
+		}
+		for(int i=0;i<l_x;i++)
+		{
+			for(int j=0;j<l_y;j++)
+			{
+
+				if(i%2==1 && j == l_y-1)
+					continue;
+				for(int j2=0;j2<14;j2++)
+				{
+					for(int j3=0;j3<7;j3++)
+					{
+						map[j2,j3]=0;
+					}
+				}
+				
+				SHex h,h2;
+				h2.x = i;
+				h2.y = j;
+								
+				if(j == 0)
+				str.WriteLine();
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				float total_way = 0;
+				if(level.isCanBuild(h2,t))
+				{
+					t.setPosite2(level.getGrid().fromHex(h2));
+					t.activate();
+					
+					//way's points
+					for(int z=0;z<level.getData().waves.Length;z++)//wave number
+					{
+					if(level.getWavesMgr().getCurWave()<=z)
+						{
+							h = level.getData().waves[z].subWaves[0].startHex;//escape
+							LinkedList<SHex> ways = new LinkedList<SHex>();//path
+							if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+							{
+								float way_num = 10;
+								foreach(SHex o in ways)
+								{
+									
+									setPoint(o.x,o.y,(10f+way_num)/10f);
+									if(way_num>1)
+										way_num--;
+								}
+							}
+						}
+					}
+					//'base'points
+					total_way = 0;
+                    foreach (CTower t2 in level.getPartys(E_PARTY.TOWER))
+                    {
+						if(!t2.isReleased())
+						{
+							total_way += getPoint(t2.getHexX(),t2.getHexY());
+							for(int i2 =0;i2<l_x;i2++)
+							{
+								for(int j2=0;j2<l_y;j2++)
+								{
+									if(i2%2==1 && j2 == l_y-1)//skip
+										continue;
+									SHex hh1,hh2;
+									hh1.x = i2;
+									hh1.y = j2;
+									hh2.x = t2.getHexX();
+									hh2.y = t2.getHexY();
+									if(getDist(hh2,hh1)<1.5f)//my neigh
+									{
+										total_way += map[i2,j2];
+									}
+								}
+							}
+						}
+					}				
+					t.release();
+				}
+				if(total_way<1)
+				total_way = 1;
+				map_way[i,j]=total_way;			
+				str.Write(map_way[i,j]+" ");															
+			}
+		}
+		if(iter == 2)//calc progr speed
+		{
+			t2 = UnityEngine.Time.time-t1;
+			str.WriteLine();
+		}
+		str.WriteLine(t2.ToString());
+		str.Close();
+		return (iter+1);
+	}
+	
+	float calc_dpm()
+	{
+		
+		int i = 0;
+		float dpm = 0;
+		for(i=0;i<1;i++)
+		{
+			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
+			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
+			
+			LinkedList<SHex> ways = new LinkedList<SHex>();//path
+			string s = string.Empty;
+			if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
+			{
+
+				foreach(SHex h2 in ways)
+				{
+					setPoint(h2.x,h2.y,1f);
+				}
+				s += "\n";
+			}
+			UnityEngine.MonoBehaviour.print(s);
+			
+		}
+		//'base'points
+		float total_way = 0;
+		float h3;
+        foreach (CTower t2 in level.getPartys(E_PARTY.TOWER))
+        {
+			h3 = 0;
+			if(!t2.isReleased())
+			{
+				for(int i2 =0;i2<l_x;i2++)
+				{
+					for(int j2=0;j2<l_y;j2++)
+					{
+						if(i2%2==1 && j2 == l_y-1)//skip
+							continue;
+						SHex hh1,hh2;
+						hh1.x = i2;
+						hh1.y = j2;
+						hh2.x = t2.getHexX();
+						hh2.y = t2.getHexY();
+						if(getDist(hh2,hh1)<t2.getRadius())//my neigh
+						{
+						
+							h3+=map[i2,j2];
+						}
+					}
+				}
+				total_way+=h3;
+			}
+		}	
+		
+		UnityEngine.MonoBehaviour.print("hp="+total_way.ToString());
+		return (total_way);
+	}
+	
+	void calcWave()
+	{
+		wn = Convert.ToInt32(sh);
+		wdt = (float)Convert.ToDouble(sh2);
+		
+		wn2 = Convert.ToInt32(s2h);
+		wdt2 = (float)Convert.ToDouble(s2h2);
+		if(sh4 == "simple")
+		{
+			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[0].creepData = "simple_creep";
+		}
+		if(sh4 == "fast")
+		{
+			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[0].creepData = "fast_creep";
+		}
+		if(sh4 == "heavy")
+		{
+			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[0].creepData = "heavy_creep";
+		}
+		if(sh4 == "direct")
+		{
+			level.getData().waves[0].subWaves[0].creepType = typeof(CDirectAccelCreep);
+			level.getData().waves[0].subWaves[0].creepData = "direct_accel_creep";
+		}
+		if(s2h4 == "simple")
+		{
+			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[1].creepData = "simple_creep";
+		}
+		if(s2h4 == "fast")
+		{
+			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[1].creepData = "fast_creep";
+		}
+		if(s2h4 == "heavy")
+		{
+			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
+			level.getData().waves[0].subWaves[1].creepData = "heavy_creep";
+		}
+		if(s2h4 == "direct")
+		{
+			level.getData().waves[0].subWaves[1].creepType = typeof(CDirectAccelCreep);
+			level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
+		}
+
+		level.getData().waves[0].subWaves[0].count = wn;
+		level.getData().waves[0].subWaves[0].creepTime = wdt;
+		level.getData().waves[0].subWaves[1].count = wn2;
+		level.getData().waves[0].subWaves[1].creepTime = wdt2;
+		level.getData().waves[0].subWaves[1].pauseTime = wp2;
+		level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
+		int q1 = sandboxProcess(0.03f,level.getData().waves[0]);
+		UnityEngine.MonoBehaviour.print("hp="+q1.ToString()+"\n");
+	}
+	void BT(int x,int y,string knd)
+	{
+		SHex h;
+		h.x = x;
+		h.y = y;
+		UnityEngine.MonoBehaviour.print("T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
+		if(knd == " active_tower")
+		{
+
+			CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+			if (level.isHaveGold(t.getGold()) && level.isCanBuild(h, t))
+			{
+				level.changeGold(-t.getGold());
+				t.setPosite2(level.getGrid().fromHex(h));
+				t.activate();
+			}
+			else
+			{
+				t.release();
+			}
+		}
+		if(knd == " splash_tower")
+		{
+			
+			CSimpleExTower t = new CSimpleExTower(level, "splash_tower");
+			if (level.isHaveGold(t.getGold()) && level.isCanBuild(h, t))
+			{
+				level.changeGold(-t.getGold());
+				t.setPosite2(level.getGrid().fromHex(h));
+				t.activate();
+			}
+			else
+			{
+				t.release();
+			}
+		}
+		if(knd == " passive_tower")
+		{
+
+			CQueuePassiveTower t = new CQueuePassiveTower(level, "passive_tower");
+			if (level.isHaveGold(t.getGold()) && level.isCanBuild(h, t))
+			{
+				level.changeGold(-t.getGold());
+				t.setPosite2(level.getGrid().fromHex(h));
+				t.activate();
+			}
+			else
+			{
+				t.release();
+			}
+		}
+		if(knd == " kick_tower")
+		{
+
+			CKickTower t = new CKickTower(level, "kick_tower");
+			if (level.isHaveGold(t.getGold()) && level.isCanBuild(h, t))
+			{
+				level.changeGold(-t.getGold());
+				t.setPosite2(level.getGrid().fromHex(h));
+				t.activate();
+			}
+			else
+			{
+				t.release();
+			}
+		}
+	}
+	void UT(int x,int y)
+	{
+		SHex h;
+		h.x=x;
+		h.y=y;
+		if(moment1!=moment2)
+		{
+		UnityEngine.MonoBehaviour.print("U="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
+        foreach (CTower t in level.getPartys(E_PARTY.TOWER))
+        {
+			if(t.getHex() == h && t.isUpgradable() && level.isHaveGold(t.getUpgradeGold()))
+			{
+				
+			level.changeGold(-t.getUpgradeGold());
+			t.upgrade();
+			}
+		}
+		}
+		moment2 = moment1;
+	}
+	
+	void action()
+	{
+		SHex h;
+		h.x = x1;
+		h.y = y1;
+		if(t0 == null)
+		{
+			t0 = new CStaticText(level.getScene().getFont1());
+		}
+		if(replay)
+		{
+			moment1 = (int)level.getTime();
+			if(time_log[moment1].action1 > 0)
+			{
+			if(time_log[moment1].action1 == 1)//build
+			{
+				BT(time_log[moment1].x,time_log[moment1].y,time_log[moment1].kind);
+			}
+			
+			if(time_log[moment1].action1 == 2)//upgrade
+			{
+				UT(time_log[moment1].x,time_log[moment1].y);
+			}
+			if(time_log[moment1].action1 == 4)//nextWave
+			{
+				level.getWavesMgr().shiftTime();
+			}
+			if(time_log[moment1].action1 == 5)//speed info
+			{
+				if(time_log[moment1].kind == " 1x")
+				{
+						level.setScale(1);
+				}
+				if(time_log[moment1].kind == " 2x")
+				{
+						level.setScale(2);
+				}
+				if(time_log[moment1].kind == " 4x")
+				{
+						level.setScale(4);
+				}
+				level.getWavesMgr().shiftTime();
+			}
+			}
+		}
+		else
+		{
+			if(best_way>0 && mode == 0)//если нет путей движения то точку не ставим
+			{
+
+				CQueueActiveTower t = new CQueueActiveTower(level, "active_tower");
+				if (level.isHaveGold(t.getGold()) && level.isCanBuild(h, t))
+				{
+					level.changeGold(-t.getGold());
+					t.setPosite2(level.getGrid().fromHex(h));
+					t.activate();
+				}
+				else
+				{
+					t.release();
+				}
+			}
+
+			for(int i=0;i<14;i++)
+			{
+				for(int j=0;j<7;j++)
+				{
+					map[i,j]=0;
+					map_way[i,j]=0;
+					map_line[i,j]=0;
+				}
+			}
+			best_point = 0;
+			best_way = 0;
+			UnityEngine.MonoBehaviour.print("wave "+level.getWavesMgr().getCurWave().ToString()+" ");
+			UnityEngine.MonoBehaviour.print("Creeps move\n");//движение крипов
+			check_ways2();
+			set_hex_text();
+			new CQueueActiveTower(level, "active_tower");
+
+			find_best_way();
+			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+			
+			if(mode == 0)
+			upgrade_and_sell();//переодическое улучшение вышек
+		}
+	}
+
+}

@@ -1,0 +1,10 @@
+public class CExplodeData
+{
+    public int widthFrame;
+    public int widthAnim;
+    public float scale;
+
+    public CExplodeData()
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+public class CFakeBonusData : CBonusData
+{
+    public float time;                      // tower_fake              time            5.0f                    # !< !ru Длительность бонуса в секундах
+    public float reloadTime;                // tower_fake              reload_time     7.0f                    # !< !ru Время перезарядки бонуса в секундах
+
+    public CFakeBonusData()
+    {
+    }
+    public override void update(Dictionary<string, string> section)
+    {
+        base.update(section);
+
+        string key = string.Empty;
+
+        try
+        {
+            key = "time"; time = float.Parse(section["time"]);
+            key = "reload_time"; reloadTime = float.Parse(section["reload_time"]);
+        }
+        catch
+        {
+            throw new Exception("CFakeBonusData: key='" + key + "' not found");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public class CFakeCupData : CPartyData
+{
+    public int anim;
+
+    public CFakeCupData()
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+public class CQueueShellData : CLineShellData
+{
+    public int mainFrame2;          //Номер красного кадра!
+
+    public float maxDamage;
+
+    public CQueueShellData()
+    {
+    }
+
+    public override void update(Dictionary<string, string> section)
+    {
+        base.update(section);
+
+        string key = string.Empty;
+
+        try
+        {
+            key = "max_damage"; maxDamage = float.Parse(section["max_damage"]);
+        }
+        catch
+        {
+            throw new Exception("CQueueShellData: key='" + key + "' not found");
+        }
+    }
+}

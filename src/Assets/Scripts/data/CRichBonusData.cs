@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+public class CRichBonusData : CBonusData
+{
+    public float time;                      // tower_rich              time            5.0f                    # !< !ru Длительность бонуса в секундах
+    public float reloadTime;                // tower_rich              reload_time     7.0f                    # !< !ru Время перезарядки бонуса в секундах
+
+    public CRichBonusData()
+    {
+    }
+    public override void update(Dictionary<string, string> section)
+    {
+        base.update(section);
+
+        string key = string.Empty;
+
+        try
+        {
+            key = "time"; time = float.Parse(section["time"]);
+            key = "reload_time"; reloadTime = float.Parse(section["reload_time"]);
+        }
+        catch
+        {
+            throw new Exception("CRichBonusData: key='" + key + "' not found");
+        }
+    }
+}

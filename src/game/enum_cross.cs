@@ -1,0 +1,6 @@
+public enum E_CROSS
+{
+	RECTANGLE,
+	CIRCLE,
+	CIRCLE_CENTER
+}

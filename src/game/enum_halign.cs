@@ -1,0 +1,6 @@
+public enum E_HALIGN
+{
+	LEFT,
+	MIDDLE,
+	RIGHT
+}

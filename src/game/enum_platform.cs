@@ -1,0 +1,11 @@
+/// Возможные платформы.
+/// @ingroup enum_platform
+public enum E_PLATFORM
+{
+	UNKNOWN,
+	IOS,
+	ANDROID,
+	PC,
+	EDITOR,
+	BROWSER
+}

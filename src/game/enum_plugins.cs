@@ -1,0 +1,8 @@
+/// Возможные режимы плагинов.
+/// @ingroup enum_plugins
+public enum E_PLUGINS
+{
+	RELEASE,
+	DEBUG,
+	WEB
+}

@@ -1,0 +1,8 @@
+/// Результат выполнения.
+public enum E_RESULT
+{
+	NONE,
+	SUCCESS,
+	FAIL,
+	CANCEL
+}

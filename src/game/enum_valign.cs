@@ -1,0 +1,6 @@
+public enum E_VALIGN
+{
+	TOP,
+	MIDDLE,
+	BOTTOM
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// @ingroup class_app_gui_message
+public interface IAndroidShowMessage
+{
+	/// Показать сообщение.
+	void showMessage ();
+
+	void release ();
+}

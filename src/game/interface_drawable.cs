@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// @ingroup class_platform_render
+public interface IDrawable : IObject3D, IPreDrawable
+{
+	void useDefaultShader ();
+}

@@ -1,0 +1,20 @@
+/// @ingroup class_app_plugins
+public interface IFacebook
+{
+	void release ();
+
+	void authorize (string accessToken, string timInterval);
+
+	void upload (
+			 string imageLink,
+			 string message,
+			 string linkName,
+			 string link
+			 );
+
+	string getTimeInterval ();
+
+	string getAccessToken ();
+
+	E_RESULT getResult ();
+}

@@ -1,0 +1,9 @@
+public interface ITapjoy
+{
+	void release ();
+
+	void request (string appId, string secretKey);
+
+	/// @return Last result.
+	E_RESULT getResult ();
+}

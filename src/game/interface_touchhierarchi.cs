@@ -1,0 +1,5 @@
+/// @ingroup class_app_gui_touchmanager
+public interface ITouchHierarchi
+{
+	bool isTouchEnabled ();
+}

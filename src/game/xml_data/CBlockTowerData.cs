@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CBlockTowerData : CTowerData
+{
+	public int blockFrame;
+
+	public CBlockTowerData()
+	{
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CBodyCreepData : CCreepData
+{
+	public float moveTime;
+	public float waitTime;
+	public float waitArmor;
+	public int poserAnim1;
+	public int poserAnim2;
+
+	public CBodyCreepData()
+	{
+	}
+
+	override public void update(Dictionary<string, string> section)
+	{
+		base.update(section);
+
+		string key = string.Empty;
+		try
+		{
+			key = "move_time";
+			moveTime = float.Parse(section["move_time"]);
+			key = "wait_time";
+			waitTime = float.Parse(section["wait_time"]);
+			key = "armor";
+			waitArmor = float.Parse(section["armor"]);
+		}
+		catch
+		{
+			throw new Exception("CBodyCreepData: key='" + key + "' not found");
+		}
+	}
+}
