@@ -58,7 +58,7 @@ public class CGesturesMgr : CRelator {
 			}
 
 				// выявление свайпа
-			type = (int)E_GESTURE.SWIPE;
+			type = (int)E_GESTURE.DRAG;
 			if(gestures[type].posite2!=Fwk.getTouch().getPosite2()) {
 				gestures[type].delta = Fwk.getTouch().getPosite2()-gestures[type].posite2;
 				gestures[type].posite2 = Fwk.getTouch().getPosite2();

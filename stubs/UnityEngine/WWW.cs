@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.WWW (Unity 4 API): reads local files (file:// urls and plain paths) at once; there is no network.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		byte[] data;
+		string path, fail;
+
+		public string url { get; private set; }
+		public bool isDone { get { return true; } }
+		public string error { get { return fail; } }
+		public byte[] bytes { get { return data ?? new byte[ 0 ]; } }
+		public string text { get { return new StreamReader( new MemoryStream( bytes ), Encoding.UTF8, true ).ReadToEnd(); } }
+		public AudioClip audioClip { get { return GetAudioClip( true ); } }
+
+		// each read makes a new texture, named after the file
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D tex = new Texture2D( 2, 2 );
+				tex.LoadImage( data );
+				tex.name = Path.GetFileNameWithoutExtension( path ?? url );
+				return tex;
+			}
+		}
+
+		public WWW( string url )
+		{
+			this.url = url;
+			if ( url.StartsWith( "http://", StringComparison.OrdinalIgnoreCase ) || url.StartsWith( "https://", StringComparison.OrdinalIgnoreCase ) )
+			{
+				fail = "Could not resolve host: " + new Uri( url ).Host + " (there is no network)";
+				return;
+			}
+			path = url.StartsWith( "file://", StringComparison.OrdinalIgnoreCase ) ? Uri.UnescapeDataString( url.Substring( 7 ) ) : url;
+			try
+			{
+				data = File.ReadAllBytes( path );
+			}
+			catch ( Exception )
+			{
+				fail = "Couldn't open file " + path;
+			}
+		}
+
+		public AudioClip GetAudioClip( bool threeD ) { return data == null ? null : AudioClip.fromBytes( Path.GetFileNameWithoutExtension( path ), data ); }
+
+		public void Dispose() { data = null; }
+	}
+}
