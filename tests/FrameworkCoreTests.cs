@@ -74,18 +74,35 @@ public class FrameworkCoreTests
 		Assert.Equal( mem.Length, mem.Position );
 	}
 
+	class CEcho : CObject
+	{
+		public int calls;
+		public override bool onConsole( CCommand cmd )
+		{
+			bool result = base.onConsole( cmd );
+			if ( !cmd.isEqual( "echo" ) )
+				return result;
+			++calls;
+			message( "echo " + cmd.get( 1 ) );
+			return true;
+		}
+		public override void onConsoleHelp( LinkedList<string> helps ){ addHelp( helps, "echo", "repeats a word" ); }
+	}
+
 	[Fact]
 	public void ConsoleLineReachesLiveObjectsAndHelpCollectsTheirLines()
 	{
-		var materials = new CMaterialsMgr();
+		var echo = new CEcho();
 		Fwk.getLogger().robLog();
-		Fwk.getConsole().execute( "Materials" );
-		Assert.Contains( Fwk.getLogger().robLog(), r => r.str.Contains( "No materials" ) );
+		Fwk.getConsole().execute( "ECHO Goal" );
+		Assert.Contains( Fwk.getLogger().robLog(), r => r.str == "CEcho: echo goal" );
 		Fwk.getConsole().execute( "help" );
-		Assert.Contains( Fwk.getLogger().robLog(), r => r.str.Contains( "materials" ) && r.str.Contains( "info about materials" ) );
-		materials.release();
-		Fwk.getConsole().execute( "materials" );
-		Assert.DoesNotContain( Fwk.getLogger().robLog(), r => r.str.Contains( "No materials" ) );
+		var help = Fwk.getLogger().robLog();
+		Assert.Contains( help, r => r.str == "echo - repeats a word" );
+		echo.release();
+		Fwk.getConsole().execute( "echo again" );
+		Assert.Equal( 1, echo.calls );
+		Assert.Contains( Fwk.getLogger().robLog(), r => r.type == E_RECORD.ERROR && r.str.Contains( "echo again" ) );
 	}
 
 	[Fact]

@@ -58,7 +58,7 @@ public class CHexes
 	public SHex toHex(SHex bar, float x, float y)
 	{
 		int pos = bar.x % 6;
-		if (pos < 0) pos++;
+		if (pos < 0) pos += 6;
 		SHex result = new SHex ();
 		if (bar.y % 2 == 0)
 		{

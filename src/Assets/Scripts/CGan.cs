@@ -97,7 +97,7 @@ public class CGan : IGameCollector, ILevelCollector
         {
             towerTypes[i] = new CTowerStatistics();
         }
-        if (game.getStore().getTestMode() == ETestMode.OFF)
+        if (game.getStore().getTestMode() == CStore.E_TEST_MODE.UPDATE)
         {
             Plugins.getGan().setCustomDimension(4, game.getStore().getTestMode().ToString().ToLower());
         }

@@ -268,10 +268,10 @@ public class CMrBot : CRelator
 		total_point += map[x+1,y];
 		if(x%2==0)
 		{
-			if(x>0 && y<l_y-1)
-			total_point += map[x-1,y];
-			if(x<l_x && y<l_y-1)
-			total_point += map[x+1,y];
+			if(x>0 && y>0)
+			total_point += map[x-1,y-1];
+			if(x<l_x && y>0)
+			total_point += map[x+1,y-1];
 		}
 		else
 		{

@@ -167,8 +167,8 @@ public class CTower : CGraphGridParty
     {
         if( isActivated() )
         {
-            getGraph().addWeight( getHex(), getRadius(), getWeightKoef() * 10.0f, getWeightKoef() * 8.0f );
-            getGraph().addWeight( newHex, getRadius(), -getWeightKoef() * 10.0f, -getWeightKoef() * 8.0f );
+            getGraph().addWeight( getHex(), getRadius(), -getWeightKoef() * 10.0f, -getWeightKoef() * 8.0f );
+            getGraph().addWeight( newHex, getRadius(), getWeightKoef() * 10.0f, getWeightKoef() * 8.0f );
         }
         base.onChangeHex( ref newHex );
         if( isActivated() )

@@ -1,10 +1,3 @@
-public interface IUnlockAlgReceiver
-{
-	void onPurseSuccess();
-	void onPurseMessage(CMessage msg);
-	void onPurseEnd();
-}
-
 public class CUnlockAlg : CObject
 {
 	public CUnlockAlg(CDarkScene _scene, IUnlockAlgReceiver _receiver, string _buyItemId)
@@ -46,7 +39,7 @@ public class CUnlockAlg : CObject
 		if (buyState == E_BUY_STATE.CHECK_SUPPORT)
 		{
 			E_RESULT result = Plugins.getPurs().getResult();
-			if (result != E_RESULT.PROCESS)
+			if (result != E_RESULT.NONE)
 			{
 				if (result == E_RESULT.SUCCESS)
 				{
@@ -66,7 +59,7 @@ public class CUnlockAlg : CObject
 		else if (buyState == E_BUY_STATE.CHECK_CONNECTION)
 		{
 			E_RESULT result = scene.getMgr().getGame().getCon().getResult();
-			if (result != E_RESULT.PROCESS)
+			if (result != E_RESULT.NONE)
 			{
 				if (result == E_RESULT.SUCCESS)
 				{
@@ -98,7 +91,7 @@ public class CUnlockAlg : CObject
 		else if (buyState == E_BUY_STATE.BUY)
 		{
 			E_RESULT result = Plugins.getPurs().getResult();
-			if (result != E_RESULT.PROCESS)
+			if (result != E_RESULT.NONE)
 			{
 				if (result == E_RESULT.SUCCESS)
 				{
@@ -120,7 +113,7 @@ public class CUnlockAlg : CObject
 		else if (buyState == E_BUY_STATE.RESTORE)
 		{
 			E_RESULT result = Plugins.getPurs().getResult();
-			if (result != E_RESULT.PROCESS)
+			if (result != E_RESULT.NONE)
 			{
 				if (result == E_RESULT.SUCCESS)
 				{

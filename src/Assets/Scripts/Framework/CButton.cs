@@ -57,6 +57,7 @@ public class CButton : CSprite, IButton
 		updateState();
 	}
 	
+	public void setReceiver( IActionsReceiver _receiver ){ receiver = _receiver; }
 	public void setUpFrame( int frame ){ upFrame = frame; updateState(); }
 	public void setDownFrame( int frame ){ downFrame = frame; updateState(); }
 	public void setUnactiveFrame( int frame ){ unactiveFrame = frame; updateState(); }

@@ -116,6 +116,7 @@ public static class Fwk
 	{
 		if ( main != null )
 			main.release();
+		Plugins.release();
 		if ( driver != null )
 			driver.release();
 		if ( gesturesMgr != null )

@@ -116,7 +116,7 @@ public class CBowlingShell : CShell {
 				}
 
 				for(var i = 0; i <= 1; ++i) {
-					curHex = getLevel().getGrid().toHex(getPosite2());
+					curHex = getLevel().getGrid().toHex(getPosite2()).getStart(i);
 					for(var z = 0; z < curHex.getNeightsCount(i); ++z) {
 						if(getLevel().getGrid().isHexExists(curHex)) {
 							var partyNode = getLevel().getGrid().getPartys(curHex).First;

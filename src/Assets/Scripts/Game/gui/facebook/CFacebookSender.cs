@@ -61,7 +61,7 @@ public class CFacebookSender : CObject3D {
     public void process() {
         if (state == E_STATE.CHECK_CONNECTION) {
             E_RESULT res = game.getCon().getResult();
-            if (res != E_RESULT.ACTIVE) { 
+            if (res != E_RESULT.NONE) { 
                 if (res == E_RESULT.SUCCESS) {
                     state = E_STATE.AUTHORIZE;
                     if (string.IsNullOrEmpty(game.getSpecial().facebookAccessToken)) {
@@ -81,7 +81,7 @@ public class CFacebookSender : CObject3D {
             }
         } else if (state == E_STATE.AUTHORIZE) {
             E_RESULT res = Plugins.getFacebook().getResult();
-            if (res != E_RESULT.ACTIVE) { 
+            if (res != E_RESULT.NONE) { 
                 game.getCollector().onFacebookLogin(res);
                 if (res == E_RESULT.SUCCESS) {
                     game.getSpecial().facebookAccessToken = Plugins.getFacebook().getAccessToken();
@@ -106,7 +106,7 @@ public class CFacebookSender : CObject3D {
             }
         } else if (state == E_STATE.SEND) {
             E_RESULT res = Plugins.getFacebook().getResult();
-            if (res != E_RESULT.ACTIVE) { 
+            if (res != E_RESULT.NONE) { 
                 state = E_STATE.MESSAGE;
                 if (res == E_RESULT.SUCCESS) {
                     if (share == E_TOP_SCORE.ALLSTARS) {

@@ -123,7 +123,7 @@ public class CPurseScreen : CShopScreen, IActionsReceiver, ITouchHierarchi, IEMa
                 buttons[i].getPositeZ());
         }
 
-        CTheStore store = shop.getScene().getMgr().getGame().getStore();
+        CStore store = shop.getScene().getMgr().getGame().getStore();
         if (store.specsTellFriendCount < 3)
         {
             freePurchase = new CButton(
@@ -255,7 +255,7 @@ public class CPurseScreen : CShopScreen, IActionsReceiver, ITouchHierarchi, IEMa
 
     public void onEMailSuccess()
     {
-        CTheStore store = getScene().getMgr().getStore();
+        CStore store = getScene().getMgr().getStore();
         if (store.specsTellFriendCount < 3)
         {
             store.specsTellFriendCount++;

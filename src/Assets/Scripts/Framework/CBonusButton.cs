@@ -1,0 +1,50 @@
+using UnityEngine;
+
+// a bonus icon of the level with its price in specs; greyed while the specs don't suffice (a tap then asks for specs)
+public class CBonusButton : CTapButton
+{
+	CTicket ticket;
+	
+	public CBonusButton( CLevel level, System.Type bonusType, int price, IActionsReceiver receiver, int actionId, int unactiveActionId, int iconFrame )
+		: base( "@x/gui/interface@small.bin", "@x/gui/interface@small.png", DB.SELECT_SND, DB.CLICK_FAIL_SND, receiver,
+			actionId, unactiveActionId, iconFrame, iconFrame )
+	{
+		ticket = new CTicket( level.getScene(), price, true );
+		if ( !level.isHaveSpecs( price ) )
+			disableActive();
+		repeatPosite();
+	}
+	
+	public override void release()
+	{
+		base.release();
+		ticket.release();
+	}
+	
+	public override void draw()
+	{
+		base.draw();
+		ticket.draw();
+	}
+	
+	protected override void updateState()
+	{
+		base.updateState();
+		setColor( isActiveEnabled() ? Color.white : Color.gray );
+	}
+	
+	protected override void onChangeCamera()
+	{
+		base.onChangeCamera();
+		if ( ticket != null )
+			ticket.setCamera( getCamera() );
+	}
+	
+	// the price at the icon's bottom right
+	protected override void onChangePosite( ref Vector3 newPosite )
+	{
+		base.onChangePosite( ref newPosite );
+		if ( ticket != null )
+			ticket.setPosite( newPosite.x + getMaxX() - ticket.getMaxX(), newPosite.y + getMinY() - ticket.getMinY(), newPosite.z - 0.01f );
+	}
+}
