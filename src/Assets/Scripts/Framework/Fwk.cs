@@ -86,6 +86,9 @@ public static class Fwk
 	public static CMusicMgr getMusMgr(){ return musMgr ?? ( musMgr = new CMusicMgr() ); }
 	public static CTouchMgr getTouch(){ return touch ?? ( touch = new CTouchMgr() ); }
 	
+	// the configuration read at the start, in the resources (the host may name another, e.g. config_debug.dat)
+	public static string configName = "config.dat";
+	
 	// the start: once config.dat is read (through WWW: on Android the resources are inside the package) the services,
 	// the main camera, the gestures and the main object, driven every frame after the services' work
 	public static void startInit( System.Type mainType, System.Type userConfigType )
@@ -148,7 +151,7 @@ public static class Fwk
 		{
 			mainType = _mainType;
 			userConfigType = _userConfigType;
-			config = new WWW( Platform.getWWWLocalPrefix() + Platform.getResourcesPath() + "/config.dat" );
+			config = new WWW( Platform.getWWWLocalPrefix() + Platform.getResourcesPath() + "/" + configName );
 			createGO();
 			enableUpdate();
 			if ( config.isDone )
