@@ -20,6 +20,10 @@ public static class CPlay
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		new GameObject( "Root" ).AddComponent<_Root>();
+		// the last run, stopped in the middle of a scene switch, left its next scene unreleased: drop it, so find() sees this run
+		foreach ( CObject obj in new List<CObject>( CObject.getObjects() ) )
+			if ( obj is CScene )
+				obj.release();
 		Engine.frame();
 	}
 
@@ -56,11 +60,11 @@ public static class CPlay
 
 	public static CGame game(){ return find<CGame>(); }
 
-	// the first live framework object of that type (scenes, panels, menus...)
+	// the newest live framework object of that type (scenes, panels, menus...): earlier games' objects come first
 	public static T find<T>() where T : class
 	{
-		foreach ( CObject obj in CObject.getObjects() )
-			if ( obj is T found )
+		for ( var node = CObject.getObjects().Last; node != null; node = node.Previous )
+			if ( node.Value is T found && !node.Value.isReleased() )
 				return found;
 		return null;
 	}

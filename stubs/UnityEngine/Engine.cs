@@ -110,7 +110,7 @@ namespace UnityEngine
 			toDestroy.Clear();
 			Time.reset();
 			Input.reset();
-			GUI.begin( null, null );
+			GUI.reset();
 			Graphics.clear();
 			GL.reset();
 			pressedGui = typedText = null;

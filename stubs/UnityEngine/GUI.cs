@@ -7,7 +7,7 @@ namespace UnityEngine
 
 		static GUISkin current;
 		static string pressed, typed;
-		static bool fieldSeen;
+		static int fields, lastFields, focus;
 		static Vector2 origin;
 
 		// null gives back the default skin
@@ -45,23 +45,37 @@ namespace UnityEngine
 			return true;
 		}
 
-		// the first field drawn in a pass has the focus and gets the typed text
+		// the field clicked last (by its order in the pass; the first one until a click or a change of layout) has the focus
+		// and gets the typed text
 		public static string TextField( Rect position, string text )
 		{
-			if ( !fieldSeen )
-			{
-				fieldSeen = true;
+			Vector3 m = Input.mousePosition;
+			if ( Input.GetMouseButtonDown( 0 ) && new Rect( origin.x + position.x, origin.y + position.y, position.width, position.height ).Contains( new Vector2( m.x, Screen.height - m.y ) ) )
+				focus = fields;
+			if ( fields++ == focus )
 				text += typed;
-			}
 			record( position, text );
 			return text;
 		}
 
+		internal static void reset()
+		{
+			begin( null, null );
+			focus = lastFields = 0;
+		}
+
 		internal static void begin( string press, string type )
 		{
+			// after a pass that drew another number of fields than the one before, the focus goes back to the first
+			if ( fields != 0 )
+			{
+				if ( fields != lastFields )
+					focus = 0;
+				lastFields = fields;
+			}
 			pressed = press;
 			typed = type;
-			fieldSeen = false;
+			fields = 0;
 			origin = Vector2.zero;
 		}
 

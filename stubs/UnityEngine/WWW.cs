@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW (Unity 4 API): reads local files (file:// urls and plain paths) at once; there is no network.
+// Stand-in for UnityEngine.WWW (Unity 4 API): reads local files (file:// urls, relative ones from the repository root, and plain paths) at once; there is no network.
 using System;
 using System.IO;
 using System.Text;
@@ -37,7 +37,14 @@ namespace UnityEngine
 				fail = "Could not resolve host: " + new Uri( url ).Host + " (there is no network)";
 				return;
 			}
-			path = url.StartsWith( "file://", StringComparison.OrdinalIgnoreCase ) ? Uri.UnescapeDataString( url.Substring( 7 ) ) : url;
+			path = url;
+			if ( url.StartsWith( "file://", StringComparison.OrdinalIgnoreCase ) )
+			{
+				path = Uri.UnescapeDataString( url.Substring( 7 ) );
+				// a relative file:// url (the config's banner server) is read from the repository root, the folder holding resources/
+				if ( !Path.IsPathRooted( path ) )
+					path = Path.Combine( Path.GetDirectoryName( Application.streamingAssetsPath ), path );
+			}
 			try
 			{
 				data = File.ReadAllBytes( path );

@@ -50,6 +50,7 @@ public class CMrBot : CRelator
 	{
 		level = _level;
 		replay = false;
+		createGO(); enableGui();
 	}
 	bool enabled = false;
 	float leftTime;

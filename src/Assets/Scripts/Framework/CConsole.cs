@@ -1,23 +1,69 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// the debug console: keeps the last records, prints them to the log, executes command lines
-public class CConsole : IConsole
+// the debug console: keeps the last records, prints them to the log, executes command lines; with debug on
+// the BackQuote key shows it over the game (OnGUI: the last records, a command field and "Run")
+public class CConsole : CRelator, IConsole
 {
 	const int MAX_RECORDS = 300;
+	const int LINES = 24;
+	const float LINE_HEIGHT = 22f;
+	const float DELTA = 10f;
+	const float BUTTON_WIDTH = 100f;
 	
 	LinkedList<CRecord> records = new LinkedList<CRecord>();
-	bool released;
+	bool showed;
+	string command = "";
 	
-	public bool isReleased(){ return released; }
-	
-	public void release()
+	public override void release()
 	{
-		released = true;
+		base.release();
 		records.Clear();
 	}
 	
-	public bool isShowed(){ return false; }
+	// called by the framework's start when debug is on
+	public void enableView()
+	{
+		showed = false;
+		if ( getGO() == null )
+			createGO();
+		enableUpdate();
+		enableGui();
+	}
+	
+	public bool isShowed(){ return showed && Config.isDebugEnabled(); }
+	
+	public override void onUpdate()
+	{
+		if ( Input.GetKeyDown( KeyCode.BackQuote ) )
+			showed = !showed;
+	}
+	
+	public override void onGui()
+	{
+		if ( !showed )
+			return;
+		float width = Render.getWidth();
+		float y = DELTA * 2 + LINES * LINE_HEIGHT;
+		GUI.Box( new Rect( 0, 0, width, y + LINE_HEIGHT + DELTA ), "" );
+		int skip = records.Count - LINES;
+		float lineY = DELTA;
+		foreach ( CRecord record in records )
+		{
+			if ( skip-- > 0 )
+				continue;
+			string str = record.str.Split( '\n' )[0];
+			GUI.Label( new Rect( DELTA, lineY, width - DELTA * 2, LINE_HEIGHT ), record.type == E_RECORD.INPUT ? "> " + str : str );
+			lineY += LINE_HEIGHT;
+		}
+		command = GUI.TextField( new Rect( DELTA, y, width - BUTTON_WIDTH - DELTA * 3, LINE_HEIGHT ), command );
+		if ( GUI.Button( new Rect( width - BUTTON_WIDTH - DELTA, y, BUTTON_WIDTH, LINE_HEIGHT ), "Run" ) && command.Trim().Length > 0 )
+		{
+			string line = command;
+			command = "";
+			execute( line );
+		}
+	}
 	
 	public void addError( object obj ){ addRecord( E_RECORD.ERROR, obj ); }
 	public void addWarning( object obj ){ addRecord( E_RECORD.WARNING, obj ); }

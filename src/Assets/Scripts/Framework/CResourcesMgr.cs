@@ -7,6 +7,7 @@ public class CResourcesMgr : CObject
 	Dictionary<string, CResource> cache = new Dictionary<string, CResource>();
 	Dictionary<string, WWW> loads = new Dictionary<string, WWW>();
 	int total;
+	const int LOADS_PER_FRAME = 2;
 	
 	public override void release()
 	{
@@ -40,11 +41,10 @@ public class CResourcesMgr : CObject
 		total = keys.Count;
 	}
 	
-	// every frame: takes the finished loads (a failed one becomes an empty resource)
+	// every frame: takes a few finished loads (a failed one becomes an empty resource), so the loading screen shows the progress
 	public void process()
 	{
-		if ( loads.Count == 0 )
-			return;
+		int taken = 0;
 		foreach ( string key in new List<string>( loads.Keys ) )
 		{
 			WWW www = loads[ key ];
@@ -53,6 +53,8 @@ public class CResourcesMgr : CObject
 			cache.Add( key, new CResource( www, key ) );
 			www.Dispose();
 			loads.Remove( key );
+			if ( ++taken == LOADS_PER_FRAME )
+				return;
 		}
 	}
 	

@@ -13,7 +13,7 @@ public class CTouchMgr : CObject
 	public Vector2 getPosite2(){ return Input.mousePosition; }
 	public float getPositeX(){ return Input.mousePosition.x; }
 	public float getPositeY(){ return Input.mousePosition.y; }
-	public bool isDown(){ return Input.GetMouseButtonDown( 0 ); }
+	public bool isDown(){ return Input.GetMouseButtonDown( 0 ) && !Fwk.getConsole().isShowed(); }	// no touch through the console
 	public bool isUp(){ return Input.GetMouseButtonUp( 0 ); }
 	
 	public void reg( ITouched obj )

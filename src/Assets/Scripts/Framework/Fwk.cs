@@ -3,7 +3,7 @@ using UnityEngine;
 // the framework's facade: logging to the console and the logger, services
 public static class Fwk
 {
-	static IConsole console;
+	static CConsole console;
 	static ILogger logger;
 	
 	public static IConsole getConsole()
@@ -185,12 +185,14 @@ public static class Fwk
 			config = null;
 			if ( !string.IsNullOrEmpty( www.error ) )
 			{
-				Fwk.error( "Can't start: config.dat is missing (" + www.error + ")" );
+				Fwk.error( "Can't start: " + configName + " is missing (" + www.error + ")" );
 				release();
 				return;
 			}
 			Config.load( new System.IO.MemoryStream( www.bytes ), userConfigType );
 			www.Dispose();
+			if ( Config.isDebugEnabled() )
+				console.enableView();
 			getResMgr();
 			getSndMgr();
 			getMusMgr();
