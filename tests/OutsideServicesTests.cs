@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using com.torvazo.plugins;
@@ -34,17 +33,11 @@ public class OutsideServicesTests
 		CPlay.frames( 30 );
 	}
 
-	// the player at that level (its index) wins it: Play in the menu, then the level's own end (CLevel.finish;
-	// playing the waves through belongs to the gameplay tests)
+	// the player at that level (its index) wins it by play: Play in the menu, towers beside the way, the game at 4x
 	static void winLevel( int index )
 	{
-		toMenu();
-		store().setCurLevel( index );
-		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
-		Assert.True( CPlay.until( () => find<CLevel>() != null && find<CLevel>().isPlaying(), 900 ) );
-		CPlay.frames( 30 );
-		typeof( CLevel ).GetMethod( "finish", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( find<CLevel>(), null );
-		Assert.True( CPlay.until( () => find<CWinPanel>() != null ) );
+		LevelItemsTests.toLevel( index );
+		LevelItemsTests.winPlaying();
 		CPlay.frames( 60 );
 	}
 

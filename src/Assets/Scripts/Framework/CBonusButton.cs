@@ -1,14 +1,19 @@
 using UnityEngine;
 
 // a bonus icon of the level with its price in specs; greyed while the specs don't suffice (a tap then asks for specs)
+// or while the bonus reloads (CModesMgr; a tap then does nothing)
 public class CBonusButton : CTapButton
 {
 	CTicket ticket;
+	CLevel level;
+	System.Type type;
 	
-	public CBonusButton( CLevel level, System.Type bonusType, int price, IActionsReceiver receiver, int actionId, int unactiveActionId, int iconFrame )
+	public CBonusButton( CLevel _level, System.Type bonusType, int price, IActionsReceiver receiver, int actionId, int unactiveActionId, int iconFrame )
 		: base( "@x/gui/interface@small.bin", "@x/gui/interface@small.png", DB.SELECT_SND, DB.CLICK_FAIL_SND, receiver,
 			actionId, unactiveActionId, iconFrame, iconFrame )
 	{
+		level = _level;
+		type = bonusType;
 		ticket = new CTicket( level.getScene(), price, true );
 		if ( !level.isHaveSpecs( price ) )
 			disableActive();
@@ -27,10 +32,24 @@ public class CBonusButton : CTapButton
 		ticket.draw();
 	}
 	
+	bool isReloading(){ return level != null && level.getModesMgr().isBonusReloaded( type ); }
+	
+	public override void process()
+	{
+		base.process();
+		updateState();
+	}
+	
 	protected override void updateState()
 	{
 		base.updateState();
-		setColor( isActiveEnabled() ? Color.white : Color.gray );
+		setColor( isActiveEnabled() && !isReloading() ? Color.white : Color.gray );
+	}
+	
+	public override void onTouchBegin( Vector2 posite )
+	{
+		if ( !isReloading() )
+			base.onTouchBegin( posite );
 	}
 	
 	protected override void onChangeCamera()
