@@ -21,8 +21,9 @@ public class LevelItemsTests
 	static bool size( Rect r, float width, float height ){ return Mathf.Abs( r.width - width ) < 1 && Mathf.Abs( r.height - height ) < 1; }
 
 	// a new player's start (comics skipped with Back), then the store at that level: the earlier levels won with 3 stars,
-	// their items unlocked and seen, the tutorials done (unless `tutorials`); `setup` changes more; then menu Play
-	internal static void toLevel( int index, Action setup = null, bool tutorials = false, bool wait = true )
+	// their items unlocked and seen, the tutorials done; `setup` changes more; then menu Play and (if `wait`) the intro
+	// till the girl's GO
+	internal static void toLevel( int index, Action setup = null, bool wait = true )
 	{
 		CPlay.start();
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
@@ -39,9 +40,8 @@ public class LevelItemsTests
 			tutors.learnTower( t );
 		foreach ( string b in tutors.getNewBonuses().ToList() )
 			tutors.learnBonus( b );
-		if ( !tutorials )
-			tutors.build = tutors.fire = tutors.upgrade = tutors.select = tutors.skip = tutors.autoFire = tutors.sell = tutors.refresh =
-				tutors.towerSlot = tutors.bonusSlot = tutors.bonus4 = true;
+		tutors.build = tutors.fire = tutors.upgrade = tutors.select = tutors.skip = tutors.autoFire = tutors.sell = tutors.refresh =
+			tutors.towerSlot = tutors.bonusSlot = tutors.bonus4 = true;
 		if ( setup != null )
 			setup();
 		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
@@ -56,13 +56,14 @@ public class LevelItemsTests
 			Assert.True( CPlay.until( () => level().isPlaying() && !CPlay.isDrawn( "girl" ) && MainCamera.getPosite2().y == Render.getHalfHeight(), 900 ) );
 	}
 
-	// the bonuses in the slots, all six unlocked
+	// all six bonuses unlocked; these in the slots (else the first three unlocked)
 	static void bonuses( params string[] names )
 	{
 		foreach ( SMakeObjectData b in DB.makeAvailableBonuses() )
 			if ( !store().getUnlockedBonuses().Contains( b.dataName ) )
 				store().getUnlockedBonuses().AddLast( b.dataName );
-		store().getBonusesSlots().Clear();
+		if ( names.Length > 0 )
+			store().getBonusesSlots().Clear();
 		foreach ( string n in names )
 			store().getBonusesSlots().AddLast( Array.Find( DB.makeAvailableBonuses(), b => b.dataName == n ) );
 	}
@@ -144,20 +145,18 @@ public class LevelItemsTests
 
 	// the level won as a player wins it: active towers beside the creeps' ways while the gold lasts, the game at 4x,
 	// the next wave called early when the field is clear
-	internal static int winPlaying( int maxFrames = 2400 )
+	internal static void winPlaying()
 	{
 		fastest();
-		int price = DB.getData<CTowerData>( "active_tower" ).gold, frames = 0;
+		int price = DB.getData<CTowerData>( "active_tower" ).gold;
 		Assert.True( CPlay.until( () =>
 		{
-			++frames;
 			if ( level().isPlaying() && level().isHaveGold( price ) && spots().Count > 0 )
 				build( "active_tower", spots()[ 0 ] );
 			else if ( flag() != null && flag().rect.x == 0 && creeps().Count == 0 )
 				CPlay.tap( flag().rect.center );
 			return shown<CWinPanel>();
-		}, maxFrames ), "lifes " + level().getLifes() + " wave " + level().getWavesMgr().getCurWave() );
-		return frames;
+		}, 2400 ), "lifes " + level().getLifes() + " wave " + level().getWavesMgr().getCurWave() );
 	}
 
 	// the CMessage buttons (tutorial.png frames 5..8, 120x56) left to right: yes first
@@ -170,9 +169,6 @@ public class LevelItemsTests
 	}
 
 	static List<CCreep> creeps(){ return level().getPartys( E_PARTY.CREEP ).Cast<CCreep>().Where( c => !c.isReleased() && !c.isDied() ).ToList(); }
-
-	// the creeps drawn (their sprites: hp bars above them) within a rect
-	static int hpBarsNear( Vector2 at, float r ){ return CPlay.drawn( "hp" ).FindAll( d => ( d.rect.center - at ).magnitude < r ).Count; }
 
 	[Fact]
 	public void J29EachBonusIsDraggedFromThePanelAndPaidInSpecs()
@@ -313,7 +309,7 @@ public class LevelItemsTests
 	public void J34BonusLoadoutSwapsABonusInTheRunningLevel()
 	{
 		// level 7 with all six bonuses unlocked: freeze, radius and defense (8 specs) in the slots; damage (12) out
-		toLevel( 6, () => { foreach ( SMakeObjectData b in DB.makeAvailableBonuses() ) if ( !store().getUnlockedBonuses().Contains( b.dataName ) ) store().getUnlockedBonuses().AddLast( b.dataName ); } );
+		toLevel( 6, () => bonuses() );
 		CLevel before = level();
 		Assert.Contains( "8", prices( false ) );
 		Assert.DoesNotContain( "12", prices( false ) );
@@ -335,9 +331,6 @@ public class LevelItemsTests
 	// the purse panel's OK (interface.png frame 67, 120x60) at its bottom right
 	static Vector2 purseOk(){ return CPlay.drawn( "interface" ).FindLast( d => size( d.rect, 120, 60 ) ).rect.center; }
 
-	// the OK and Cancel buttons of an item panel (interface.png frames 46, 67: 120x60) below it: cancel on the left
-	static Vector2 itemButton( bool ok ){ return selButton( ok ); }
-
 	[Fact]
 	public void J35ItemAndPursePanelsInALevelLeaveThePurchaseUnpaid()
 	{
@@ -351,7 +344,7 @@ public class LevelItemsTests
 		Assert.True( CPlay.until( () => shown<CItemAdvertPanel>() && shows( "splash_tower_name" ) ) );
 		Assert.Contains( Engine.getDrawn(), d => d.texture.EndsWith( text( "auto_unlock2" ) + " 1-9" ) );	// bought for 30 specs or free at 1-9
 		Assert.True( CPlay.drawn( "30" ).Count >= 2 );
-		CPlay.tap( itemButton( true ) );	// buy: too few specs, the purse
+		CPlay.tap( selButton( true ) );	// buy: too few specs, the purse
 		Assert.True( CPlay.until( () => shown<CPursePanel>() && CPlay.isDrawn( "0.99$" ) ) );
 		CPlay.tap( CPlay.drawn( "100" ).Find( d => d.rect.y > 300 ).rect.center - new Vector2( 0, 40 ) );	// the 100 specs pack
 		Assert.True( CPlay.until( () => shows( "error_purchase" ) ) );
@@ -359,7 +352,7 @@ public class LevelItemsTests
 		Assert.Equal( 0, store().spectacles );
 		CPlay.tap( purseOk() );
 		Assert.True( CPlay.until( () => CPlay.find<CPursePanel>() == null && shows( "splash_tower_name" ) ) );
-		CPlay.tap( itemButton( false ) );
+		CPlay.tap( selButton( false ) );
 		Assert.True( CPlay.until( () => CPlay.find<CItemAdvertPanel>() == null && level().isPlaying() && !level().isPaused() ) );
 		Assert.DoesNotContain( "splash_tower", store().getUnlockedTowers() );
 
@@ -446,7 +439,7 @@ public class LevelItemsTests
 	}
 
 	[Fact]
-	public void J44TheCrowdCheersTheFirstTowerAndBooesALostLife()
+	public void J44TheCrowdCheersTheFirstTowerBooesALostLifeAndDoesTheWave()
 	{
 		toLevel( 0 );
 		CPlay.frames( 5 );
@@ -460,6 +453,17 @@ public class LevelItemsTests
 		fastest();
 		Assert.True( CPlay.until( () => level().getLifes() < level().getMaxLifes(), 900 ) );
 		Assert.True( CPlay.until( () => sounds().Contains( DB.AUDITORY_BAD_SND ), 120 ) );
+		// towers beside the way: when the last but one wave is put down, the crowd does the wave (its rows, 10 px apart, rise
+		// one after another)
+		int price = DB.getData<CTowerData>( "active_tower" ).gold;
+		Assert.True( CPlay.until( () =>
+		{
+			if ( level().isHaveGold( price ) )
+				build( "active_tower", spots()[ 0 ] );
+			List<float> rows = CPlay.drawn( "viewer1" ).Concat( CPlay.drawn( "viewer2" ) ).Select( d => d.rect.y ).ToList();
+			return rows.Any( y => Mathf.Abs( Mathf.Repeat( y - rows.Min() + 5, 10 ) - 5 ) > 0.5f );
+		}, 900 ) );
+		Assert.True( level().getWavesMgr().isEnded( level().getWavesMgr().getWavesCount() - 2 ) );
 	}
 
 	[Fact]
@@ -495,7 +499,7 @@ public class LevelItemsTests
 	[Fact]
 	public void J43AchievementPopupNeedsGameCenterWhichTheShippedAndroidBuildHasNot()
 	{
-		// the shipped (Android) configuration: a level begun with ten replays completes "Insistent" (REPLAY10) - no
+		// the shipped (Android) configuration: a level begun with ten replays completes REPLAY10 ("achiv10") - no
 		// achiever exists without Game Center, so no popup
 		toLevel( 2, () => store().getLevelData( 2 ).replays = 10 );
 		CPlay.frames( 30 );
@@ -518,16 +522,5 @@ public class LevelItemsTests
 		Assert.NotNull( CPlay.game().getAchiver() );
 		Assert.True( shows( "achiv10" ) );
 		Assert.Contains( CPlay.drawn( "gc" ), d => d.rect.yMax >= 600 );
-	}
-
-	[Fact]
-	public void ScratchWin()
-	{
-		foreach ( int index in new[] { 5, 9, 5, 9, 5, 9, 5, 9, 5, 9, 5, 9 } )
-		{
-			toLevel( index );
-			int frames = winPlaying( 4000 );
-			System.IO.File.AppendAllText( "/tmp/scratch/win.txt", "level " + ( index + 1 ) + " frames " + frames + " lifes " + level().getLifes() + "\n" );
-		}
 	}
 }
