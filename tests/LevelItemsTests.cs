@@ -104,25 +104,29 @@ public class LevelItemsTests
 		return CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 80 ) && labels.Exists( l => d.rect.Contains( l.center ) ) ).rect.center;
 	}
 
-	// the free hexes beside the creeps' ways, those that reach the most of the ways first
+	// the free hexes beside the creeps' ways (walking and jumping), those that reach the most of every way first
 	static List<SHex> spots()
 	{
 		CLevel l = level();
-		var path = new LinkedList<SHex>();
-		var ways = new List<SHex>();
+		var ways = new List<List<SHex>>();
 		foreach ( SHex start in l.getWavesMgr().getStarts() )
-			if ( l.getGraph().calcPath( start, l.getTargetCupHex(), path, E_SEARCH.DEFAULT ) )
-				ways.AddRange( path );
+			foreach ( E_SEARCH search in new[] { E_SEARCH.DEFAULT, E_SEARCH.JUMPS } )
+			{
+				var path = new LinkedList<SHex>();
+				if ( l.getGraph().calcPath( start, l.getTargetCupHex(), path, search ) )
+					ways.Add( path.ToList() );
+			}
 		var result = new List<SHex>();
-		foreach ( SHex h in ways )
+		foreach ( SHex h in ways.SelectMany( w => w ) )
 			for ( int dir = 0; dir < 6; ++dir )
 			{
 				SHex n = h.getNeight( dir );
-				if ( !ways.Contains( n ) && !result.Contains( n ) && l.isCanBuild( n, E_LOCATE.AS_TOWER ) )
+				if ( !ways.Any( w => w.Contains( n ) ) && !result.Contains( n ) && l.isCanBuild( n, E_LOCATE.AS_TOWER ) )
 					result.Add( n );
 			}
 		float radius = DB.getData<CTowerData>( "active_tower" ).radius;
-		return result.OrderByDescending( n => ways.Count( h => h.getDistance( n ) <= radius ) ).ToList();
+		Func<SHex, List<SHex>, int> reach = ( n, w ) => w.Count( h => h.getDistance( n ) <= radius );
+		return result.OrderByDescending( n => ways.Min( w => reach( n, w ) ) ).ThenByDescending( n => ways.Sum( w => reach( n, w ) ) ).ToList();
 	}
 
 	static void build( string tower, SHex hex ){ drag( towerButton( tower ), held( screen( hex ) ) ); }
@@ -143,15 +147,26 @@ public class LevelItemsTests
 
 	static bool shown<T>() where T : CPanel { T panel = CPlay.find<T>(); return panel != null && panel.isShowed(); }
 
-	// the level won as a player wins it: active towers beside the creeps' ways while the gold lasts, the game at 4x,
-	// the next wave called early when the field is clear
+	// the Upgrade button of the selected tower (upgrade.png 80x60, right of Sell)
+	static Engine.CDrawn upgradeButton(){ return CPlay.drawn( "upgrade" ).FindAll( d => size( d.rect, 80, 60 ) ).OrderBy( d => d.rect.x ).LastOrDefault(); }
+
+	// the level won as a player wins it: active towers beside the creeps' ways while the gold lasts (from the tenth on,
+	// the first towers upgraded first), the game at 4x, the next wave called early when the field is clear
 	internal static void winPlaying()
 	{
 		fastest();
 		int price = DB.getData<CTowerData>( "active_tower" ).gold;
 		Assert.True( CPlay.until( () =>
 		{
-			if ( level().isPlaying() && level().isHaveGold( price ) && spots().Count > 0 )
+			CTower old = level().getPartys( E_PARTY.TOWER ).Count < 10 ? null : level().getPartys( E_PARTY.TOWER ).Cast<CTower>()
+				.FirstOrDefault( t => !t.isReleased() && t.isUpgradable() );
+			if ( level().isPlaying() && old != null && level().isHaveGold( old.getUpgradeGold() ) )
+			{
+				CPlay.tap( screen( old.getPosite2() ) );
+				if ( upgradeButton() != null )
+					CPlay.tap( upgradeButton().rect.center );
+			}
+			else if ( level().isPlaying() && old == null && level().isHaveGold( price ) && spots().Count > 0 )
 				build( "active_tower", spots()[ 0 ] );
 			else if ( flag() != null && flag().rect.x == 0 && creeps().Count == 0 )
 				CPlay.tap( flag().rect.center );
@@ -453,8 +468,10 @@ public class LevelItemsTests
 		fastest();
 		Assert.True( CPlay.until( () => level().getLifes() < level().getMaxLifes(), 900 ) );
 		Assert.True( CPlay.until( () => sounds().Contains( DB.AUDITORY_BAD_SND ), 120 ) );
-		// towers beside the way: when the last but one wave is put down, the crowd does the wave (its rows, 10 px apart, rise
-		// one after another)
+		// level 1 again, towers beside the way: when the last but one wave is put down, the crowd does the wave (its rows,
+		// 10 px apart, rise one after another)
+		toLevel( 0 );
+		fastest();
 		int price = DB.getData<CTowerData>( "active_tower" ).gold;
 		Assert.True( CPlay.until( () =>
 		{
