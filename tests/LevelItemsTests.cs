@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using com.torvazo.plugins;
 
 // J29, J33-J36, J40-J44: bonuses, loadouts, item and purse panels, specs, the win panel's offers and the crowd in levels
 // reached from the main menu's Play; the store is set at a level (and its items) first, as a returning player has it.
@@ -52,8 +53,31 @@ public class LevelItemsTests
 				CPlay.tap( 480, 320 );
 			return level() != null;
 		}, 1200 ) );
+		if ( index >= store().getUnlockLevel() )
+			buyFullVersion();
 		if ( wait )
 			Assert.True( CPlay.until( () => level().isPlaying() && !CPlay.isDrawn( "girl" ) && MainCamera.getPosite2().y == Render.getHalfHeight(), 900 ) );
+	}
+
+	// past the free levels the level starts with the full version's offer: bought as a paying player buys it (the store
+	// answers paid for this test only); its 30 specs are taken back, so the setup's specs stand
+	static void buyFullVersion()
+	{
+		Assert.True( CPlay.until( () => shown<CUnlockPanel>() && CPlay.find<CUnlockPanel>().isTouchEnabled() ) );
+		int specs = store().spectacles;
+		Purchases.answerPaidForTest( true );
+		try
+		{
+			CPlay.tap( CPlay.drawn( text( "buy" ) )[ 0 ].rect.center );
+			Assert.True( CPlay.until( () => shows( "success" ) ) );
+		}
+		finally
+		{
+			Purchases.answerPaidForTest( false );
+		}
+		answer( 0 );
+		Assert.True( CPlay.until( () => CPlay.find<CUnlockPanel>() == null && store().unlockFullVersion ) );
+		level().changeSpecs( specs - store().spectacles );
 	}
 
 	// all six bonuses unlocked; these in the slots (else the first three unlocked)
@@ -502,15 +526,26 @@ public class LevelItemsTests
 			Assert.True( CPlay.until( () => shows( "error" ) ), button );
 			answer( 0 );
 		}
-		// cancel (top right, unlock.png frame 2): back on the win panel, and next asks again
-		CPlay.tap( CPlay.drawn( "unlock" ).Find( d => size( d.rect, 64, 64 ) && d.rect.x > 480 && d.rect.y > 320 ).rect.center );
+		// cancel (top right, unlock.png frame 2): back on the win panel; the menu's Play asks again at the 7th level's
+		// start, and its cancel leads back to the menu: the 7th level is not played
+		cancelUnlock();
 		Assert.True( CPlay.until( () => CPlay.find<CUnlockPanel>() == null && shown<CWinPanel>() ) );
-		CPlay.tap( winButton( 2 ) );
-		Assert.True( CPlay.until( () => shown<CUnlockPanel>() ) );
-		Assert.IsType<CWinPanel>( CPlay.find<CResultPanel>() );
 		Assert.Equal( "level6.lvl", level().getName() );
+		CPlay.tap( winButton( 0 ) );
+		Assert.True( CPlay.until( () => CPlay.find<CMainMenu>() != null && shows( "play" ) ) );
+		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
+		Assert.True( CPlay.until( () => shown<CUnlockPanel>() && CPlay.find<CUnlockPanel>().isTouchEnabled() ) );
+		Assert.Equal( "level7.lvl", level().getName() );
+		Assert.True( level().isPaused() );
+		cancelUnlock();
+		Assert.True( CPlay.until( () => CPlay.find<CMainMenu>() != null && CPlay.find<CLevelScene>() == null ) );
 		Assert.False( store().unlockFullVersion );
 		Assert.Equal( specs, store().spectacles );
+	}
+
+	static void cancelUnlock()
+	{
+		CPlay.tap( CPlay.drawn( "unlock" ).Find( d => size( d.rect, 64, 64 ) && d.rect.x > 480 && d.rect.y > 320 ).rect.center );
 	}
 
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using com.torvazo.plugins;
 
-// J11-J14, J22, J39, J41, J46-J48: the outside services' stand-ins (stubs/JavaPlugins, stubs/Ads, resources/banner) as a
+// J11-J14, J22, J39, J46-J48 (J41 in LevelItemsTests): the outside services' stand-ins (stubs/JavaPlugins, stubs/Ads, resources/banner) as a
 // user meets them in the shipped RELEASE configuration; taps at the places the host example's `screen` shows.
 public class OutsideServicesTests
 {
@@ -205,27 +205,6 @@ public class OutsideServicesTests
 		answer( 0 );
 		Assert.False( CPlay.game().getSpecial().facebookShareByBoss );
 		Assert.NotNull( find<CWinPanel>() );
-	}
-
-	[Fact]
-	public void J41UnlockFullVersionEndsUnpaidAndAlreadyBoughtFindsNothing()
-	{
-		winLevel( 5 );
-		int specs = store().spectacles;
-		var next = CPlay.drawn( "panels" ).FindAll( d => d.rect.y < 200 && d.rect.height < 100 );
-		next.Sort( ( a, b ) => a.rect.x.CompareTo( b.rect.x ) );
-		CPlay.tap( next[ next.Count - 1 ].rect.center );
-		foreach ( string button in new[] { text( "buy" ), "[ " + text( "already_buy" ) + " ]" } )
-		{
-			Assert.True( CPlay.until( () => find<CUnlockPanel>() != null && find<CUnlockPanel>().isTouchEnabled() ) );
-			CPlay.tap( CPlay.drawn( button )[ 0 ].rect.center );
-			Assert.True( CPlay.until( () => shows( "error" ) ), button );
-			answer( 0 );
-			Assert.NotNull( find<CUnlockPanel>() );
-		}
-		Assert.False( store().unlockFullVersion );
-		Assert.True( store().isNeedUnlockFull() );
-		Assert.Equal( specs, store().spectacles );
 	}
 
 	[Fact]

@@ -5,12 +5,14 @@ using System.Linq;
 using UnityEngine;
 
 // the level: the field and its partys, gold, lifes, waves, gui, tutorials, speed, pause and the outcome
-public class CLevel : CObject
+public class CLevel : CObject, IActionsReceiver
 {
 	enum E_STATE { NO_DATA, INTRO, PLAYING, WAIT_WIN, WAIT_LOSE, WON, LOST }
 	
 	const int VERSION = 16;
 	const float WAIT_TIME = 2.5f;
+	const int ACTION_UNLOCK_SUCCESS = 1;
+	const int ACTION_UNLOCK_CANCEL = 2;
 	// partys that live only while playing and have no TypesTable entry: never written to a level file
 	static readonly Type[] NOT_SAVED = { typeof( CFakeCup ), typeof( CPostFakeCup ), typeof( CSnowball ), typeof( CMeteor ), typeof( CFall ), typeof( CHit ) };
 	
@@ -288,6 +290,15 @@ public class CLevel : CObject
 			addTutorial( typeof( CBuildTutorial ) );
 		if ( !tutors.fire && gui.getBonuses().findButton( typeof( CRadiusBonus ) ) != null )
 			addTutorial( typeof( CFireTutorial ) );
+		// the try-and-buy gate: a level past the free ones asks for the full version, cancel leaves to the menu
+		if ( getGame().getStore().isNeedUnlockFull() )
+			( (CUnlockPanel)scene.addPanel( typeof( CUnlockPanel ) ) ).setReceiver( this, ACTION_UNLOCK_SUCCESS, ACTION_UNLOCK_CANCEL );
+	}
+	
+	public void onAction( int actionId )
+	{
+		if ( actionId == ACTION_UNLOCK_CANCEL )
+			scene.getMgr().switchScene( typeof( CMenuScene ) );
 	}
 	
 	void begin()
