@@ -1,20 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// a text that changes often (effects): laid out by CText into one mesh of glyph quads
-public class CDynamicText : CText
+// a text that changes often (effects): laid out as CStaticText lays out its text
+public class CDynamicText : CStaticText
 {
 	public CDynamicText( CFont _font ) : base( _font ){}
-	
-	public override void setTextEx( string _text, E_HALIGN _horAlign, E_VALIGN _verAlign, float _lineWidth )
-	{
-		LinkedList<SCharLocate> chars = locateChars( _text, _horAlign, _verAlign, _lineWidth );
-		beginQuads();
-		if ( chars != null )
-		{
-			foreach ( SCharLocate c in chars )
-				addQuad( c.ch, c.posite );
-		}
-		endQuads( _text );
-	}
 }
