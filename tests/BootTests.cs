@@ -13,16 +13,6 @@ public class BootTests
 	static string file( string name ){ return Path.Combine( CPlay.save, name ); }
 	static bool menuShown(){ return CPlay.find<CMainMenu>() != null && CPlay.isDrawn( "Play" ); }
 
-	// a new player: the comics skipped with Back, then the main menu
-	static void toMenu()
-	{
-		CPlay.start();
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
-		Engine.pressKey( KeyCode.Escape );
-		Assert.True( CPlay.until( menuShown ) );
-		CPlay.frames( 5 );
-	}
-
 	static void tap( string texture )
 	{
 		List<Engine.CDrawn> list = CPlay.drawn( texture );
@@ -95,7 +85,7 @@ public class BootTests
 	[Fact]
 	public void J24ComicsSlideOnTapToTheFirstLevelAndBackGoesToTheMenu()
 	{
-		toMenu();
+		CPlay.toMenu();
 		CPlay.restart();
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
 		CPlay.frames( 5 );
@@ -111,7 +101,7 @@ public class BootTests
 	[Fact]
 	public void J03PauseSavesResumeGoesOnAndQuitSaves()
 	{
-		toMenu();
+		CPlay.toMenu();
 		Assert.False( File.Exists( file( "store.dat" ) ) || File.Exists( file( "settings.dat" ) ) );
 		toggleSound();
 		Assert.True( CPlay.isDrawn( text( "sound" ) + ": " + text( "off" ) ) );
@@ -155,7 +145,7 @@ public class BootTests
 	[Fact]
 	public void J07BackOnTheMenuAsksToQuitNoStaysYesSavesAndQuits()
 	{
-		toMenu();
+		CPlay.toMenu();
 		string question = text( "exit_question" );
 		Engine.pressKey( KeyCode.Escape );
 		CPlay.frames( 5 );
@@ -182,7 +172,7 @@ public class BootTests
 	[Fact]
 	public void J50SavesAreWrittenStoreEncryptedAndReadBackOnTheNextStart()
 	{
-		toMenu();
+		CPlay.toMenu();
 		toggleSound();
 		store().spectacles = 42;
 		store().setCurLevel( 3 );

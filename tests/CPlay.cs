@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 // Test helper: runs the game from _Root as the host example does (the main camera, a GameObject holding _Root,
 // frames of 1/30 s), with a fresh save folder, and gives input as a user does.
@@ -35,6 +36,19 @@ public static class CPlay
 	}
 
 	public static void frames( int n ){ Engine.frames( n ); }
+
+	// a new player's start: the first comics skipped with Back, then the main menu
+	public static void toMenu()
+	{
+		start();
+		Assert.True( until( () => isDrawn( "comics1" ) ) );
+		frames( 5 );
+		Engine.pressKey( KeyCode.Escape );
+		Assert.True( until( () => find<CMainMenu>() != null && isDrawn( "back" ) ) );
+		frames( 30 );
+	}
+
+	public static bool size( Rect r, float width, float height ){ return Mathf.Abs( r.width - width ) < 1 && Mathf.Abs( r.height - height ) < 1; }
 
 	public static void tap( float x, float y )
 	{

@@ -19,19 +19,12 @@ public class LevelItemsTests
 		return scene == null ? null : scene.getLevel();
 	}
 
-	static bool size( Rect r, float width, float height ){ return Mathf.Abs( r.width - width ) < 1 && Mathf.Abs( r.height - height ) < 1; }
-
 	// a new player's start (comics skipped with Back), then the store at that level: the earlier levels won with 3 stars,
 	// their items unlocked and seen, the tutorials done; `setup` changes more; then menu Play and (if `wait`) the intro
 	// till the girl's GO
 	internal static void toLevel( int index, Action setup = null, bool wait = true )
 	{
-		CPlay.start();
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
-		CPlay.frames( 5 );
-		Engine.pressKey( KeyCode.Escape );
-		Assert.True( CPlay.until( () => CPlay.find<CMainMenu>() != null && shows( "play" ) ) );
-		CPlay.frames( 5 );
+		CPlay.toMenu();
 		CTutors tutors = CPlay.game().getTutors();
 		store().setCurLevel( index );
 		store().checkNewLevel();
@@ -46,13 +39,7 @@ public class LevelItemsTests
 		if ( setup != null )
 			setup();
 		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
-		// an episode's first level shows its comics first: tapped through
-		Assert.True( CPlay.until( () =>
-		{
-			if ( CPlay.find<CComicsScene>() != null && Engine.getDrawn().Exists( d => d.texture.StartsWith( "comics" ) ) )
-				CPlay.tap( 480, 320 );
-			return level() != null;
-		}, 1200 ) );
+		tapThroughComics();
 		if ( index >= store().getUnlockLevel() )
 			buyFullVersion();
 		if ( wait )
@@ -80,6 +67,17 @@ public class LevelItemsTests
 		level().changeSpecs( specs - store().spectacles );
 	}
 
+	// an episode's first level shows its comics first: tapped through till the level is there
+	internal static void tapThroughComics()
+	{
+		Assert.True( CPlay.until( () =>
+		{
+			if ( CPlay.find<CComicsScene>() != null && Engine.getDrawn().Exists( d => d.texture.StartsWith( "comics" ) ) )
+				CPlay.tap( 480, 320 );
+			return level() != null;
+		}, 1200 ) );
+	}
+
 	// all six bonuses unlocked; these in the slots (else the first three unlocked)
 	static void bonuses( params string[] names )
 	{
@@ -93,10 +91,10 @@ public class LevelItemsTests
 	}
 
 	static Vector2 screen( Vector2 game ){ return MainCamera.toScreenCoords( level().getFrontGraphics(), game ); }
-	static Vector2 screen( SHex hex ){ return screen( level().getGrid().fromHex( hex ) ); }
+	internal static Vector2 screen( SHex hex ){ return screen( level().getGrid().fromHex( hex ) ); }
 
 	// a drag as a finger does it: press, move in steps, hold, release; what is dragged is held half a finger above the touch
-	static void drag( Vector2 from, Vector2 to )
+	internal static void drag( Vector2 from, Vector2 to )
 	{
 		Engine.setPointer( from.x, from.y, true );
 		CPlay.frames( 2 );
@@ -111,7 +109,7 @@ public class LevelItemsTests
 		CPlay.frames( 2 );
 	}
 
-	static Vector2 held( Vector2 at ){ return at - new Vector2( 0, Platform.getFingerSize() / 2 ); }
+	internal static Vector2 held( Vector2 at ){ return at - new Vector2( 0, Platform.getFingerSize() / 2 ); }
 
 	// a bonus button of the bonus panel (bottom left, interface.png 72x72)
 	static Vector2 bonusButton( string dataName )
@@ -125,7 +123,7 @@ public class LevelItemsTests
 	{
 		string price = DB.getData<CTowerData>( dataName ).gold.ToString();
 		List<Rect> labels = CPlay.drawn( price ).ConvertAll( d => d.rect ).FindAll( r => r.y < 40 && r.x > 480 );
-		return CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 80 ) && labels.Exists( l => d.rect.Contains( l.center ) ) ).rect.center;
+		return CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 80 ) && labels.Exists( l => d.rect.Contains( l.center ) ) ).rect.center;
 	}
 
 	// the free hexes beside the creeps' ways (walking and jumping), those that reach the most of every way first
@@ -160,19 +158,19 @@ public class LevelItemsTests
 	{
 		for ( int i = 0; i < times; ++i )
 		{
-			CPlay.tap( CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 64 ) && d.rect.x < 100 ).rect.center );
+			CPlay.tap( CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 64 ) && d.rect.x < 100 ).rect.center );
 			CPlay.frames( 2 );
 		}
 	}
 
 	static void fastest(){ speed( 2 ); }
 
-	static Engine.CDrawn flag(){ return CPlay.drawn( "interface" ).Find( d => size( d.rect, 220, 110 ) ); }
+	static Engine.CDrawn flag(){ return CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 220, 110 ) ); }
 
 	static bool shown<T>() where T : CPanel { T panel = CPlay.find<T>(); return panel != null && panel.isShowed(); }
 
 	// the Upgrade button of the selected tower (upgrade.png 80x60, right of Sell)
-	static Engine.CDrawn upgradeButton(){ return CPlay.drawn( "upgrade" ).FindAll( d => size( d.rect, 80, 60 ) ).OrderBy( d => d.rect.x ).LastOrDefault(); }
+	static Engine.CDrawn upgradeButton(){ return CPlay.drawn( "upgrade" ).FindAll( d => CPlay.size( d.rect, 80, 60 ) ).OrderBy( d => d.rect.x ).LastOrDefault(); }
 
 	// the level won as a player wins it: active towers beside the creeps' ways while the gold lasts (from the tenth on,
 	// the first towers upgraded first), the game at 4x, the next wave called early when the field is clear
@@ -201,7 +199,7 @@ public class LevelItemsTests
 	// the CMessage buttons (tutorial.png frames 5..8, 120x56) left to right: yes first
 	static void answer( int index )
 	{
-		List<Engine.CDrawn> buttons = CPlay.drawn( "tutorial" ).FindAll( d => size( d.rect, 120, 56 ) );
+		List<Engine.CDrawn> buttons = CPlay.drawn( "tutorial" ).FindAll( d => CPlay.size( d.rect, 120, 56 ) );
 		buttons.Sort( ( a, b ) => a.rect.x.CompareTo( b.rect.x ) );
 		CPlay.tap( buttons[ index ].rect.center );
 		CPlay.frames( 2 );
@@ -280,7 +278,7 @@ public class LevelItemsTests
 	// the loadout buttons (interface.png 100x80) at the right edge: towers above, bonuses below
 	static Vector2 slotsButton( bool bonuses )
 	{
-		List<Rect> list = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 100, 80 ) && r.xMax >= 959 );
+		List<Rect> list = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 100, 80 ) && r.xMax >= 959 );
 		list.Sort( ( a, b ) => b.y.CompareTo( a.y ) );
 		return list[ bonuses ? 1 : 0 ].center;
 	}
@@ -309,7 +307,7 @@ public class LevelItemsTests
 	// the loadout panel's OK (interface.png 120x60) on its right, the purse on its left
 	static Vector2 selButton( bool ok )
 	{
-		List<Rect> list = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 120, 60 ) );
+		List<Rect> list = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 120, 60 ) );
 		list.Sort( ( a, b ) => a.x.CompareTo( b.x ) );
 		return ok ? list[ list.Count - 1 ].center : list[ 0 ].center;
 	}
@@ -368,7 +366,7 @@ public class LevelItemsTests
 	}
 
 	// the purse panel's OK (interface.png frame 67, 120x60) at its bottom right
-	static Vector2 purseOk(){ return CPlay.drawn( "interface" ).FindLast( d => size( d.rect, 120, 60 ) ).rect.center; }
+	static Vector2 purseOk(){ return CPlay.drawn( "interface" ).FindLast( d => CPlay.size( d.rect, 120, 60 ) ).rect.center; }
 
 	[Fact]
 	public void J35ItemAndPursePanelsInALevelLeaveThePurchaseUnpaid()
@@ -377,7 +375,7 @@ public class LevelItemsTests
 		toLevel( 7 );
 		Assert.DoesNotContain( "splash_tower", store().getUnlockedTowers() );
 		Assert.Equal( 0, store().spectacles );
-		List<Rect> bar = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 80, 80 ) && r.x > 480 && r.y < 100 );
+		List<Rect> bar = CPlay.drawn( "interface" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 80, 80 ) && r.x > 480 && r.y < 100 );
 		bar.Sort( ( a, b ) => a.x.CompareTo( b.x ) );
 		CPlay.tap( bar[ 0 ].center );	// the offers come last, at the left end
 		Assert.True( CPlay.until( () => shown<CItemAdvertPanel>() && shows( "splash_tower_name" ) ) );
@@ -413,7 +411,7 @@ public class LevelItemsTests
 	// the win panel's buttons (panels.png frames 7..14, 100x70) left to right: menu, replay, next
 	static Vector2 winButton( int index )
 	{
-		List<Rect> list = CPlay.drawn( "panels" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 100, 70 ) );
+		List<Rect> list = CPlay.drawn( "panels" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 100, 70 ) );
 		list.Sort( ( a, b ) => a.x.CompareTo( b.x ) );
 		return list[ index ].center;
 	}
@@ -470,7 +468,7 @@ public class LevelItemsTests
 				CPlay.tap( flag().rect.center );
 			return level().getWavesMgr().getCurWave() >= 2;
 		}, 900 ) );
-		CPlay.tap( CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 64 ) && d.rect.xMax > 900 ).rect.center );	// pause
+		CPlay.tap( CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 64 ) && d.rect.xMax > 900 ).rect.center );	// pause
 		Assert.True( CPlay.until( () => shown<CPausePanel>() ) );
 		CLevel before = level();
 		CPlay.tap( winButton( 1 ) );	// restart
@@ -545,7 +543,7 @@ public class LevelItemsTests
 
 	static void cancelUnlock()
 	{
-		CPlay.tap( CPlay.drawn( "unlock" ).Find( d => size( d.rect, 64, 64 ) && d.rect.x > 480 && d.rect.y > 320 ).rect.center );
+		CPlay.tap( CPlay.drawn( "unlock" ).Find( d => CPlay.size( d.rect, 64, 64 ) && d.rect.x > 480 && d.rect.y > 320 ).rect.center );
 	}
 
 	[Fact]

@@ -16,17 +16,6 @@ public class LevelTests
 		return scene == null ? null : scene.getLevel();
 	}
 
-	// a new player: the comics skipped with Back, then the main menu
-	static void toMenu()
-	{
-		CPlay.start();
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
-		CPlay.frames( 5 );
-		Engine.pressKey( KeyCode.Escape );
-		Assert.True( CPlay.until( () => CPlay.find<CMainMenu>() != null && CPlay.isDrawn( text( "play" ) ) ) );
-		CPlay.frames( 5 );
-	}
-
 	// the main menu's Play once more, from a level: Pause, Menu, then the store at another level
 	static void replayFrom( int levelIndex )
 	{
@@ -47,25 +36,14 @@ public class LevelTests
 		store().getLevelData( 0 ).data = "../tests/data/level.txt";
 	}
 
-	// the comics of episode 1 (shown before its first level) tapped through till the level is there
-	static void tapThroughComics()
-	{
-		Assert.True( CPlay.until( () =>
-		{
-			if ( CPlay.find<CComicsScene>() != null && Engine.getDrawn().Exists( d => d.texture.StartsWith( "comics" ) ) )
-				CPlay.tap( 480, 320 );
-			return level() != null;
-		}, 1200 ) );
-	}
-
 	// menu Play after the store was set up: level 1 opens the episode's comics first
 	static void play( Action setup = null )
 	{
-		toMenu();
+		CPlay.toMenu();
 		if ( setup != null )
 			setup();
 		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
-		tapThroughComics();
+		LevelItemsTests.tapThroughComics();
 	}
 
 	// the intro ended: the camera is on the field, the girl said GO
@@ -75,49 +53,31 @@ public class LevelTests
 		Assert.True( CPlay.until( () => level().getWavesMgr().getCurWave() < 0 && !CPlay.isDrawn( "girl" ) && MainCamera.getPosite2().y == Render.getHalfHeight(), 900 ) );
 	}
 
-	static Vector2 screen( SHex hex ){ return MainCamera.toScreenCoords( level().getFrontGraphics(), level().getGrid().fromHex( hex ) ); }
-
-	static bool size( Rect r, float width, float height ){ return Mathf.Abs( r.width - width ) < 1 && Mathf.Abs( r.height - height ) < 1; }
-
 	// a text drawn within 60 px of a point
 	static bool shownNear( string text, Vector2 at ){ return CPlay.drawn( text ).Exists( d => ( d.rect.center - at ).magnitude < 60 ); }
 
 	// the speed button (interface.png frames 0..5, 80x64) at the top left, under the wave flag
 	static void tapSpeed()
 	{
-		CPlay.tap( CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 64 ) && d.rect.x < 100 ).rect.center );
+		CPlay.tap( CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 64 ) && d.rect.x < 100 ).rect.center );
 		CPlay.frames( 2 );
 	}
 
 	// the first tower of the tower panel (interface.png, 80x80) at the bottom right
-	static Vector2 towerButton(){ return CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 80 ) && d.rect.xMax > 900 ).rect.center; }
-
-	// a drag as a finger does it: press, move in steps, hold, release
-	static void drag( Vector2 from, Vector2 to )
-	{
-		Engine.setPointer( from.x, from.y, true );
-		CPlay.frames( 2 );
-		for ( int i = 1; i <= 10; ++i )
-		{
-			Vector2 p = Vector2.Lerp( from, to, i / 10f );
-			Engine.setPointer( p.x, p.y, true );
-			CPlay.frames( 1 );
-		}
-		CPlay.frames( 15 );
-		Engine.setPointer( to.x, to.y, false );
-		CPlay.frames( 2 );
-	}
+	static Vector2 towerButton(){ return CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 80 ) && d.rect.xMax > 900 ).rect.center; }
 
 	// a tower dragged from the panel onto a hex: it is held half a finger above the touch
-	static void build( SHex hex ){ drag( towerButton(), screen( hex ) - new Vector2( 0, Platform.getFingerSize() / 2 ) ); }
+	static void build( SHex hex ){ LevelItemsTests.drag( towerButton(), LevelItemsTests.held( screen( hex ) ) ); }
+
+	static Vector2 screen( SHex hex ){ return LevelItemsTests.screen( hex ); }
 
 	// the towers drawn (active.png main frame, 64x80) on the field
-	static List<Rect> towers(){ return CPlay.drawn( "active" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 64, 80 ) ); }
+	static List<Rect> towers(){ return CPlay.drawn( "active" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 64, 80 ) ); }
 
 	// the CMessage buttons (tutorial.png frames 5..8, 120x56) left to right: yes first
 	static void answer( int index )
 	{
-		List<Engine.CDrawn> buttons = CPlay.drawn( "tutorial" ).FindAll( d => size( d.rect, 120, 56 ) );
+		List<Engine.CDrawn> buttons = CPlay.drawn( "tutorial" ).FindAll( d => CPlay.size( d.rect, 120, 56 ) );
 		buttons.Sort( ( a, b ) => a.rect.x.CompareTo( b.rect.x ) );
 		CPlay.tap( buttons[ index ].rect.center );
 		CPlay.frames( 2 );
@@ -126,13 +86,13 @@ public class LevelTests
 	// the Upgrade and Sell buttons of the selected tower (upgrade.png, 80x60): sell on its left, upgrade on its right
 	static Rect upgradeButton( bool upgrade )
 	{
-		List<Rect> list = CPlay.drawn( "upgrade" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 80, 60 ) );
+		List<Rect> list = CPlay.drawn( "upgrade" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 80, 60 ) );
 		list.Sort( ( a, b ) => a.x.CompareTo( b.x ) );
 		return upgrade ? list[ list.Count - 1 ] : list[ 0 ];
 	}
 
 	// the wave flag (interface.png frame 6, 220x110) slid in at the top left, and its timer bar (frames 26, 27: 12 px high)
-	static Engine.CDrawn flag(){ return CPlay.drawn( "interface" ).Find( d => size( d.rect, 220, 110 ) ); }
+	static Engine.CDrawn flag(){ return CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 220, 110 ) ); }
 	static float timerBar(){ float w = 0; CPlay.drawn( "interface" ).FindAll( d => Mathf.Abs( d.rect.height - 12 ) < 1 ).ForEach( d => w += d.rect.width ); return w; }
 
 	// the way the creep nearest the cup goes in some frames
@@ -146,7 +106,7 @@ public class LevelTests
 	// the panel buttons (panels.png frames 7..14, 100x70) left to right
 	static List<Rect> panelButtons()
 	{
-		List<Rect> list = CPlay.drawn( "panels" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 100, 70 ) );
+		List<Rect> list = CPlay.drawn( "panels" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 100, 70 ) );
 		list.Sort( ( a, b ) => a.x.CompareTo( b.x ) );
 		return list;
 	}
@@ -160,13 +120,13 @@ public class LevelTests
 	}
 
 	// the pause button (interface.png frames 8, 9: 80x64) at the top right
-	static void tapPause(){ CPlay.tap( CPlay.drawn( "interface" ).Find( d => size( d.rect, 80, 64 ) && d.rect.xMax > 900 ).rect.center ); }
+	static void tapPause(){ CPlay.tap( CPlay.drawn( "interface" ).Find( d => CPlay.size( d.rect, 80, 64 ) && d.rect.xMax > 900 ).rect.center ); }
 
 	// the win panel's stars: panels.png frames 3..5 (80x80) side by side (their cracks, 17..19, lie on them)
 	static int stars()
 	{
 		var at = new HashSet<float>();
-		CPlay.drawn( "panels" ).FindAll( d => size( d.rect, 80, 80 ) ).ForEach( d => at.Add( d.rect.x ) );
+		CPlay.drawn( "panels" ).FindAll( d => CPlay.size( d.rect, 80, 80 ) ).ForEach( d => at.Add( d.rect.x ) );
 		return at.Count;
 	}
 
@@ -201,10 +161,10 @@ public class LevelTests
 	[Fact]
 	public void J06PlayInTheMenuOpensTheComicsThenLevelOne()
 	{
-		toMenu();
+		CPlay.toMenu();
 		CPlay.tap( CPlay.drawn( text( "play" ) )[ 0 ].rect.center );
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) && CPlay.find<CComicsScene>() != null ) );
-		tapThroughComics();
+		LevelItemsTests.tapThroughComics();
 		Assert.Equal( 0, store().getCurLevel() );
 		Assert.Equal( "level1.lvl", level().getName() );
 		CPlay.frames( 2 );
@@ -224,7 +184,7 @@ public class LevelTests
 		bool full = false;
 		Assert.True( CPlay.until( () =>
 		{
-			bool now = CPlay.drawn( "girl" ).Exists( d => size( d.rect, 128, 128 ) );
+			bool now = CPlay.drawn( "girl" ).Exists( d => CPlay.size( d.rect, 128, 128 ) );
 			if ( now && !full )
 				++shown;
 			full = now;
@@ -318,7 +278,7 @@ public class LevelTests
 		Assert.True( CPlay.until( () => flag() != null && flag().rect.x == 0, 300 ) );
 		Assert.True( CPlay.drawn( waves.getWavesCount().ToString() ).Exists( d => flag().rect.Contains( d.rect.center ) ) );
 		// the coming creeps' way shown by trajectory marks (upgrade.png, 20x20)
-		Assert.True( CPlay.drawn( "upgrade" ).Exists( d => size( d.rect, 20, 20 ) ) );
+		Assert.True( CPlay.drawn( "upgrade" ).Exists( d => CPlay.size( d.rect, 20, 20 ) ) );
 		float bar = timerBar();
 		CPlay.frames( 30 );
 		Assert.True( timerBar() > bar );
@@ -398,7 +358,7 @@ public class LevelTests
 		// the won level, its score, and the high-score badge (panels.png frame 6, 100x50) of a first win
 		Assert.True( CPlay.isDrawn( text( "level" ) + ": 1-1" ) );
 		Assert.Contains( Engine.getDrawn(), d => d.texture.StartsWith( text( "score" ) + ": " ) );
-		Assert.Contains( CPlay.drawn( "panels" ), d => size( d.rect, 100, 50 ) );
+		Assert.Contains( CPlay.drawn( "panels" ), d => CPlay.size( d.rect, 100, 50 ) );
 		Assert.Equal( 1, store().getCurLevel() );
 		Assert.Equal( stars(), store().getLevelData( 0 ).stars );
 		Assert.False( store().getLevelData( 1 ).locked );

@@ -54,8 +54,6 @@ public class MenuTests
 		shows( text );
 	}
 
-	static bool size( Rect r, float width, float height ){ return Mathf.Abs( r.width - width ) < 1 && Mathf.Abs( r.height - height ) < 1; }
-
 	static void tap( string texture, Func<Rect, bool> where = null )
 	{
 		CPlay.tap( drawn( texture, where ).center );
@@ -66,7 +64,7 @@ public class MenuTests
 
 	// menu.png buttons: back at the bottom left, OK at the bottom right, options the round one beside the main buttons
 	static void back(){ tap( "menu", r => r.x < 100 && r.y < 100 ); }
-	static void options(){ tap( "menu", r => size( r, r.width, r.width ) && r.y < 480 ); }
+	static void options(){ tap( "menu", r => CPlay.size( r, r.width, r.width ) && r.y < 480 ); }
 
 	// the CMessage buttons (tutorial.png frames 5..8) left to right: yes/ok first
 	static void answer( int index )
@@ -80,7 +78,7 @@ public class MenuTests
 	// the level buttons of the page shown (levels.png, 90x90) in reading order, and the star sprites under each
 	static List<Rect> levelButtons()
 	{
-		List<Rect> list = CPlay.drawn( "levels" ).ConvertAll( d => d.rect ).FindAll( r => size( r, 90, 90 ) && r.x >= 0 && r.xMax <= 960 );
+		List<Rect> list = CPlay.drawn( "levels" ).ConvertAll( d => d.rect ).FindAll( r => CPlay.size( r, 90, 90 ) && r.x >= 0 && r.xMax <= 960 );
 		list.Sort( ( a, b ) => a.y != b.y ? b.y.CompareTo( a.y ) : a.x.CompareTo( b.x ) );
 		return list;
 	}
@@ -267,7 +265,7 @@ public class MenuTests
 		shows( text( "towers" ), text( "current_specs" ) + ": 0" );
 		foreach ( string price in new[] { "20", "30", "35", "40", "50", "70" } )
 			shows( price );
-		tap( "interface", r => r.width >= 80 && size( r, r.width, r.width ) && r.y > 100 );
+		tap( "interface", r => r.width >= 80 && CPlay.size( r, r.width, r.width ) && r.y > 100 );
 		shows( text( "active_tower_name" ), text( "active_tower_description" ) );
 		Assert.False( CPlay.isDrawn( text( "buy_question" ) ) );
 		back();
@@ -275,7 +273,7 @@ public class MenuTests
 
 		swipe( 800, 200 );
 		shows( text( "bonuses" ) );
-		tap( "interface", r => r.width >= 80 && size( r, r.width, r.width ) && r.y > 100 );
+		tap( "interface", r => r.width >= 80 && CPlay.size( r, r.width, r.width ) && r.y > 100 );
 		shows( text( "radius_bonus_name" ), "20" );
 		Assert.Contains( Engine.getDrawn(), d => d.texture.StartsWith( text( "radius_bonus_description" ) ) && d.texture.EndsWith( text( "auto_unlock2" ) + " 1-3" ) );
 		Engine.pressKey( KeyCode.Escape );
@@ -305,7 +303,7 @@ public class MenuTests
 		CPurseScreen purse = CPlay.find<CPurseScreen>();
 		CUserConfig.SPurchase pack = ( (CUserConfig)Config.getUserConfig() ).purchases[ 0 ];
 		shows( pack.dollars + pack.currency, pack.specs.ToString() );
-		CPlay.tap( drawn( "interface", r => size( r, 140, 100 ) ).center );
+		CPlay.tap( drawn( "interface", r => CPlay.size( r, 140, 100 ) ).center );
 		Assert.False( purse.isTouchEnabled() );
 		Assert.True( CPlay.until( () => purse.isTouchEnabled() || CPlay.isDrawn( text( "error_purchase" ) ), 300 ) );
 		if ( !purse.isTouchEnabled() )

@@ -22,17 +22,6 @@ public class OutsideServicesTests
 		return null;
 	}
 
-	// a new player's start: the first comics skipped with Back, the main menu
-	static void toMenu()
-	{
-		CPlay.start();
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
-		CPlay.frames( 10 );
-		Engine.pressKey( KeyCode.Escape );
-		Assert.True( CPlay.until( () => find<CMainMenu>() != null ) );
-		CPlay.frames( 30 );
-	}
-
 	// the player at that level (its index) wins it by play: Play in the menu, towers beside the way, the game at 4x
 	static void winLevel( int index )
 	{
@@ -59,7 +48,7 @@ public class OutsideServicesTests
 	[Fact]
 	public void J11TellAFriendWritesTheMailToTheOutboxAndGivesTenSpecsAtMostThreeTimes()
 	{
-		toMenu();
+		CPlay.toMenu();
 		int specs = store().spectacles;
 		for ( int i = 1; i <= 4; ++i )
 		{
@@ -86,7 +75,7 @@ public class OutsideServicesTests
 		Environment.SetEnvironmentVariable( "LANG", "ru_RU.UTF-8" );
 		try
 		{
-			toMenu();
+			CPlay.toMenu();
 			Assert.True( CPlay.game().getLoc().areYouOK() );
 			int specs = store().spectacles;
 			CPlay.tap( roundButton( r => r.x > 480 ).center );
@@ -105,7 +94,7 @@ public class OutsideServicesTests
 	[Fact]
 	public void J13FollowFacebookAndTwitterOpenTheirPagesAndGiveTenSpecsOnceEach()
 	{
-		toMenu();
+		CPlay.toMenu();
 		// a player who has reached level 11: the menu is made again on the way back from the episodes
 		store().setCurLevel( 10 );
 		CPlay.tap( CPlay.drawn( text( "episodes" ) )[ 0 ].rect.center );
@@ -133,7 +122,7 @@ public class OutsideServicesTests
 	public void J14HouseBannerShowsOnTheMainMenuClosesAndOpensItsLinkWhenTapped()
 	{
 		GoogleAnalitycs.log.Clear();
-		toMenu();
+		CPlay.toMenu();
 		// resources/banner/banner.txt: 480x96 at the bottom centre, close circle 14 px at (462,18) from its top-left
 		Assert.True( CPlay.until( () => CPlay.game().getDPBannerMgr().isBannerShow() ) );
 		Assert.Contains( Engine.getDrawn(), d => d.rect == new Rect( 240, 0, 480, 96 ) );
@@ -156,7 +145,7 @@ public class OutsideServicesTests
 	[Fact]
 	public void J22BuyingASpecsPackRunsToTheStoreAndEndsUnpaid()
 	{
-		toMenu();
+		CPlay.toMenu();
 		int specs = store().spectacles;
 		CPlay.tap( CPlay.drawn( text( "shop" ) )[ 0 ].rect.center );
 		Assert.True( CPlay.until( () => find<CShop>() != null ) );
@@ -173,7 +162,7 @@ public class OutsideServicesTests
 	[Fact]
 	public void J22TheStoreAnswersPaidOnlyWhenATestSaysSo()
 	{
-		toMenu();
+		CPlay.toMenu();
 		int specs = store().spectacles;
 		CPlay.tap( CPlay.drawn( text( "shop" ) )[ 0 ].rect.center );
 		Assert.True( CPlay.until( () => find<CShop>() != null ) );
