@@ -288,13 +288,19 @@ public class LevelTests
 		Assert.True( CPlay.until( () => flag() == null || flag().rect.xMax <= 0, 60 ) );
 	}
 
+	// the wave flag, once in, tapped: the creeps come at once
+	static void callWave()
+	{
+		Assert.True( CPlay.until( () => flag() != null && flag().rect.x == 0, 300 ) );
+		CPlay.tap( flag().rect.center );
+		Assert.True( CPlay.until( () => creeps().Count > 0, 10 ) );
+	}
+
 	[Fact]
 	public void J31TheSpeedButtonRunsTheGameTwiceAndFourTimesAsFastThenBack()
 	{
 		started();
-		Assert.True( CPlay.until( () => flag() != null && flag().rect.x == 0, 300 ) );
-		CPlay.tap( flag().rect.center );
-		Assert.True( CPlay.until( () => creeps().Count > 0, 10 ) );
+		callWave();
 		CPlay.frames( 5 );
 		float normal = walked( 10 );
 		tapSpeed();
@@ -314,9 +320,7 @@ public class LevelTests
 	public void J32ThePausePanelStopsTheGameAndOffersMenuRestartAndPlay()
 	{
 		started();
-		Assert.True( CPlay.until( () => flag() != null && flag().rect.x == 0, 300 ) );
-		CPlay.tap( flag().rect.center );
-		Assert.True( CPlay.until( () => creeps().Count > 0, 10 ) );
+		callWave();
 		tapPause();
 		Assert.True( CPlay.until( () => shown<CPausePanel>(), 60 ) );
 		Assert.True( CPlay.isDrawn( text( "level" ) + ": 1-1" ) );

@@ -142,17 +142,23 @@ public class OutsideServicesTests
 		Assert.Contains( GoogleAnalitycs.log, l => l.EndsWith( " Banner clicks 1" ) );
 	}
 
+	// the main menu's Shop, then its purse (bottom right)
+	static void toPurse()
+	{
+		CPlay.tap( CPlay.drawn( text( "shop" ) )[ 0 ].rect.center );
+		Assert.True( CPlay.until( () => find<CShop>() != null ) );
+		CPlay.frames( 30 );
+		CPlay.tap( 900, 36 );
+		Assert.True( CPlay.until( () => find<CPurseScreen>() != null ) );
+		CPlay.frames( 10 );
+	}
+
 	[Fact]
 	public void J22BuyingASpecsPackRunsToTheStoreAndEndsUnpaid()
 	{
 		CPlay.toMenu();
 		int specs = store().spectacles;
-		CPlay.tap( CPlay.drawn( text( "shop" ) )[ 0 ].rect.center );
-		Assert.True( CPlay.until( () => find<CShop>() != null ) );
-		CPlay.frames( 30 );
-		CPlay.tap( 900, 36 );	// the purse, bottom right
-		Assert.True( CPlay.until( () => find<CPurseScreen>() != null ) );
-		CPlay.frames( 10 );
+		toPurse();
 		CPlay.tap( 150, 384 );	// the first pack (100 specs, 0.99$)
 		Assert.True( CPlay.until( () => shows( "error_purchase" ) ) );
 		answer( 0 );
@@ -164,12 +170,7 @@ public class OutsideServicesTests
 	{
 		CPlay.toMenu();
 		int specs = store().spectacles;
-		CPlay.tap( CPlay.drawn( text( "shop" ) )[ 0 ].rect.center );
-		Assert.True( CPlay.until( () => find<CShop>() != null ) );
-		CPlay.frames( 30 );
-		CPlay.tap( 900, 36 );
-		Assert.True( CPlay.until( () => find<CPurseScreen>() != null ) );
-		CPlay.frames( 10 );
+		toPurse();
 		Purchases.answerPaidForTest( true );
 		try
 		{
