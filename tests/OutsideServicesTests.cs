@@ -185,10 +185,10 @@ public class OutsideServicesTests
 	}
 
 	[Fact]
-	public void J39FacebookShareAfterTheBossLevelEndsInTheSignInError()
+	public void J39FacebookShareOnTheWinThatLeadsToTheBossLevelEndsInTheSignInError()
 	{
 		GoogleAnalitycs.log.Clear();
-		winLevel( 9 );
+		winLevel( 8 );	// the 9th level: the win moves the store on to the boss level
 		CPlay.tap( 480, 600 );	// the share button above the win panel (interface@small 91/92)
 		Assert.True( CPlay.until( () => shows( "error" ) ) );
 		Assert.Contains( GoogleAnalitycs.log, l => l.EndsWith( " System facebook_oAuth_error 1" ) );

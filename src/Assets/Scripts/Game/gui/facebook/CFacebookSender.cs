@@ -29,7 +29,7 @@ public class CFacebookSender : CObject3D {
         receiver = _receiver;
         successAction = _successAction;
 
-        if (game.getSpecial().facebookShareByBoss == false && game.getStore().getCurLevel() % 10 == 0) { 
+        if (game.getSpecial().facebookShareByBoss == false && game.getStore().getCurLevel() % 10 == 9) { 
             share = E_TOP_SCORE.BOSS;
         } else if (game.getSpecial().facebookShareByAllStars == false) {
             int curStars = 0;
