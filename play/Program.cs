@@ -14,7 +14,6 @@ static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.persistentDataPath = Path.GetFullPath( "save" );
-		Engine.frameDelta = 1f / 30f;
 		GameObject camera = new GameObject( "Main Camera" );
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,8 @@ public static class CPlay
 	public static void start( string configName = "config.dat", string saveFolder = null )
 	{
 		Engine.reset();
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		save = saveFolder ?? Path.Combine( Path.GetTempPath(), "goal-" + Guid.NewGuid().ToString( "N" ) );
 		Directory.CreateDirectory( save );
 		Engine.persistentDataPath = save;

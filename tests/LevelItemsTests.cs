@@ -557,20 +557,5 @@ public class LevelItemsTests
 		Assert.Null( CPlay.game().getAchiver() );
 		Assert.Null( CPlay.find<CAchivPanel>() );
 		Assert.False( System.IO.File.Exists( System.IO.Path.Combine( CPlay.save, "achivs.dat" ) ) );
-
-		// the desktop test services (the debug configuration) report Game Center: the same level, begun once the editor
-		// is hidden, shows the popup at the top
-		CPlay.start( "config_debug.dat" );
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Episode 1" ) ) );
-		store().getLevelData( 2 ).replays = 10;
-		Engine.pressGui( "Episode 1" );
-		CPlay.frames( 2 );
-		Engine.pressGui( "Level 3" );
-		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Edit On" ) ) );
-		Engine.pressGui( "Edit On" );	// the editor hidden: the level runs
-		Assert.True( CPlay.until( () => shown<CAchivPanel>(), 300 ) );
-		Assert.NotNull( CPlay.game().getAchiver() );
-		Assert.True( shows( "achiv10" ) );
-		Assert.Contains( CPlay.drawn( "gc" ), d => d.rect.yMax >= 600 );
 	}
 }

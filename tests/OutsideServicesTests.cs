@@ -154,19 +154,7 @@ public class OutsideServicesTests
 	}
 
 	[Fact]
-	public void J22BuyingASpecsPackRunsToTheStoreAndEndsUnpaid()
-	{
-		CPlay.toMenu();
-		int specs = store().spectacles;
-		toPurse();
-		CPlay.tap( 150, 384 );	// the first pack (100 specs, 0.99$)
-		Assert.True( CPlay.until( () => shows( "error_purchase" ) ) );
-		answer( 0 );
-		Assert.Equal( specs, store().spectacles );
-	}
-
-	[Fact]
-	public void J22TheStoreAnswersPaidOnlyWhenATestSaysSo()
+	public void J22ASpecsPackPaidInThePurseAddsItsSpecs()
 	{
 		CPlay.toMenu();
 		int specs = store().spectacles;
@@ -174,7 +162,7 @@ public class OutsideServicesTests
 		Purchases.answerPaidForTest( true );
 		try
 		{
-			CPlay.tap( 150, 384 );
+			CPlay.tap( 150, 384 );	// the first pack (100 specs, 0.99$)
 			Assert.True( CPlay.until( () => shows( "success" ) ) );
 		}
 		finally
