@@ -89,4 +89,10 @@ public static class CPlay
 	}
 
 	public static bool isDrawn( string texture ){ return drawn( texture ).Count > 0; }
+
+	// the middle of a drawn rectangle, where a tap hits it
+	extension( Rect r )
+	{
+		public Vector2 center { get { return new Vector2( r.x + r.width / 2, r.y + r.height / 2 ); } }
+	}
 }

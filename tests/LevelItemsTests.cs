@@ -100,7 +100,7 @@ public class LevelItemsTests
 		CPlay.frames( 2 );
 		for ( int i = 1; i <= 8; ++i )
 		{
-			Vector2 p = Vector2.Lerp( from, to, i / 8f );
+			Vector2 p = from + ( to - from ) * ( i / 8f );
 			Engine.setPointer( p.x, p.y, true );
 			CPlay.frames( 1 );
 		}

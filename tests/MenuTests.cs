@@ -92,7 +92,7 @@ public class MenuTests
 	{
 		Engine.setPointer( fromX, 250, true );
 		CPlay.frames( 1 );
-		for ( float x = fromX; Mathf.Abs( x - toX ) > 1; x += Mathf.Sign( toX - fromX ) * Mathf.Min( 100, Mathf.Abs( toX - x ) ) )
+		for ( float x = fromX; Mathf.Abs( x - toX ) > 1; x += Math.Sign( toX - fromX ) * Mathf.Min( 100, Mathf.Abs( toX - x ) ) )
 		{
 			Engine.setPointer( x, 250, true );
 			CPlay.frames( 1 );

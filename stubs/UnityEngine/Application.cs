@@ -9,7 +9,6 @@ namespace UnityEngine
 		static string repo;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
 		public static string dataPath { get { return root() + "/src/Assets"; } }
 		public static string streamingAssetsPath { get { return root() + "/resources"; } }
 

@@ -16,20 +16,6 @@ namespace UnityEngine
 		// a clip that is not looped stops by itself after its length
 		public bool isPlaying { get { return playing && clip != null && ( loop || elapsed < clip.length ); } }
 
-		public float time
-		{
-			get
-			{
-				float len = clip != null ? clip.length : 0f;
-				return len <= 0f ? 0f : loop ? elapsed % len : Mathf.Min( elapsed, len );
-			}
-			set
-			{
-				offset = value;
-				startedAt = Time.realtimeSinceStartup;
-			}
-		}
-
 		// Play after Pause resumes where it paused, as in Unity 4
 		public void Play()
 		{

@@ -51,20 +51,6 @@ namespace UnityEngine
 			return new Vector3( r.x + ( v.x / ( hh * aspect ) + 1f ) * 0.5f * r.width, r.y + ( v.y / hh + 1f ) * 0.5f * r.height, v.z );
 		}
 
-		public Vector3 ScreenToWorldPoint( Vector3 position )
-		{
-			Rect r = pixelRect;
-			float hh = halfHeight( position.z );
-			Vector3 v = new Vector3( ( ( position.x - r.x ) / r.width * 2f - 1f ) * hh * aspect, ( ( position.y - r.y ) / r.height * 2f - 1f ) * hh, position.z );
-			return transform.position + transform.rotation * v;
-		}
-
-		public Vector3 ViewportToWorldPoint( Vector3 position )
-		{
-			Rect r = pixelRect;
-			return ScreenToWorldPoint( new Vector3( r.x + position.x * r.width, r.y + position.y * r.height, position.z ) );
-		}
-
 		// colour of the screen after the cameras up to the current one cleared it
 		internal static Color screenColor()
 		{

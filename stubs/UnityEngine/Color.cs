@@ -14,22 +14,10 @@ namespace UnityEngine
 		public static Color white { get { return new Color( 1f, 1f, 1f, 1f ); } }
 		public static Color red { get { return new Color( 1f, 0f, 0f, 1f ); } }
 		public static Color green { get { return new Color( 0f, 1f, 0f, 1f ); } }
-		public static Color blue { get { return new Color( 0f, 0f, 1f, 1f ); } }
 		public static Color yellow { get { return new Color( 1f, 0.921568632f, 0.0156862754f, 1f ); } }
-		public static Color cyan { get { return new Color( 0f, 1f, 1f, 1f ); } }
-		public static Color magenta { get { return new Color( 1f, 0f, 1f, 1f ); } }
 		public static Color gray { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-		public static Color grey { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-		public static Color clear { get { return new Color( 0f, 0f, 0f, 0f ); } }
 
-		public static Color Lerp( Color a, Color b, float t ) { t = Mathf.Clamp01( t ); return new Color( a.r + ( b.r - a.r ) * t, a.g + ( b.g - a.g ) * t, a.b + ( b.b - a.b ) * t, a.a + ( b.a - a.a ) * t ); }
-
-		public static Color operator +( Color x, Color y ) { return new Color( x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a ); }
 		public static Color operator -( Color x, Color y ) { return new Color( x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a ); }
-		public static Color operator *( Color x, Color y ) { return new Color( x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a ); }
-		public static Color operator *( Color x, float d ) { return new Color( x.r * d, x.g * d, x.b * d, x.a * d ); }
-		public static Color operator *( float d, Color x ) { return new Color( x.r * d, x.g * d, x.b * d, x.a * d ); }
-		public static Color operator /( Color x, float d ) { return new Color( x.r / d, x.g / d, x.b / d, x.a / d ); }
 		public static bool operator ==( Color x, Color y ) { Color d = x - y; return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944e-11f; }
 		public static bool operator !=( Color x, Color y ) { return !( x == y ); }
 

@@ -112,7 +112,6 @@ namespace UnityEngine
 			Input.reset();
 			GUI.reset();
 			Graphics.clear();
-			GL.reset();
 			pressedGui = typedText = null;
 			drawing = new List<CDrawn>();
 			drawn = new List<CDrawn>();

@@ -16,18 +16,14 @@ namespace UnityEngine
 
 		static List<CQueued> queue = new List<CQueued>();
 
-		public static void DrawMesh( Mesh mesh, Matrix4x4 matrix, Material material, int layer ) { DrawMesh( mesh, matrix, material, layer, null, 0, null ); }
-		public static void DrawMesh( Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera ) { DrawMesh( mesh, matrix, material, layer, camera, 0, null ); }
-		public static void DrawMesh( Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex ) { DrawMesh( mesh, matrix, material, layer, camera, submeshIndex, null ); }
-
 		// queued for this frame's rendering: drawn by the given camera, or by every camera whose culling mask has the layer
-		public static void DrawMesh( Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties )
+		public static void DrawMesh( Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera )
 		{
 			if ( mesh == null )
 				throw new ArgumentNullException( "mesh" );
 			if ( material == null )
 				throw new ArgumentNullException( "material" );
-			CQueued q = new CQueued { name = nameOf( material, properties ), layer = layer, camera = camera };
+			CQueued q = new CQueued { name = nameOf( material ), layer = layer, camera = camera };
 			if ( worldBounds( mesh, matrix, out q.min, out q.max ) )
 				queue.Add( q );
 		}
@@ -38,7 +34,7 @@ namespace UnityEngine
 			Vector3 min, max;
 			Camera cam = Camera.current ?? Camera.main;
 			if ( cam != null && worldBounds( mesh, matrix, out min, out max ) )
-				project( cam, min, max, nameOf( Material.current, null ) );
+				project( cam, min, max, nameOf( Material.current ) );
 		}
 
 		internal static void render( Camera cam )
@@ -50,14 +46,14 @@ namespace UnityEngine
 
 		internal static void clear() { queue.Clear(); }
 
-		static string nameOf( Material m, MaterialPropertyBlock p )
+		static string nameOf( Material m )
 		{
 			if ( m == null )
 				return "";
 			// a material named for what it draws (a text's) names the record before its texture
 			if ( m.name != "" )
 				return m.name;
-			Texture t = p != null && p.mainTexture != null ? p.mainTexture : m.mainTexture;
+			Texture t = m.mainTexture;
 			if ( t != null && t.name != "" )
 				return t.name;
 			return m.shader == null ? "" : m.shader.name;

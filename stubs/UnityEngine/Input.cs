@@ -10,7 +10,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return pos; } }
-		public static int touchCount { get { return 0; } }
 
 		public static bool GetMouseButton( int button ) { return button == 0 && held; }
 		public static bool GetMouseButtonDown( int button ) { return button == 0 && down; }

@@ -1,12 +1,10 @@
-// Stand-in for UnityEngine.KeyCode (Unity 4 API): the keys the game names, plus the common ones, with Unity's values.
+// Stand-in for UnityEngine.KeyCode (Unity 4 API): the keys the game names, with Unity's values.
 namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		BackQuote = 96, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Escape = 27, Alpha1 = 49, Alpha2, Alpha3, Alpha4, BackQuote = 96,
 		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert,
-		Mouse0 = 323, Mouse1, Mouse2
+		Mouse0 = 323, Mouse1
 	}
 }

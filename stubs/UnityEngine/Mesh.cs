@@ -1,11 +1,10 @@
-// Stand-in for UnityEngine.Mesh (Unity 4 API): vertex, uv, colour and triangle arrays with real bounds.
+// Stand-in for UnityEngine.Mesh (Unity 4 API): vertex, uv and triangle arrays with real bounds.
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
 	{
 		Vector3[] verts = new Vector3[ 0 ];
 		Vector2[] uvs = new Vector2[ 0 ];
-		Color[] cols = new Color[ 0 ];
 		int[] tris = new int[ 0 ];
 
 		public Bounds bounds { get; set; }
@@ -22,18 +21,6 @@ namespace UnityEngine
 					Debug.LogError( "Mesh.uv is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array." );
 				else
 					uvs = (Vector2[])value.Clone();
-			}
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])cols.Clone(); }
-			set
-			{
-				if ( value.Length != 0 && value.Length != verts.Length )
-					Debug.LogError( "Mesh.colors is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array." );
-				else
-					cols = (Color[])value.Clone();
 			}
 		}
 
@@ -72,7 +59,6 @@ namespace UnityEngine
 		{
 			verts = new Vector3[ 0 ];
 			uvs = new Vector2[ 0 ];
-			cols = new Color[ 0 ];
 			tris = new int[ 0 ];
 			bounds = new Bounds();
 		}

@@ -20,7 +20,6 @@ namespace UnityEngine
 			if ( !isNull( obj ) )
 				obj.onDestroy();
 		}
-		public static void DontDestroyOnLoad( Object target ) {}
 
 		internal virtual void onDestroy() { destroyed = true; }
 
@@ -32,7 +31,6 @@ namespace UnityEngine
 			return an || bn ? an && bn : ReferenceEquals( a, b );
 		}
 		public static bool operator !=( Object a, Object b ) { return !( a == b ); }
-		public static implicit operator bool( Object o ) { return !isNull( o ); }
 		public override bool Equals( object o ) { return o is Object ? this == (Object)o : o == null && destroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

@@ -21,7 +21,6 @@ namespace UnityEngine
 			Quaternion qz = new Quaternion( 0f, 0f, (float)Math.Sin( hz ), (float)Math.Cos( hz ) );
 			return qy * qx * qz;
 		}
-		public static Quaternion Euler( Vector3 e ) { return Euler( e.x, e.y, e.z ); }
 
 		public Vector3 eulerAngles
 		{
@@ -46,12 +45,6 @@ namespace UnityEngine
 		}
 		static float wrap( float a ) { a = Mathf.Repeat( a, 360f ); return a >= 360f ? 0f : a; }
 
-		public static Quaternion AngleAxis( float angle, Vector3 axis )
-		{
-			Vector3 n = axis.normalized;
-			float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin( h );
-			return new Quaternion( n.x * s, n.y * s, n.z * s, (float)Math.Cos( h ) );
-		}
 		public static Quaternion Inverse( Quaternion q ) { return new Quaternion( -q.x, -q.y, -q.z, q.w ); }
 		public static float Dot( Quaternion a, Quaternion b ) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 

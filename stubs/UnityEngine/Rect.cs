@@ -17,10 +17,8 @@ namespace UnityEngine
 		public float yMin { get { return m_YMin; } set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
 		public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
 		public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
-		public Vector2 center { get { return new Vector2( x + m_Width / 2f, y + m_Height / 2f ); } set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
 
 		public bool Contains( Vector2 p ) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Contains( Vector3 p ) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 
 		public static bool operator ==( Rect a, Rect b ) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=( Rect a, Rect b ) { return !( a == b ); }

@@ -63,7 +63,6 @@ namespace UnityEngine
 				write( ( y * w + x ) * 4, color );
 		}
 
-		public Color[] GetPixels() { return GetPixels( 0, 0, w, h ); }
 		public Color[] GetPixels( int x, int y, int blockWidth, int blockHeight )
 		{
 			check();
@@ -75,7 +74,6 @@ namespace UnityEngine
 			return colors;
 		}
 
-		public void SetPixels( Color[] colors ) { SetPixels( 0, 0, w, h, colors ); }
 		public void SetPixels( int x, int y, int blockWidth, int blockHeight, Color[] colors )
 		{
 			check();
@@ -98,7 +96,6 @@ namespace UnityEngine
 		public void Apply( bool updateMipmaps, bool makeNoLongerReadable ) { readable &= !makeNoLongerReadable; }
 
 		// nothing is rendered: the screen holds the clearing colour of the cameras drawn so far
-		public void ReadPixels( Rect source, int destX, int destY ) { ReadPixels( source, destX, destY, true ); }
 		public void ReadPixels( Rect source, int destX, int destY, bool recalculateMipMaps )
 		{
 			check();

@@ -3,5 +3,5 @@ namespace UnityEngine
 {
 	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
 }

@@ -10,12 +10,6 @@ namespace UnityEngine
 
 		public Vector2( float x, float y ) { this.x = x; this.y = y; }
 
-		public float this[ int i ]
-		{
-			get { switch ( i ) { case 0: return x; case 1: return y; default: throw new IndexOutOfRangeException( "Invalid Vector2 index!" ); } }
-			set { switch ( i ) { case 0: x = value; break; case 1: y = value; break; default: throw new IndexOutOfRangeException( "Invalid Vector2 index!" ); } }
-		}
-
 		public static Vector2 zero { get { return new Vector2( 0f, 0f ); } }
 		public static Vector2 one { get { return new Vector2( 1f, 1f ); } }
 		public static Vector2 up { get { return new Vector2( 0f, 1f ); } }
@@ -26,20 +20,13 @@ namespace UnityEngine
 		public Vector2 normalized { get { Vector2 v = this; v.Normalize(); return v; } }
 		public void Normalize() { float m = magnitude; this = m > 1e-05f ? this / m : zero; }
 		public void Set( float nx, float ny ) { x = nx; y = ny; }
-		public void Scale( Vector2 s ) { x *= s.x; y *= s.y; }
 
-		public static float Distance( Vector2 a, Vector2 b ) { return ( a - b ).magnitude; }
-		public static float Dot( Vector2 a, Vector2 b ) { return a.x * b.x + a.y * b.y; }
 		public static Vector2 Scale( Vector2 a, Vector2 b ) { return new Vector2( a.x * b.x, a.y * b.y ); }
-		public static Vector2 Lerp( Vector2 a, Vector2 b, float t ) { t = Mathf.Clamp01( t ); return new Vector2( a.x + ( b.x - a.x ) * t, a.y + ( b.y - a.y ) * t ); }
-		public static Vector2 MoveTowards( Vector2 cur, Vector2 target, float maxDelta ) { Vector2 d = target - cur; float m = d.magnitude; return ( m <= maxDelta || m == 0f ) ? target : cur + d / m * maxDelta; }
-		public static float Angle( Vector2 from, Vector2 to ) { return (float)Math.Acos( Mathf.Clamp( Dot( from.normalized, to.normalized ), -1f, 1f ) ) * Mathf.Rad2Deg; }
 
 		public static Vector2 operator +( Vector2 a, Vector2 b ) { return new Vector2( a.x + b.x, a.y + b.y ); }
 		public static Vector2 operator -( Vector2 a, Vector2 b ) { return new Vector2( a.x - b.x, a.y - b.y ); }
 		public static Vector2 operator -( Vector2 a ) { return new Vector2( -a.x, -a.y ); }
 		public static Vector2 operator *( Vector2 a, float d ) { return new Vector2( a.x * d, a.y * d ); }
-		public static Vector2 operator *( float d, Vector2 a ) { return new Vector2( a.x * d, a.y * d ); }
 		public static Vector2 operator /( Vector2 a, float d ) { return new Vector2( a.x / d, a.y / d ); }
 		public static bool operator ==( Vector2 a, Vector2 b ) { return ( a - b ).sqrMagnitude < 9.99999944e-11f; }
 		public static bool operator !=( Vector2 a, Vector2 b ) { return !( a == b ); }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.WWW (Unity 4 API): reads local files (file:// urls, relative ones from the repository root, and plain paths) at once; there is no network.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public string error { get { return fail; } }
 		public byte[] bytes { get { return data ?? new byte[ 0 ]; } }
-		public string text { get { return new StreamReader( new MemoryStream( bytes ), Encoding.UTF8, true ).ReadToEnd(); } }
 		public AudioClip audioClip { get { return GetAudioClip( true ); } }
 
 		// each read makes a new texture, named after the file

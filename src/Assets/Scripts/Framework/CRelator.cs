@@ -54,9 +54,7 @@ public class CRelator : CObject
 	protected void enableUpdate(){ if ( checkGO() ) relations.relUpdate = true; }
 	protected void disableUpdate(){ if ( checkGO() ) relations.relUpdate = false; }
 	protected void enablePause(){ if ( checkGO() ) relations.relPause = true; }
-	protected void disablePause(){ if ( checkGO() ) relations.relPause = false; }
 	protected void enableQuit(){ if ( checkGO() ) relations.relQuit = true; }
-	protected void disableQuit(){ if ( checkGO() ) relations.relQuit = false; }
 	
 	protected void enableGui()
 	{

@@ -45,5 +45,4 @@ public static class Config
 	public static bool isDebugEnabled(){ return parameters.debug; }
 	
 	public static void setFastCpu( bool fast ){ fastCpu = fast; }
-	public static bool isFastCpu(){ return fastCpu; }
 }
