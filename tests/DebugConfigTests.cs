@@ -314,10 +314,6 @@ public class DebugConfigTests
 			gui( "AI Off" );
 			Assert.True( CPlay.until( () => level().getPartys( E_PARTY.TOWER ).Count == 1, 90 ) );
 			Assert.Equal( new SHex( 5, 3 ), ( (CTower)level().getPartys( E_PARTY.TOWER ).First.Value ).getHex() );
-
-			// no level's data has a second subwave in wave 1, which Calc Wave fills (see issue8-bugs.md)
-			CWaveData wave = level().getData().waves[0];
-			wave.subWaves = new[] { wave.subWaves[0], wave.subWaves[0] };
 			gui( "Calc Wave" );
 		}
 		finally
