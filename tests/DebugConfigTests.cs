@@ -326,4 +326,19 @@ public class DebugConfigTests
 		gui( "Return" );
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Episode 1" ) ) );
 	}
+
+	[Fact]
+	public void J54BotRefreshAfterAWinOpensTheLevelTheStoreMovedTo()
+	{
+		boot();
+		level( 1, 1 );
+		gui( "Edit On" );
+		// won by play: the bot's AI, on for a whole level, leaves objects behind that upset the next tests' wins
+		LevelItemsTests.winPlaying();
+		Fwk.getLogger().robLog();
+		gui( "Refresh" );
+		Assert.Equal( "level2.lvl", level().getName() );
+		Assert.NotNull( level().getData() );
+		Assert.DoesNotContain( Fwk.getLogger().robLog(), r => r.type == E_RECORD.ERROR );
+	}
 }

@@ -62,14 +62,22 @@ public class CResourcesMgr : CObject
 	public float getCacheProgress(){ return total == 0 ? 1 : (float)( total - loads.Count ) / total; }
 	public bool isLoading( string name ){ return loads.ContainsKey( Pather.getReplaceFileName( name ) ); }
 	
+	// a file past the working set is loaded at once (CMrBot's Refresh opens the level the store has moved to)
 	public CResource getResource( string name )
 	{
 		string key = Pather.getReplaceFileName( name );
 		CResource resource;
 		if ( cache.TryGetValue( key, out resource ) )
 			return resource;
-		error( ( loads.ContainsKey( key ) ? "Not loaded yet: " : "Not cached: " ) + key );
-		return new CResource( key );
+		if ( loads.ContainsKey( key ) )
+		{
+			error( "Not loaded yet: " + key );
+			return new CResource( key );
+		}
+		WWW www = new WWW( Platform.getWWWLocalPrefix() + Pather.getLocalPath( key ) );
+		cache.Add( key, resource = new CResource( www, key ) );
+		www.Dispose();
+		return resource;
 	}
 	
 	// aborts the loads and drops the cache
