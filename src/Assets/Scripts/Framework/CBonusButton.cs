@@ -59,11 +59,11 @@ public class CBonusButton : CTapButton
 			ticket.setCamera( getCamera() );
 	}
 	
-	// the price at the icon's bottom right
+	// the price on the icon's bottom, centred at three quarters of its width as CSelPanel places a CTicket on an icon
 	protected override void onChangePosite( ref Vector3 newPosite )
 	{
 		base.onChangePosite( ref newPosite );
 		if ( ticket != null )
-			ticket.setPosite( newPosite.x + getMaxX() - ticket.getMaxX(), newPosite.y + getMinY() - ticket.getMinY(), newPosite.z - 0.01f );
+			ticket.setPosite( newPosite.x + getMinX() + getSizeX() * 0.75f, newPosite.y + getMinY() - ticket.getMinY(), newPosite.z - 0.01f );
 	}
 }
