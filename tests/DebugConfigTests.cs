@@ -314,10 +314,6 @@ public class DebugConfigTests
 			gui( "AI Off" );
 			Assert.True( CPlay.until( () => level().getPartys( E_PARTY.TOWER ).Count == 1, 90 ) );
 			Assert.Equal( new SHex( 5, 3 ), ( (CTower)level().getPartys( E_PARTY.TOWER ).First.Value ).getHex() );
-
-			// no level's data has a second subwave in wave 1, which Calc Wave fills
-			CWaveData wave = level().getData().waves[0];
-			wave.subWaves = new[] { wave.subWaves[0], wave.subWaves[0] };
 			gui( "Calc Wave" );
 		}
 		finally
@@ -329,5 +325,20 @@ public class DebugConfigTests
 		Assert.Matches( "hp=[0-9]+", output.ToString() );
 		gui( "Return" );
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Episode 1" ) ) );
+	}
+
+	[Fact]
+	public void J54BotRefreshAfterAWinOpensTheLevelTheStoreMovedTo()
+	{
+		boot();
+		level( 1, 1 );
+		gui( "Edit On" );
+		// won by play: the bot's AI, on for a whole level, leaves objects behind that upset the next tests' wins
+		LevelItemsTests.winPlaying();
+		Fwk.getLogger().robLog();
+		gui( "Refresh" );
+		Assert.Equal( "level2.lvl", level().getName() );
+		Assert.NotNull( level().getData() );
+		Assert.DoesNotContain( Fwk.getLogger().robLog(), r => r.type == E_RECORD.ERROR );
 	}
 }
