@@ -330,4 +330,27 @@ public class DebugConfigTests
 		gui( "Return" );
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Episode 1" ) ) );
 	}
+
+	[Fact]
+	public void J52ALevelOpenedInTheEditorPausesResumesAndQuitsWithItsSave()
+	{
+		// the level opened with the editor shown has begun for the collectors: the app's pause, resume and quit run through
+		boot();
+		level( 1, 1 );
+		var output = new StringWriter();
+		TextWriter stdout = System.Console.Out;
+		System.Console.SetOut( output );
+		try
+		{
+			Engine.pause( true );
+			Engine.pause( false );
+			Engine.quit();
+		}
+		finally
+		{
+			System.Console.SetOut( stdout );
+		}
+		Assert.DoesNotContain( "Exception", output.ToString() );
+		Assert.True( File.Exists( Path.Combine( CPlay.save, "settings.dat" ) ) );
+	}
 }

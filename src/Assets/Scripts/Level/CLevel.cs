@@ -250,6 +250,9 @@ public class CLevel : CObject, IActionsReceiver
 		gold = d != null ? d.startGold : 0;
 		lifes = maxLifes = d != null ? d.startLifes : 0;
 		updateGui();
+		// the level has begun once it has its data (the scene's, the editor's or the bot's sandbox), shown or not
+		if ( d != null && !started )
+			begin();
 	}
 	
 	void updateGui()
@@ -282,8 +285,6 @@ public class CLevel : CObject, IActionsReceiver
 		girl = new CGuiGirl( this );
 		if ( state == E_STATE.PLAYING )
 			state = E_STATE.INTRO;
-		if ( !started )
-			begin();
 		checkNewItems();
 		CTutors tutors = getGame().getTutors();
 		if ( getGame().getStore().getCurLevel() == 0 && !tutors.build )
@@ -326,8 +327,6 @@ public class CLevel : CObject, IActionsReceiver
 	{
 		if ( !frozen )
 		{
-			if ( !started && isPlaying() )
-				begin();
 			camera.process();
 			if ( girl != null && !paused )
 			{
