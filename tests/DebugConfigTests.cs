@@ -353,4 +353,36 @@ public class DebugConfigTests
 		Assert.DoesNotContain( "Exception", output.ToString() );
 		Assert.True( File.Exists( Path.Combine( CPlay.save, "settings.dat" ) ) );
 	}
+
+	[Fact]
+	public void J51StabilGivesTheCreepsOfAReplayedLevelTheirFullHpAndEvenHits()
+	{
+		// level 1 replayed three times: its creeps come weaker; after "stabil" a new one has its full hp and the bot's
+		// towers (all alike) take the same from it at each hit
+		boot();
+		CPlay.game().getStore().getLevelData( 0 ).replays = 3;
+		level( 1, 1 );
+		gui( "Edit On" );
+		gui( "AI Off" );
+		Assert.True( CPlay.until( () => level().getPartys( E_PARTY.TOWER ).Count >= 2, 300 ) );
+		gui( "AI On" );
+		LinkedList<IParty> creeps = level().getPartys( E_PARTY.CREEP );
+		Assert.True( CPlay.until( () => creeps.Count > 0, 900 ) );
+		CCreep c = (CCreep)creeps.First.Value;
+		Assert.True( c.getHp() < c.getData<CCreepData>().hp );
+		List<IParty> before = new List<IParty>( creeps );
+		Assert.True( has( console( "stabil" ), "CLevel: random damage and low max hp for replays disabled" ) );
+		Engine.pressKey( KeyCode.BackQuote );
+		Assert.True( CPlay.until( () => ( c = (CCreep)System.Linq.Enumerable.FirstOrDefault( creeps, p => !before.Contains( p ) ) ) != null, 900 ) );
+		Assert.Equal( c.getData<CCreepData>().hp, c.getHp() );
+		List<float> hits = new List<float>();
+		float hp = c.getHp();
+		Assert.True( CPlay.until( () =>
+		{
+			if ( c.getHp() != hp )
+				hits.Add( hp - ( hp = c.getHp() ) );
+			return c.isDied() || c.isReleased();
+		}, 900 ) );
+		Assert.True( hits.Count >= 2 && hits.TrueForAll( h => Mathf.Abs( h - hits[ 0 ] ) < 0.001f ), string.Join( " ", hits ) );
+	}
 }

@@ -328,7 +328,7 @@ public class CCreep : CGridParty
         {
             damage = damage * getLevel().getModesMgr().getDamageMultiply();
         }
-        curHp -= damage * Rand.getFloat(0.85f, 1.15f);
+        curHp -= damage * (getLevel().isStabil() ? 1f : Rand.getFloat(0.85f, 1.15f));
         guiHp.setPercent(getPercentHp());
         onAttack();
         if(state == E_STATE.FREEZE && freezeState == E_FREEZE_STATE.FULL)

@@ -38,7 +38,7 @@ public class CLevel : CObject, IActionsReceiver
 	E_STATE state;
 	int gold, lifes, maxLifes, localSpecs, potencialSpecs, kills, nextId, scale = 1;
 	float time, waitLeft;
-	bool paused, started, intro, releasing;
+	bool paused, started, intro, releasing, stabil;
 	SHex cupHex, targetCupHex;
 	
 	public CLevel( CLevelScene _scene, string _name, byte[] lvl ) : this( _scene, _name, new MemoryStream( lvl ) ) {}
@@ -177,7 +177,16 @@ public class CLevel : CObject, IActionsReceiver
 	public string getName(){ return name; }
 	public void setName( string _name ){ name = _name; }
 	public LinkedList<IParty> getPartys( E_PARTY t ){ return partys[(int)t]; }
-	public void add( IParty p ){ partys[(int)p.getType()].AddLast( p ); }
+	public bool isStabil(){ return stabil; }
+	
+	// a new creep's max hp falls with the player's replays of the current level, down to a half (not after "stabil")
+	public void add( IParty p )
+	{
+		partys[(int)p.getType()].AddLast( p );
+		if ( p is CCreep && !stabil )
+			( (CCreep)p ).multiplyMaxHp( Mathf.Max( 0.5f, 1f - 0.1f * getGame().getStore().getCurLevelData().replays ) );
+	}
+	
 	public int generateId(){ return nextId++; }
 	public SHex getCupHex(){ return cupHex; }
 	public SHex getTargetCupHex(){ return targetCupHex; }
@@ -294,6 +303,15 @@ public class CLevel : CObject, IActionsReceiver
 		// the try-and-buy gate: a level past the free ones asks for the full version, cancel leaves to the menu
 		if ( getGame().getStore().isNeedUnlockFull() )
 			( (CUnlockPanel)scene.addPanel( typeof( CUnlockPanel ) ) ).setReceiver( this, ACTION_UNLOCK_SUCCESS, ACTION_UNLOCK_CANCEL );
+	}
+	
+	public override bool onConsole( CCommand cmd )
+	{
+		if ( !cmd.isEqual( "stabil" ) )
+			return base.onConsole( cmd );
+		stabil = true;
+		message( "random damage and low max hp for replays disabled" );
+		return true;
 	}
 	
 	public void onAction( int actionId )
