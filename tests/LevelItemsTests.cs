@@ -573,4 +573,20 @@ public class LevelItemsTests
 		Assert.True( shows( "achiv10" ) );
 		Assert.Contains( CPlay.drawn( "gc" ), d => d.rect.yMax >= 600 );
 	}
+
+	[Fact]
+	public void J36SpecsLentByAnAutoStrikeAreNotEarned()
+	{
+		// level 6 with the gold under 60 (two towers bought far from the cup): a creep near the cup brings the auto strike,
+		// which lends the bonus's specs and takes them back; the level counts only what the player got
+		toLevel( 5, () => CPlay.game().getTutors().autoFire = false );
+		int specs = store().spectacles;
+		for ( int i = 0; i < 2; ++i )
+			build( "active_tower", spots().OrderByDescending( h => h.getDistance( level().getCupHex() ) ).First() );
+		Assert.True( level().getGold() < 60 );
+		fastest();
+		Assert.True( CPlay.until( () => CPlay.game().getTutors().autoFire, 1800 ) );
+		Assert.True( CPlay.until( () => level().findTutorial( typeof( CAutoFreezeTutorial ) ) == null && level().findTutorial( typeof( CAutoFireTutorial ) ) == null, 600 ) );
+		Assert.Equal( store().spectacles - specs, level().getLocalSpecs() );
+	}
 }

@@ -598,7 +598,10 @@ public class CLevel : CObject, IActionsReceiver
 		a[0] = this;
 		a[1] = uid;
 		args.CopyTo( a, 2 );
+		// the auto strikes lend the bonus's specs as they are made and take them back: not earned in the level
+		int earned = localSpecs;
 		CTutorial tutorial = (CTutorial)Activator.CreateInstance( type, a );
+		localSpecs = earned;
 		tutorials.Add( tutorial );
 		getGame().getCollector().onTutorialStart( tutorial );
 	}
