@@ -38,7 +38,7 @@ public class CLevel : CObject, IActionsReceiver
 	E_STATE state;
 	int gold, lifes, maxLifes, localSpecs, potencialSpecs, kills, nextId, scale = 1;
 	float time, waitLeft;
-	bool paused, started, intro, releasing;
+	bool paused, started, intro, releasing, stabil;
 	SHex cupHex, targetCupHex;
 	
 	public CLevel( CLevelScene _scene, string _name, byte[] lvl ) : this( _scene, _name, new MemoryStream( lvl ) ) {}
@@ -177,7 +177,16 @@ public class CLevel : CObject, IActionsReceiver
 	public string getName(){ return name; }
 	public void setName( string _name ){ name = _name; }
 	public LinkedList<IParty> getPartys( E_PARTY t ){ return partys[(int)t]; }
-	public void add( IParty p ){ partys[(int)p.getType()].AddLast( p ); }
+	public bool isStabil(){ return stabil; }
+	
+	// a new creep's max hp falls with the player's replays of the current level, down to a half (not after "stabil")
+	public void add( IParty p )
+	{
+		partys[(int)p.getType()].AddLast( p );
+		if ( p is CCreep && !stabil )
+			( (CCreep)p ).multiplyMaxHp( Mathf.Max( 0.5f, 1f - 0.1f * getGame().getStore().getCurLevelData().replays ) );
+	}
+	
 	public int generateId(){ return nextId++; }
 	public SHex getCupHex(){ return cupHex; }
 	public SHex getTargetCupHex(){ return targetCupHex; }
@@ -250,6 +259,9 @@ public class CLevel : CObject, IActionsReceiver
 		gold = d != null ? d.startGold : 0;
 		lifes = maxLifes = d != null ? d.startLifes : 0;
 		updateGui();
+		// the level has begun once it has its data (the scene's, the editor's or the bot's sandbox), shown or not
+		if ( d != null && !started )
+			begin();
 	}
 	
 	void updateGui()
@@ -282,8 +294,6 @@ public class CLevel : CObject, IActionsReceiver
 		girl = new CGuiGirl( this );
 		if ( state == E_STATE.PLAYING )
 			state = E_STATE.INTRO;
-		if ( !started )
-			begin();
 		checkNewItems();
 		CTutors tutors = getGame().getTutors();
 		if ( getGame().getStore().getCurLevel() == 0 && !tutors.build )
@@ -293,6 +303,15 @@ public class CLevel : CObject, IActionsReceiver
 		// the try-and-buy gate: a level past the free ones asks for the full version, cancel leaves to the menu
 		if ( getGame().getStore().isNeedUnlockFull() )
 			( (CUnlockPanel)scene.addPanel( typeof( CUnlockPanel ) ) ).setReceiver( this, ACTION_UNLOCK_SUCCESS, ACTION_UNLOCK_CANCEL );
+	}
+	
+	public override bool onConsole( CCommand cmd )
+	{
+		if ( !cmd.isEqual( "stabil" ) )
+			return base.onConsole( cmd );
+		stabil = true;
+		message( "random damage and low max hp for replays disabled" );
+		return true;
 	}
 	
 	public void onAction( int actionId )
@@ -326,8 +345,6 @@ public class CLevel : CObject, IActionsReceiver
 	{
 		if ( !frozen )
 		{
-			if ( !started && isPlaying() )
-				begin();
 			camera.process();
 			if ( girl != null && !paused )
 			{
@@ -581,7 +598,10 @@ public class CLevel : CObject, IActionsReceiver
 		a[0] = this;
 		a[1] = uid;
 		args.CopyTo( a, 2 );
+		// the auto strikes lend the bonus's specs as they are made and take them back: not earned in the level
+		int earned = localSpecs;
 		CTutorial tutorial = (CTutorial)Activator.CreateInstance( type, a );
+		localSpecs = earned;
 		tutorials.Add( tutorial );
 		getGame().getCollector().onTutorialStart( tutorial );
 	}
