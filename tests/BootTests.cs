@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -59,6 +60,13 @@ public class BootTests
 		Assert.True( CPlay.until( () => { comics |= CPlay.isDrawn( "comics1" ); return menuShown(); } ) );
 		Assert.False( comics );
 		Assert.True( CPlay.isDrawn( "Episodes" ) && CPlay.isDrawn( "Shop" ) && CPlay.isDrawn( "back" ) );
+
+		// a device whose culture writes a decimal comma loads the same dot-decimal data
+		CPlay.start( culture: new CultureInfo( "de-DE" ) );
+		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Assert.Equal( 2.5f, DB.getData<CTowerData>( "active_tower" ).radius );
+		Assert.Equal( 0.8f, DB.getData<CCreepData>( "simple_creep" ).speed );
 	}
 
 	[Fact]

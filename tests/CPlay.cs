@@ -11,11 +11,11 @@ public static class CPlay
 {
 	public static string save;
 
-	public static void start( string configName = "config.dat", string saveFolder = null )
+	public static void start( string configName = "config.dat", string saveFolder = null, CultureInfo culture = null )
 	{
 		Engine.reset();
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = culture ?? CultureInfo.InvariantCulture;
 		save = saveFolder ?? Path.Combine( Path.GetTempPath(), "goal-" + Guid.NewGuid().ToString( "N" ) );
 		Directory.CreateDirectory( save );
 		Engine.persistentDataPath = save;

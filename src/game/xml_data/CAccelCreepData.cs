@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CAccelCreepData : CCreepData
@@ -26,11 +27,11 @@ public class CAccelCreepData : CCreepData
 		try
 		{
 			key = "max_speed";
-			maxSpeed = float.Parse(section["max_speed"]);
+			maxSpeed = float.Parse(section["max_speed"], CultureInfo.InvariantCulture);
 			key = "accel";
-			accel = float.Parse(section["accel"]);
+			accel = float.Parse(section["accel"], CultureInfo.InvariantCulture);
 			key = "defense";
-			defense = float.Parse(section["defense"]);
+			defense = float.Parse(section["defense"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

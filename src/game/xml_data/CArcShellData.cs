@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CArcShellData : CShellData
@@ -29,11 +30,11 @@ public class CArcShellData : CShellData
 		try
 		{
 			key = "damage";
-			damage = float.Parse(section["damage"]);
+			damage = float.Parse(section["damage"], CultureInfo.InvariantCulture);
 			key = "radius";
-			radius = float.Parse(section["radius"]);
+			radius = float.Parse(section["radius"], CultureInfo.InvariantCulture);
 			key = "fly_time";
-			flyTime = float.Parse(section["fly_time"]);
+			flyTime = float.Parse(section["fly_time"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CBlockCreepData : CCreepData
@@ -30,9 +31,9 @@ public class CBlockCreepData : CCreepData
 		try
 		{
 			key = "time";
-			blockTime = float.Parse(section["time"]);
+			blockTime = float.Parse(section["time"], CultureInfo.InvariantCulture);
 			key = "radius";
-			radius = float.Parse(section["radius"]);
+			radius = float.Parse(section["radius"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CBodyCreepData : CCreepData
@@ -22,11 +23,11 @@ public class CBodyCreepData : CCreepData
 		try
 		{
 			key = "move_time";
-			moveTime = float.Parse(section["move_time"]);
+			moveTime = float.Parse(section["move_time"], CultureInfo.InvariantCulture);
 			key = "wait_time";
-			waitTime = float.Parse(section["wait_time"]);
+			waitTime = float.Parse(section["wait_time"], CultureInfo.InvariantCulture);
 			key = "armor";
-			waitArmor = float.Parse(section["armor"]);
+			waitArmor = float.Parse(section["armor"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

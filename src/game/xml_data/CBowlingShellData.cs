@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CBowlingShellData : CShellData
@@ -34,13 +35,13 @@ public class CBowlingShellData : CShellData
 		try
 		{
 			key = "damage";
-			damage = float.Parse(section["damage"]);
+			damage = float.Parse(section["damage"], CultureInfo.InvariantCulture);
 			key = "distance";
-			distance = float.Parse(section["distance"]);
+			distance = float.Parse(section["distance"], CultureInfo.InvariantCulture);
 			key = "speed";
-			speed = float.Parse(section["speed"]);
+			speed = float.Parse(section["speed"], CultureInfo.InvariantCulture);
 			key = "attenuate";
-			attenuate = float.Parse(section["attenuate"]);
+			attenuate = float.Parse(section["attenuate"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

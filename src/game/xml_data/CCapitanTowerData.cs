@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CCapitanTowerData : CStayTowerData
@@ -19,7 +20,7 @@ public class CCapitanTowerData : CStayTowerData
 		try
 		{
 			key = "aura";
-			auraKoef = float.Parse(section["aura"]);
+			auraKoef = float.Parse(section["aura"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

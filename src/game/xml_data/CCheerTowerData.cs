@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CCheerTowerData : CStayTowerData
@@ -23,7 +24,7 @@ public class CCheerTowerData : CStayTowerData
 		try
 		{
 			key = "aura";
-			aura = float.Parse(section["aura"]);
+			aura = float.Parse(section["aura"], CultureInfo.InvariantCulture);
 		}
 		catch
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CCreepData : CPartyData
@@ -37,17 +38,17 @@ public class CCreepData : CPartyData
 
         try
         {
-            key = "speed"; speed = float.Parse(section["speed"]);
-            key = "hp"; hp = float.Parse(section["hp"]);
+            key = "speed"; speed = float.Parse(section["speed"], CultureInfo.InvariantCulture);
+            key = "hp"; hp = float.Parse(section["hp"], CultureInfo.InvariantCulture);
             key = "gold"; gold = int.Parse(section["gold"]);
             key = "color";
             if (section.ContainsKey("color"))
             {
                 String[] split = section["color"].Split(',');
                 color.a = 1.0f;
-                color.r = float.Parse(split[0]) / 255.0f;
-                color.g = float.Parse(split[1]) / 255.0f;
-                color.b = float.Parse(split[2]) / 255.0f;
+                color.r = float.Parse(split[0], CultureInfo.InvariantCulture) / 255.0f;
+                color.g = float.Parse(split[1], CultureInfo.InvariantCulture) / 255.0f;
+                color.b = float.Parse(split[2], CultureInfo.InvariantCulture) / 255.0f;
             }
             else
             {

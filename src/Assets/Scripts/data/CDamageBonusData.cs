@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CDamageBonusData : CBonusData
 {
@@ -18,9 +19,9 @@ public class CDamageBonusData : CBonusData
 
         try
         {
-            key = "time"; time = float.Parse(section["time"]);
-            key = "multiply"; multiply = float.Parse(section["multiply"]);
-            key = "reload_time"; reloadTime = float.Parse(section["reload_time"]);
+            key = "time"; time = float.Parse(section["time"], CultureInfo.InvariantCulture);
+            key = "multiply"; multiply = float.Parse(section["multiply"], CultureInfo.InvariantCulture);
+            key = "reload_time"; reloadTime = float.Parse(section["reload_time"], CultureInfo.InvariantCulture);
         }
         catch
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CFreezeBonusData : CBonusData
 {
@@ -17,8 +18,8 @@ public class CFreezeBonusData : CBonusData
 
         try
         {
-            key = "time"; time = float.Parse(section["time"]);
-            key = "reload_time"; reloadTime = float.Parse(section["reload_time"]);
+            key = "time"; time = float.Parse(section["time"], CultureInfo.InvariantCulture);
+            key = "reload_time"; reloadTime = float.Parse(section["reload_time"], CultureInfo.InvariantCulture);
         }
         catch
         {

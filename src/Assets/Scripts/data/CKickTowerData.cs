@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CKickTowerData : CStayTowerData
 {
@@ -29,8 +30,8 @@ public class CKickTowerData : CStayTowerData
 
         try
         {
-            key = "reload"; reloadTime = float.Parse(section["reload"]);
-            key = "damage"; damage = float.Parse(section["damage"]);
+            key = "reload"; reloadTime = float.Parse(section["reload"], CultureInfo.InvariantCulture);
+            key = "damage"; damage = float.Parse(section["damage"], CultureInfo.InvariantCulture);
         }
         catch
         {

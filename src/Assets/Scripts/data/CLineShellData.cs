@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CLineShellData : CShellData
 {
@@ -21,8 +22,8 @@ public class CLineShellData : CShellData
 
         try
         {
-            key = "damage"; damage = float.Parse(section["damage"]);
-            key = "speed"; speed = float.Parse(section["speed"]);
+            key = "damage"; damage = float.Parse(section["damage"], CultureInfo.InvariantCulture);
+            key = "speed"; speed = float.Parse(section["speed"], CultureInfo.InvariantCulture);
         }
         catch
         {

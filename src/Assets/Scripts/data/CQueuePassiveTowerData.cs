@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CQueuePassiveTowerData : CQueueTowerData
 {
@@ -25,9 +26,9 @@ public class CQueuePassiveTowerData : CQueueTowerData
 
         try
         {
-            key = "damage_multiplier"; damageMultiplier = float.Parse(section["damage_multiplier"]);
-            key = "speed_multiplier"; speedMultiplier = float.Parse(section["speed_multiplier"]);
-            key = "capacity"; capacity = float.Parse(section["capacity"]);
+            key = "damage_multiplier"; damageMultiplier = float.Parse(section["damage_multiplier"], CultureInfo.InvariantCulture);
+            key = "speed_multiplier"; speedMultiplier = float.Parse(section["speed_multiplier"], CultureInfo.InvariantCulture);
+            key = "capacity"; capacity = float.Parse(section["capacity"], CultureInfo.InvariantCulture);
         }
         catch
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CQueueShellData : CLineShellData
 {
@@ -19,7 +20,7 @@ public class CQueueShellData : CLineShellData
 
         try
         {
-            key = "max_damage"; maxDamage = float.Parse(section["max_damage"]);
+            key = "max_damage"; maxDamage = float.Parse(section["max_damage"], CultureInfo.InvariantCulture);
         }
         catch
         {

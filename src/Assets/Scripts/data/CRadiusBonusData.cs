@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CRadiusBonusData : CBonusData
 {
@@ -19,9 +20,9 @@ public class CRadiusBonusData : CBonusData
 
         try
         {
-            key = "radius"; radius = float.Parse(section["radius"]);
-            key = "damage"; damage = float.Parse(section["damage"]);
-            key = "reload_time"; reloadTime = float.Parse(section["reload_time"]);
+            key = "radius"; radius = float.Parse(section["radius"], CultureInfo.InvariantCulture);
+            key = "damage"; damage = float.Parse(section["damage"], CultureInfo.InvariantCulture);
+            key = "reload_time"; reloadTime = float.Parse(section["reload_time"], CultureInfo.InvariantCulture);
         }
         catch
         {

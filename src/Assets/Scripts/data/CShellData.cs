@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CShellData : CPartyData 
 {
@@ -18,7 +19,7 @@ public class CShellData : CPartyData
 
         try
         {
-            key = "reload"; reloadTime = float.Parse(section["reload"]);
+            key = "reload"; reloadTime = float.Parse(section["reload"], CultureInfo.InvariantCulture);
         }
         catch
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CSimpleTowerData : CStayTowerData
 {
@@ -29,7 +30,7 @@ public class CSimpleTowerData : CStayTowerData
         {
             if (shellType == typeof(CArcShell))
             {
-                key = "min_radius"; minRadius = float.Parse(section["min_radius"]);
+                key = "min_radius"; minRadius = float.Parse(section["min_radius"], CultureInfo.InvariantCulture);
             }
             else
             {

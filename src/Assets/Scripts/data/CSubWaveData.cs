@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 //Состояние крипов
 public class CSubWaveData : CData
@@ -25,8 +26,8 @@ public class CSubWaveData : CData
 
         try
         {
-            key = "pause_time"; pauseTime = float.Parse(section["pause_time"]);
-            key = "creep_time"; creepTime = float.Parse(section["creep_time"]);
+            key = "pause_time"; pauseTime = float.Parse(section["pause_time"], CultureInfo.InvariantCulture);
+            key = "creep_time"; creepTime = float.Parse(section["creep_time"], CultureInfo.InvariantCulture);
             key = "creep_count"; count = int.Parse(section["creep_count"]);
             key = "creep_type"; creepType = TypesTable.getType(section["creep_type"]);
             key = "creep_data"; creepData = section["creep_data"];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class CTowerData : CGridPartyData
@@ -32,7 +33,7 @@ public class CTowerData : CGridPartyData
 
         try
         {
-            key = "radius"; radius = float.Parse(section["radius"]);
+            key = "radius"; radius = float.Parse(section["radius"], CultureInfo.InvariantCulture);
             key = "gold"; gold = int.Parse(section["gold"]);
 
             key = "color";
@@ -57,9 +58,9 @@ public class CTowerData : CGridPartyData
             {
                 String[] split = section["color"].Split(',');
                 color.a = 1.0f;
-                color.r = float.Parse(split[0]) / 255.0f;
-                color.g = float.Parse(split[1]) / 255.0f;
-                color.b = float.Parse(split[2]) / 255.0f;
+                color.r = float.Parse(split[0], CultureInfo.InvariantCulture) / 255.0f;
+                color.g = float.Parse(split[1], CultureInfo.InvariantCulture) / 255.0f;
+                color.b = float.Parse(split[2], CultureInfo.InvariantCulture) / 255.0f;
             }
             else
             {

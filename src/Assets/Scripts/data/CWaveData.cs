@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 //Состояние крипов
 public class CWaveData : CData
@@ -20,7 +21,7 @@ public class CWaveData : CData
 
         try
         {
-            key = "wave_time"; waveTime = float.Parse(section["wave_time"]);
+            key = "wave_time"; waveTime = float.Parse(section["wave_time"], CultureInfo.InvariantCulture);
         }
         catch
         {
