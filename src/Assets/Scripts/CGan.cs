@@ -421,7 +421,6 @@ public class CGan : IGameCollector, ILevelCollector
         onLEvilEnd(tempNameOfLevel);
         refreshesInRow++;
         losesInRow = 0;
-        trackEvent(tempNameOfLevel, "time_scale_count", timeScaleCount);
     }
 
 
@@ -527,7 +526,7 @@ public class CGan : IGameCollector, ILevelCollector
     {
         try
         {
-            FileStream fileStream = File.Open(Platform.getSavePath() + "/statistics.dat", FileMode.Create);
+            using FileStream fileStream = File.Open(Platform.getSavePath() + "/statistics.dat", FileMode.Create);
             BinaryWriter writer = new BinaryWriter(fileStream);
             writer.Write(FORMAT_VERSION);
             writer.Write(gameVersion);
@@ -638,7 +637,7 @@ public class CGan : IGameCollector, ILevelCollector
         {
             if (File.Exists(Platform.getSavePath() + "/statistics.dat"))
             {
-                FileStream fileStream = Utils.openFile(Platform.getSavePath() + "/statistics.dat");
+                using FileStream fileStream = Utils.openFile(Platform.getSavePath() + "/statistics.dat");
                 BinaryReader reader = new BinaryReader(fileStream);
                 int fileVersion = reader.ReadInt32();
                 gameVersion = reader.ReadString();
