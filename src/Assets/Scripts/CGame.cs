@@ -371,7 +371,7 @@ public class CGame : CRelator, IMain
                 // save settings
                 try 
                 {
-                    FileStream fstream = File.Open(Platform.getSavePath()+"/settings.dat",FileMode.Create);
+                    using FileStream fstream = File.Open(Platform.getSavePath()+"/settings.dat",FileMode.Create);
                     BinaryWriter w = new BinaryWriter(fstream);
 
                     w.Write(FORMAT_VERSION);
@@ -570,7 +570,7 @@ public class CGame : CRelator, IMain
         {
             if(File.Exists(Platform.getSavePath()+"/settings.dat"))
             {
-                FileStream fstream = Utils.openFile(Platform.getSavePath()+"/settings.dat");
+                using FileStream fstream = Utils.openFile(Platform.getSavePath()+"/settings.dat");
                 BinaryReader r = new BinaryReader(fstream);
 
                 int fileVer = r.ReadInt32();

@@ -237,7 +237,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
     //--- file operations
     public void save(){
         try{
-            System.IO.FileStream inFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
+            using System.IO.FileStream inFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
             System.IO.BinaryWriter writer = new System.IO.BinaryWriter(inFile);
             writer.Write(FORMAT_VERSION);
             writer.Write(this.killsCount);
@@ -279,7 +279,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
     private void load(){
         if(System.IO.File.Exists(Platform.getSavePath() + "/" + "achivs.dat")){
             try{
-                System.IO.FileStream inFile = Utils.openFile(Platform.getSavePath() + "/" + "achivs.dat");
+                using System.IO.FileStream inFile = Utils.openFile(Platform.getSavePath() + "/" + "achivs.dat");
                 System.IO.BinaryReader reader = new System.IO.BinaryReader(inFile);
                 int version = reader.ReadInt32();
                 this.killsCount = reader.ReadInt32();

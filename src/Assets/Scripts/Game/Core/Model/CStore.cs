@@ -518,7 +518,7 @@ public class CStore
 			mem.Position = 4;
 			Crypt.encrypt(mem, E_CRYPT.RC6, key, iv);
 
-			FileStream file = File.Open(Platform.getSavePath() + "/store.dat", FileMode.Create); 
+			using FileStream file = File.Open(Platform.getSavePath() + "/store.dat", FileMode.Create); 
 
 			file.Write(mem.GetBuffer(), 0,(int)mem.Length);
 			file.Close();
@@ -536,7 +536,7 @@ public class CStore
 		{
 			if (System.IO.File.Exists(Platform.getSavePath() + "/store.dat"))
 			{
-				FileStream file = Utils.openFile(Platform.getSavePath() + "/store.dat");
+				using FileStream file = Utils.openFile(Platform.getSavePath() + "/store.dat");
 				
 				byte[] compressed = new byte[file.Length];
 				file.Read(compressed, 0,compressed.Length);
