@@ -186,6 +186,7 @@ public static class Fwk
 			if ( !string.IsNullOrEmpty( www.error ) )
 			{
 				Fwk.error( "Can't start: " + configName + " is missing (" + www.error + ")" );
+				www.Dispose();
 				release();
 				return;
 			}
