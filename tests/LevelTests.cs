@@ -30,10 +30,10 @@ public class LevelTests
 	}
 
 	// the store's level 1 replaced by a test level of tests/data
-	static void testLevel( string lvl )
+	static void testLevel( string lvl, string txt = "level.txt" )
 	{
 		store().getLevelData( 0 ).name = "../tests/data/" + lvl;
-		store().getLevelData( 0 ).data = "../tests/data/level.txt";
+		store().getLevelData( 0 ).data = "../tests/data/" + txt;
 	}
 
 	// menu Play after the store was set up: level 1 opens the episode's comics first
@@ -215,6 +215,24 @@ public class LevelTests
 		int last = level().getWavesMgr().getWavesCount() - 1;
 		Assert.True( CPlay.until( () => level().getWavesMgr().getCurWave() == last, 900 ) );
 		Assert.True( CPlay.until( () => creeps().Count > 0, 600 ) );
+	}
+
+	[Fact]
+	public void J26ABlockCreepWhoseTowerIsSoldMidJumpWalksToTheNextTowerToBlockIt()
+	{
+		// gap.lvl with one block creep (block.txt): it jumps at the tower by its start, not at the far one; sales don't ask
+		started( () => { testLevel( "gap.lvl", "block.txt" ); CPlay.game().getTutors().sell = true; } );
+		build( new SHex( 1, 2 ) );
+		build( new SHex( 4, 6 ) );
+		CTower near = (CTower)level().getPartys( E_PARTY.TOWER ).First.Value, far = (CTower)level().getPartys( E_PARTY.TOWER ).Last.Value;
+		CPlay.tap( towers()[ 0 ].center );
+		var blockState = typeof( CBlockCreep ).GetField( "blockState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance );
+		Assert.True( CPlay.until( () => level().getPartys( E_PARTY.CREEP ).Count > 0 && blockState.GetValue( level().getPartys( E_PARTY.CREEP ).First.Value ).ToString() == "WAIT_END", 600 ) );
+		CCreep creep = (CCreep)level().getPartys( E_PARTY.CREEP ).First.Value;
+		CPlay.tap( upgradeButton( false ).center );
+		Assert.True( near.isReleased() && !near.isBlocked() );
+		Assert.True( CPlay.until( () => far.isBlocked(), 600 ) );
+		Assert.True( ( creep.getPosite2() - far.getPosite2() ).magnitude <= DB.getData<CBlockCreepData>( "block_creep" ).radius * level().getGrid().getHexLength() );
 	}
 
 	[Fact]

@@ -63,11 +63,15 @@ public class CBlockCreep : CKickCreep
         path = new LinkedList<SHex>();
         if (victim != null)
         {
-            if (victim.isReleased() || !getLevel().getGraph().calcPath(getHex(), victim.getHex(), path, getSearch()) || findNear)
+            if (victim.isReleased() || state != E_STATE.BLOCK && (!getLevel().getGraph().calcPath(getHex(), victim.getHex(), path, getSearch()) || findNear))
             {
                 if (victim != null)
                     victim.unmarkVictim();
                 victim = null;
+                if (state == E_STATE.BLOCK)
+                    state = E_STATE.MOVE;
+                blockState = E_BLOCK_STATE.WAIT_START;
+                pushTower = false;
             }
         }
         LinkedList<CTower> banneds = new LinkedList<CTower>();
