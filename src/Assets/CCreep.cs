@@ -517,6 +517,12 @@ public class CCreep : CGridParty
         bin.Write(wave);
         bin.Write(number);
         bin.Write(slowTime);
+        bin.Write(subWave);
+        bin.Write(curHp);
+        bin.Write(maxHp);
+        bin.Write(preFreezeState);
+        bin.Write((int)freezeState);
+        bin.Write(freezTime);
     }
 
     public override void loadFromStream(BinaryReader bin, int version)
@@ -526,6 +532,16 @@ public class CCreep : CGridParty
         wave = bin.ReadInt32();
         number = bin.ReadInt32();
         slowTime = bin.ReadSingle();
+        if (version >= 17)
+        {
+            subWave = bin.ReadInt32();
+            curHp = bin.ReadSingle();
+            maxHp = bin.ReadSingle();
+            preFreezeState = bin.ReadInt32();
+            freezeState = (E_FREEZE_STATE)bin.ReadInt32();
+            freezTime = bin.ReadSingle();
+            guiHp.setPercent(getPercentHp());
+        }
     }
 
     protected virtual void onAttack()

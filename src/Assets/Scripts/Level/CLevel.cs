@@ -9,7 +9,7 @@ public class CLevel : CObject, IActionsReceiver
 {
 	enum E_STATE { NO_DATA, INTRO, PLAYING, WAIT_WIN, WAIT_LOSE, WON, LOST }
 	
-	const int VERSION = 16;
+	const int VERSION = 17;
 	const float WAIT_TIME = 2.5f;
 	const int ACTION_UNLOCK_SUCCESS = 1;
 	const int ACTION_UNLOCK_CANCEL = 2;
