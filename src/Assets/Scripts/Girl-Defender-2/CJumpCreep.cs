@@ -40,7 +40,7 @@ public class CJumpCreep : CKickCreep {
 
 	public override bool attack(float damage, CShell shell) {
 		if (state == (int) E_STATE.JUMP) {
-			return (shell == null || (shell.GetType() != typeof(CArcShell) && shell.GetType() != typeof(CBowlingShell)) && base.attack(damage / 3.0f, shell));
+			return (shell == null || (shell.GetType() != typeof(CArcShell) && shell.GetType() != typeof(CBowlingShell))) && base.attack(damage / 3.0f, shell);
 		}
 		return base.attack(damage, shell);
 	}
