@@ -103,8 +103,8 @@ public class CGridParty : CParty, IObject3D, IDrawable, IPreDrawable, IGridParty
     }
 
     protected override void onChangePosite(ref Vector3 newPosite) {
-        SHex newHex = getGrid().toHex((Vector2)newPosite);
         base.onChangePosite(ref newPosite);
+        SHex newHex = getGrid().toHex((Vector2)newPosite);
         if (hex != newHex) {
             onChangeHex(ref newHex);
         }
