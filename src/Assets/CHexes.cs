@@ -231,7 +231,7 @@ public class CHexes
 	}
 	public float getSizeX()
 	{
-		return (getCountX () - 1) * barSize.x * 3 + getHexLength ();
+		return (getCountX () - 1) * barSize.x * 3 + getHexWidth ();
 	}
 	public float getSizeY()
 	{
