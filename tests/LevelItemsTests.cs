@@ -151,7 +151,7 @@ public class LevelItemsTests
 		return result.OrderByDescending( n => ways.Min( w => reach( n, w ) ) ).ThenByDescending( n => ways.Sum( w => reach( n, w ) ) ).ToList();
 	}
 
-	static void build( string tower, SHex hex ){ drag( towerButton( tower ), held( screen( hex ) ) ); }
+	internal static void build( string tower, SHex hex ){ drag( towerButton( tower ), held( screen( hex ) ) ); }
 
 	// the speed button (interface.png 80x64, top left): 1x, 2x, 4x, 1x...
 	static void speed( int times = 1 )

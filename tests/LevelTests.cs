@@ -218,6 +218,22 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void J26AnUpgradedKickTowerBesideTheGapKicksBothCreepsAway()
+	{
+		// the test level, a kick tower built beside the only gap and upgraded: its reload (0.9 s) is as long as its swing,
+		// and a swing cut short by the next reload still lands: both creeps are kicked away
+		started( () => { testLevel( "gap.lvl" ); store().getUnlockedTowers().AddLast( "kick_tower" ); } );
+		LevelItemsTests.build( "kick_tower", new SHex( 5, 3 ) );
+		CPlay.tap( screen( new SHex( 5, 3 ) ) );
+		CPlay.frames( 2 );
+		CPlay.tap( upgradeButton( true ).center );
+		CPlay.frames( 2 );
+		Assert.Equal( "kick_tower2", level().getPartys( E_PARTY.TOWER ).First.Value.getDataName() );
+		Assert.True( CPlay.until( () => shown<CWinPanel>() || shown<CLosePanel>(), 900 ) );
+		Assert.Equal( level().getMaxLifes(), level().getLifes() );
+	}
+
+	[Fact]
 	public void J27ATowerDraggedFromThePanelStandsAndCostsItsPriceButNotOnTheHexThatClosesThePath()
 	{
 		started( () => testLevel( "gap.lvl" ) );

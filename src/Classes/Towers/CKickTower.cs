@@ -77,6 +77,11 @@ public class CKickTower : CStayTower
 
                     // start wait end animation 
                     attackLeftTime = this.getData<CKickTowerData>().attackFrame * getAnimTime(getCurAnim());
+
+                    // if last tick make attack and wait again
+                    if (state == E_STATE.ATTACK)
+                        makeAttack();
+
                     state = E_STATE.ATTACK;
                 }
                 else
