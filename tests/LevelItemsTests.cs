@@ -506,6 +506,18 @@ public class LevelItemsTests
 	}
 
 	[Fact]
+	public void J44TheFirstTowerIsCheeredAtOnceWhileACreepWalksFreeOfTowers()
+	{
+		// level 1: the first creep walks where no tower reaches, the crowd boos; the first tower, built far from its way,
+		// is cheered at once (the boo, started anew, waits behind the cheer)
+		toLevel( 0 );
+		Assert.True( CPlay.until( () => creeps().Count > 0 && sounds().Contains( DB.AUDITORY_BAD_SND ), 600 ) );
+		build( "active_tower", new SHex( 0, 6 ) );
+		Assert.Equal( 1, level().getPartys( E_PARTY.TOWER ).Count );
+		Assert.True( CPlay.until( () => sounds().Contains( DB.AUDITORY_GOOD_SND ), 10 ) );
+	}
+
+	[Fact]
 	public void J41LevelSixWonByPlayAsksForTheFullVersionWhichStaysUnpaid()
 	{
 		toLevel( 5 );

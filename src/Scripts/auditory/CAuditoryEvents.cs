@@ -259,6 +259,9 @@ public abstract class CAuditoryEvents : CParty, ILevelCollector {
 
     public void onFirstCreepRestart(CCreep creep) {
         if (!checkAttack(creep)) {
+            if (m_freeMoveCreep != null)
+                reactionOff(m_freeMoveCreepEvent);
+
             m_freeMoveCreepEvent = addReaction(new CEvent(E_REACTION.BAD, 0, -1));
 
             if (m_freeMoveCreepEvent != null)
