@@ -431,6 +431,21 @@ public class LevelItemsTests
 	}
 
 	[Fact]
+	public void J36FiveQuickKillsBringOneSpecAndTheNextKillStartsAFreshFive()
+	{
+		// level 4 without towers: its first wave's six creeps put down one after another, 0.23 s apart: one spec
+		toLevel( 3 );
+		Assert.True( CPlay.until( () => creeps().Count >= 6, 600 ) );
+		foreach ( CCreep c in creeps().Take( 6 ) )
+		{
+			c.attack( 10000, null );
+			CPlay.frames( 7 );
+		}
+		CPlay.frames( 90 );
+		Assert.Equal( 1, level().getLocalSpecs() );
+	}
+
+	[Fact]
 	public void J40RateMeIsAskedAfterTheThirdWinAndYesOpensTheStorePage()
 	{
 		// a player who has won three times already wins level 10 by play: the first press on the win panel asks to rate

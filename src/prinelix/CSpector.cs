@@ -63,7 +63,7 @@ public class CSpector : IGameCollector, ILevelCollector {
                 if(lastLevel.getTime() - kill5For03time < 0.3f) {
                     kill5For03++;
                     if(kill5For03 >= 5) {
-                        kill5For03time = 0;
+                        kill5For03 = 0;
                         giveSpecs(creep, 1, tripleSpecs);
                         tripleSpecs = 0;
                         Fwk.debugle("Specs give: 1 'for kill 5 in 0.3 sec'");
