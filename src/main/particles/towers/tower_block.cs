@@ -55,7 +55,7 @@ public class CBlockTower : CTower {
 	public override void process() {
 		if(blocked) {
 
-			if(blockTimeLeft > 0.0f) {
+			if(blockTimeLeft > 0.0f || state == E_STATE.WAIT) {
 				blockTimeLeft -= Timer.delta;
 				if(blockTimeLeft < 0.0f) {
 					blockTimeLeft = 0.0f;
