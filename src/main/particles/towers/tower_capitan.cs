@@ -11,6 +11,7 @@ public class CCapitanTower : CStayTower {
 	//-----------------------------------------------------class CCapitanTower
 	public CCapitanTower(CLevel _level, string dataName) : base(_level, dataName) {
 		soundTime = Rand.getFloat(3.0f, 5.0f);
+		auraTowers = new LinkedList<IGridParty>();
 	}
 
 	//-----------------------------------------------------~CCapitanTower
