@@ -251,7 +251,7 @@ public class CBus : CSprite {
 			}
 		} else if(state == E_STATE.AWAY) {
 			float move = speed * Timer.delta;
-			speed += Timer.delta * MAX_SPEED_960;
+			speed += Timer.delta * UP_ACCEL_960*DB.getKoef();
 			if(speed >= MAX_SPEED_960*DB.getKoef()) {
 				speed = MAX_SPEED_960*DB.getKoef();
 				setAnimSpeed(1);

@@ -68,7 +68,8 @@ public class CQueueActiveTower : CQueueTower
             if (isActivated())
             {
                 allCount--;
-                curCount--;
+                if (curCount > 0)
+                    curCount--;
             }
         }
     }

@@ -189,9 +189,6 @@ public class CQueuePassiveTower : CQueueTower
                                                0,
                                                getFrameMinY(positeFrame)));
 
-                // update sum count
-                sumShellsCount++;
-
                 // try find new target
                 CCreep targetCreep;
                 CQueuePassiveTower targetTower;
