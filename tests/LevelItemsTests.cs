@@ -151,7 +151,7 @@ public class LevelItemsTests
 		return result.OrderByDescending( n => ways.Min( w => reach( n, w ) ) ).ThenByDescending( n => ways.Sum( w => reach( n, w ) ) ).ToList();
 	}
 
-	static void build( string tower, SHex hex ){ drag( towerButton( tower ), held( screen( hex ) ) ); }
+	internal static void build( string tower, SHex hex ){ drag( towerButton( tower ), held( screen( hex ) ) ); }
 
 	// the speed button (interface.png 80x64, top left): 1x, 2x, 4x, 1x...
 	static void speed( int times = 1 )
@@ -431,6 +431,21 @@ public class LevelItemsTests
 	}
 
 	[Fact]
+	public void J36FiveQuickKillsBringOneSpecAndTheNextKillStartsAFreshFive()
+	{
+		// level 4 without towers: its first wave's six creeps put down one after another, 0.23 s apart: one spec
+		toLevel( 3 );
+		Assert.True( CPlay.until( () => creeps().Count >= 6, 600 ) );
+		foreach ( CCreep c in creeps().Take( 6 ) )
+		{
+			c.attack( 10000, null );
+			CPlay.frames( 7 );
+		}
+		CPlay.frames( 90 );
+		Assert.Equal( 1, level().getLocalSpecs() );
+	}
+
+	[Fact]
 	public void J40RateMeIsAskedAfterTheThirdWinAndYesOpensTheStorePage()
 	{
 		// a player who has won three times already wins level 10 by play: the first press on the win panel asks to rate
@@ -503,6 +518,18 @@ public class LevelItemsTests
 			return rows.Any( y => Mathf.Abs( Mathf.Repeat( y - rows.Min() + 5, 10 ) - 5 ) > 0.5f );
 		}, 900 ) );
 		Assert.True( level().getWavesMgr().isEnded( level().getWavesMgr().getWavesCount() - 2 ) );
+	}
+
+	[Fact]
+	public void J44TheFirstTowerIsCheeredAtOnceWhileACreepWalksFreeOfTowers()
+	{
+		// level 1: the first creep walks where no tower reaches, the crowd boos; the first tower, built far from its way,
+		// is cheered at once (the boo, started anew, waits behind the cheer)
+		toLevel( 0 );
+		Assert.True( CPlay.until( () => creeps().Count > 0 && sounds().Contains( DB.AUDITORY_BAD_SND ), 600 ) );
+		build( "active_tower", new SHex( 0, 6 ) );
+		Assert.Equal( 1, level().getPartys( E_PARTY.TOWER ).Count );
+		Assert.True( CPlay.until( () => sounds().Contains( DB.AUDITORY_GOOD_SND ), 10 ) );
 	}
 
 	[Fact]
