@@ -84,9 +84,27 @@ public class OutsideServicesTests
 			Assert.True( CPlay.until( () => CPlay.isDrawn( text( "play" ) ) && !CPlay.isDrawn( "odnoklassniki" ) ) );
 			Assert.Equal( specs, store().spectacles );
 			Assert.Equal( 0, store().specsTellFriendCount );
+
+			// signed in: a friend with one field more, the last one without a picture; Back from the list, then a cancelled Send
+			Odnoclassniki.answerForTest( "[{\"uid\":\"1\",\"first_name\":\"Anna\",\"last_name\":\"Testova\",\"gender\":\"female\",\"pic_2\":\"http://photos.example/1\"},"
+				+ "{\"uid\":\"2\",\"first_name\":\"Petr\",\"last_name\":\"Samplov\",\"pic_2\":\"http://photos.example/2\"},{\"uid\":\"3\",\"first_name\":\"Olga\"}]", E_RESULT.CANCEL );
+			CPlay.tap( roundButton( r => r.x > 480 ).center );
+			Assert.True( CPlay.until( () => CPlay.isDrawn( "anna testova" ) && CPlay.isDrawn( "petr samplov" ) ) );
+			Engine.pressKey( KeyCode.Escape );
+			CPlay.frames( 30 );
+			// the menu, not darkened by a message left behind
+			Assert.True( shows( "play" ) && !CPlay.isDrawn( "_AlphaShader" ) );
+			CPlay.tap( roundButton( r => r.x > 480 ).center );
+			Assert.True( CPlay.until( () => CPlay.isDrawn( "petr samplov" ) ) );
+			CPlay.tap( CPlay.drawn( "petr samplov" )[ 0 ].rect.center );
+			CPlay.tap( CPlay.drawn( text( "odnoclassniki_send" ) )[ 0 ].rect.center );
+			CPlay.frames( 30 );
+			Assert.True( shows( "play" ) && !CPlay.isDrawn( "odnoklassniki" ) );
+			Assert.Equal( specs, store().spectacles );
 		}
 		finally
 		{
+			Odnoclassniki.answerForTest( null, E_RESULT.NONE );
 			Environment.SetEnvironmentVariable( "LANG", lang );
 		}
 	}

@@ -257,6 +257,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 		if (Input.GetKeyDown(KeyCode.Escape) && isTouchEnabled())
 		{
 			onAction(ACTION_BACK);
+			return;
 		}
 		
 		if (currentState == STATE_INIT)
@@ -286,6 +287,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 				Fwk.debugle("Check connection Simulated Cancel");
 				currentState = STATE_INIT;
 				scene.modeMenu();
+				return;
 			}
 			response = Plugins.getOdnoclassniki().getResult();
 			if (response == E_RESULT.SUCCESS)
@@ -419,6 +421,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 				Fwk.debugle("Invite friends Cancel");
 				
 				currentState = STATE_INIT;
+				scene.modeMenu();
 			}
 		}
 	}
@@ -546,10 +549,6 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 							
 							break;
 						}
-						else
-						{
-							panel.release();
-						}
 						
 						tag = string.Empty;
 						data = string.Empty;
@@ -573,6 +572,11 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 						}
 					}
 				}
+			}
+			if (plusPanels < plus)
+			{
+				panel.release();
+				break;
 			}
 		}
 		for(int i = 0; i < friendsPanels.Count; i++)
