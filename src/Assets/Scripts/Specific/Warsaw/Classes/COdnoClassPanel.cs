@@ -146,9 +146,8 @@ public class COdnoClassPanel : CObject3D, IActionsReceiver, ITouchHierarchi
 
         if (name.getSizeX() > textWidth)
         {
-            lastName = lastName.Substring(0, System.Math.Max(0, (int)(lastName.Length * textWidth / name.getSizeX()) - 1));
-            lastName = lastName + "...";
-            name.setText(firstName + " " + lastName);
+            string shortLastName = lastName.Substring(0, System.Math.Max(0, (int)(lastName.Length * textWidth / name.getSizeX()) - 1));
+            name.setText(firstName + " " + shortLastName + "...");
         }
     }
 
