@@ -149,6 +149,13 @@ public class OutsideServicesTests
 		Assert.False( CPlay.game().getDPBannerMgr().isBannerShow() );
 		Assert.DoesNotContain( Engine.getDrawn(), d => d.rect == new Rect( 240, 0, 480, 96 ) );
 		Assert.Empty( Engine.getOpenedUrls() );
+		// the next main menu shows it again, seen
+		CPlay.tap( CPlay.drawn( text( "episodes" ) )[ 0 ].rect.center );
+		Assert.True( CPlay.until( () => find<CEpisodes>() != null ) );
+		CPlay.frames( 30 );
+		Engine.pressKey( KeyCode.Escape );
+		Assert.True( CPlay.until( () => CPlay.game().getDPBannerMgr().isBannerShow() ) );
+		Assert.Contains( Engine.getDrawn(), d => d.rect == new Rect( 240, 0, 480, 96 ) );
 
 		CPlay.restart();
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "comics1" ) ) );
@@ -156,7 +163,7 @@ public class OutsideServicesTests
 		Engine.pressKey( KeyCode.Escape );
 		Assert.True( CPlay.until( () => CPlay.game().getDPBannerMgr().isBannerShow() ) );
 		CPlay.tap( 300, 40 );
-		Assert.Equal( new[] { "https://goaldefense.example.com/more-games" }, Engine.getOpenedUrls() );
+		Assert.Equal( new[] { "https://goaldefense.example.com/more-games?from=banner" }, Engine.getOpenedUrls() );
 		Assert.Contains( GoogleAnalitycs.log, l => l.EndsWith( " Banner clicks 1" ) );
 	}
 

@@ -182,7 +182,7 @@ public class CDPBannerMgr
                             {
                                 if (lines[i].IndexOf('=') >= 0)
                                 {
-                                    string[] pair = lines[i].Split('=');
+                                    string[] pair = lines[i].Split(new char[] { '=' }, 2);
                                     config.Add(pair[0].ToLower(), pair[1]);
                                 }
                             }
@@ -636,9 +636,6 @@ public class CDPBannerMgr
 
             state = E_STATE.HIDE;
             lastTime = Time.time;
-
-            alpha = 0.0f;
-            banner.setAlpha(0.0f);
         }
     }
 
@@ -748,6 +745,11 @@ public class CDPBannerMgr
 
     Texture2D loadImage()
     {
+        if (imageTex != null)
+        {
+            GameObject.DestroyImmediate(imageTex);
+        }
+
         if (File.Exists(banner.getSavePath() + "/" + CACHE_CONFIG_FILE))
         {
             FileStream file = Utils.openFile(banner.getSavePath() + "/" + CACHE_IMAGE_FILE);
