@@ -110,6 +110,7 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	public void sendGetFriendsRequest( int count )
 	{
 		response = E_RESULT.NONE;
+		startTime = DateTime.Now;
 		var t = new Thread(waitOneSecond);
 		t.Start();
 	}
@@ -120,6 +121,7 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	public void	inviteFriends( string ids, string text )
 	{
 		response = E_RESULT.NONE;
+		startTime = DateTime.Now;
 		var t = new Thread(waitOneSecond);
 		t.Start();
 	}
@@ -133,10 +135,9 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	}		
 	public void waitOneSecond()
 	{
-		DateTime t = DateTime.Now;
 		while( true )
 		{
-			timeSpan = new TimeSpan(DateTime.Now.Ticks - t.Ticks);
+			timeSpan = new TimeSpan(DateTime.Now.Ticks - startTime.Ticks);
 			if( (int)timeSpan.TotalSeconds > 3 )
 				break;
 		}

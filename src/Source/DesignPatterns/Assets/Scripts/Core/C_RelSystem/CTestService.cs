@@ -10,7 +10,7 @@ public class CAndroidService : CObject, IService
 			defaultDimming = Screen.sleepTimeout;
 			if( defaultDimming <= 0 )
 			{
-				defaultDimming = 0;
+				defaultDimming = SleepTimeout.SystemSetting;
 				Screen.sleepTimeout = defaultDimming;
 			}
 		}
@@ -41,7 +41,7 @@ public class CAndroidService : CObject, IService
 		{
 			error( e.ToString() );
 		}
-		return "en";
+		return "unknown";
 	}	
 	public string getBundleIdentifier()
 	{
@@ -53,7 +53,7 @@ public class CAndroidService : CObject, IService
 		{
 			error( e.ToString() );
 		}
-		return "en";
+		return "com.torvazo.default";
 	}	
 	public string getDeviceIdentifier()
 	{

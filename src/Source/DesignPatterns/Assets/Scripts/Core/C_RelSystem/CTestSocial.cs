@@ -102,6 +102,7 @@ public class CTestSocial : CRelator, ISocial
 	}
 	public void	presentAllAchivs()
 	{
+		result = E_RESULT.NONE;
 		if( dialog != null )
 		{
 			dialog.release();
@@ -111,6 +112,7 @@ public class CTestSocial : CRelator, ISocial
 	}	
 	public void	resetAllAchivs()
 	{
+		result = E_RESULT.NONE;
 		if( dialog != null )
 		{
 			dialog.release();
@@ -120,6 +122,7 @@ public class CTestSocial : CRelator, ISocial
 	}	
 	public void	presentAllScores()
 	{
+		result = E_RESULT.NONE;
 		if( dialog != null )
 		{
 			dialog.release();
