@@ -88,6 +88,13 @@ public class FrameworkRenderTests
 		Assert.Equal( 7f, text.getSizeX() - hi, 3 );
 		text.setText( "H i" );
 		Assert.Equal( 4f, text.getSizeX() - hi, 3 );
+		// wrapped at a line width: a first word as wide as the line stays on the first line; spaces alone make no glyph
+		text.setText( "HHi" );
+		float minY = text.getMinY();
+		text.setLineWidth( 10 );
+		Assert.Equal( minY, text.getMinY() );
+		text.setText( "  " );
+		Assert.Equal( 0f, text.getSizeX() );
 		text.release();
 		font.release();
 	}

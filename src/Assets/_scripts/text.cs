@@ -167,7 +167,7 @@ public abstract class CText : CDrawableText{
                 start = i;
             }
         }
-        if(str[str.Length - 1] == marker)
+        if(str.Length == 0 || str[str.Length - 1] == marker)
             list.AddLast(string.Empty);
         else
             list.AddLast(str.Substring(start + 1, str.Length - 1 - start));
@@ -233,7 +233,7 @@ public abstract class CText : CDrawableText{
                 if(line != reversedStr.First)
                     returned += "\n";
                 returned += line.Value;
-            } else{
+            } else if(line != reversedStr.First){
                 returned += "\n";
             }
         }
@@ -246,7 +246,7 @@ public abstract class CText : CDrawableText{
         float curWidth = 0;
         for(System.Collections.Generic.LinkedListNode<string> word = words.First; word != null; word = word.Next){
             float wordWidth = this.getStringWidth(word.Value);
-            if(curWidth + wordWidth >= maxWidth){
+            if(str.Length > 0 && curWidth + wordWidth >= maxWidth){
                 curWidth = wordWidth;
                 str += "\n";
             } else{
