@@ -236,6 +236,33 @@ public class LevelTests
 		Assert.True( CPlay.isDrawn( text( "path_tutorial" ) ) );
 		Assert.Equal( gold - price, level().getGold() );
 		Assert.Single( towers() );
+		// the tower throws at the creeps: turned away from the viewer (angles below 90 or from 270, as it makes its shell)
+		// with its back anim; a hit creep's green bar (hp.png) ends where its hp does, past the left cap of the red one
+		var data = DB.getData<CQueueActiveTowerData>( "active_tower" );
+		var tower = (CAnimator)level().getPartys( E_PARTY.TOWER ).First.Value;
+		int backs = 0, hits = 0;
+		Assert.True( CPlay.until( () =>
+		{
+			if ( tower.getCurAnim() == data.atackAnimFront || tower.getCurAnim() == data.atackAnimBack )
+			{
+				bool back = tower.getAnimAngle() < 90 || tower.getAnimAngle() >= 270;
+				Assert.Equal( back ? data.atackAnimBack : data.atackAnimFront, tower.getCurAnim() );
+				backs += back ? 1 : 0;
+			}
+			var hit = new List<CCreep>();
+			for ( var p = level().getPartys( E_PARTY.CREEP ).First; p != null; p = p.Next )
+				if ( !p.Value.isReleased() && ( (CCreep)p.Value ).getPercentHp() < 1 )
+					hit.Add( (CCreep)p.Value );
+			List<Rect> hp = CPlay.drawn( "hp" ).ConvertAll( d => d.rect );
+			if ( hit.Count == 1 && hit[ 0 ].getPercentHp() > 0.3f && hp.Count > 0 )
+			{
+				float full = System.Linq.Enumerable.Max( hp, r => r.width ), bar = hit[ 0 ].getSizeX() * 0.7f, cap = ( bar - full ) / 2;
+				Rect green = Assert.Single( hp, r => r.width > cap + 0.5f && r.width < full - 0.5f );
+				Assert.Equal( hit[ 0 ].getPercentHp() * bar - cap, green.width, 1 );
+				++hits;
+			}
+			return backs > 0 && hits > 0;
+		}, 1800 ) );
 	}
 
 	[Fact]

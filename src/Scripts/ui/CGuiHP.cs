@@ -137,7 +137,7 @@ public class CGuiHP :
             if (len >= reds[1].getScaleX() * reds[1].getSizeX())
                 greens[1].setScaleX(reds[1].getScaleX());
             else
-                greens[1].setScaleX((len - greens[0].getSizeX()) / greens[1].getSizeX());
+                greens[1].setScaleX(Mathf.Max(0.0f, len) / greens[1].getSizeX());
         }
     }
 }

@@ -81,20 +81,20 @@ public class CAnimator : CSprite{
             setTransform(E_TRANSFORM.MIRROR);
       }else if (anim.type == E_ANIM.FB){
          if (_rotateAngle >= 0 && _rotateAngle < 90){
-            if (curDirAnim != anim.anims[0])
-               setAnim(anim.anims[0]);
+            if (curDirAnim != anim.anims[1])
+               setAnim(anim.anims[1]);
             setTransform(E_TRANSFORM.NONE);
          }else if (_rotateAngle >= 90 && _rotateAngle < 180){
-            if (curDirAnim != anim.anims[1])
-               setAnim(anim.anims[1]);
-            setTransform(E_TRANSFORM.MIRROR);
-         }else if (_rotateAngle >= 180 && _rotateAngle < 270){
-            if (curDirAnim != anim.anims[1])
-               setAnim(anim.anims[1]);
-            setTransform(E_TRANSFORM.NONE);
-         }else{
             if (curDirAnim != anim.anims[0])
                setAnim(anim.anims[0]);
+            setTransform(E_TRANSFORM.MIRROR);
+         }else if (_rotateAngle >= 180 && _rotateAngle < 270){
+            if (curDirAnim != anim.anims[0])
+               setAnim(anim.anims[0]);
+            setTransform(E_TRANSFORM.NONE);
+         }else{
+            if (curDirAnim != anim.anims[1])
+               setAnim(anim.anims[1]);
             setTransform(E_TRANSFORM.MIRROR);
          }
       }else if (anim.type == E_ANIM.FBRL){
