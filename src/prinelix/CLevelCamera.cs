@@ -75,6 +75,6 @@ public class CLevelCamera {
     }
 
     public float getMoveTime() {
-        return (new Vector2(Render.getHalfWidth(), Render.getHalfHeight()) - MainCamera.getPosite2()).magnitude / (!acceleration ? SPEED_960 : ACCEL_SPEED_960);
+        return (new Vector2(Render.getHalfWidth(), Render.getHalfHeight()) - MainCamera.getPosite2()).magnitude / ((!acceleration ? SPEED_960 : ACCEL_SPEED_960) * DB.getKoef());
     }
 }
