@@ -43,7 +43,10 @@ public class CPausePanel : CPanel, IActionsReceiver, ITouchHierarchi {
         }
         getScene().getLevel().getGui().getPause().setReceiver(getScene().getLevel().getGui());
         getScene().getLevel().getGui().resetScale();
-        getScene().getMgr().getGame().getCollector().onLevelPausePanelOff();
+        if (!sendHide) {
+            sendHide = true;
+            getScene().getMgr().getGame().getCollector().onLevelPausePanelOff();
+        }
     }
 
     public override void draw() {
@@ -104,8 +107,8 @@ public class CPausePanel : CPanel, IActionsReceiver, ITouchHierarchi {
             getLevel().getScene().getMgr().switchScene(typeof(CMenuScene));
         } else if (actId == ACTION_REFRESH) {
             if (getScene().getMgr().getGame().getTutors().refresh || getScene().getMgr().getGame().getDPBannerMgr().isBannerShow()) {
-                refreshLevel();
                 getScene().getMgr().getGame().getTutors().refresh = true;
+                refreshLevel();
             } else {
                 refreshMsg = new CMessage(getScene(), getScene().getMgr().getText("refresh_question"), true, false);
                 refreshMsg.setCamera(getScene().getGuiCamera());

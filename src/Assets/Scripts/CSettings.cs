@@ -71,7 +71,7 @@ public class CSettings : CObject, IActionsReceiver, ITouchHierarchi
 		{
 			if (i == 0)
 				posY -= buttons[i].getSizeY()/2.0f;
-			if (i == ACTION_ABOUT)
+			if (i == 3)
 				posY -= buttons[i].getSizeY()*0.2f;
 				
 			buttons[i].setPositeY(posY);

@@ -168,8 +168,8 @@ public class CGuiRadius :
 
             matrix =
                 Matrix4x4.TRS(posite, Quaternion.identity, new Vector3(1, 1, 1)) *
-                Matrix4x4.TRS(new Vector3(1, 1, 1), Quaternion.identity, scale) *
-                Matrix4x4.TRS(new Vector3(1, 1, 1), rotate, new Vector3(1, 1, 1));
+                Matrix4x4.TRS(Vector3.zero, Quaternion.identity, scale) *
+                Matrix4x4.TRS(Vector3.zero, rotate, new Vector3(1, 1, 1));
         }
 
         public Vector3 preparePosite(Vector3 posite)
