@@ -33,7 +33,7 @@ public class CCommand
 		}
 		
 		if ( count <= 1 )
-			s = new string[]{ str };
+			s = new string[]{ str.Trim( ' ' ) };
 		else
 		{
 			s = new string[count];

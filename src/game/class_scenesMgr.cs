@@ -43,6 +43,11 @@ public class CScenesMgr : CRelator
 			currentScene.release ();
 		}
 
+		if (nextScene != null && nextScene != currentScene)
+		{
+			nextScene.release ();
+		}
+
 		if (loadScene != null)
 		{
 			loadScene.release ();

@@ -63,6 +63,15 @@ public class CItemAdvertPanel : CItemPanel {
     
     public override void release() {
         base.release();
+        back.release();
+        specs.release();
+        btnOk.release();
+        btnCancel.release();
+        name.release();
+        description.release();
+        question.release();
+        priceBack.release();
+        priceLabel.release();
         getScene().getMgr().getStore().autoTowers();
         getScene().getLevel().getGui().recreateTowers();
         anyAdvertGrayTowersOnScreen = false;

@@ -487,14 +487,14 @@ public class CGame : CRelator, IMain
             return true;
         }
 
-        if(cmd.isEqual("achiv"))
+        if(cmd.isEqual("achiv") && achiver!=null)
         {
             achiver.giveAchiv(int.Parse(cmd.get(1)),float.Parse(cmd.get(2)));
             message("achiv success");
             return true;
         }
 
-        if(cmd.isEqual("achivs"))
+        if(cmd.isEqual("achivs") && achiver!=null)
         {
             for(int i=0; i<18; i++)
             {
@@ -713,6 +713,11 @@ public class CGame : CRelator, IMain
         if(testPixel!=null)
         {
             testPixel.release();
+        }
+
+        if(crashCamera!=null)
+        {
+            crashCamera.release();
         }
 
         if(bannerMgr!=null)

@@ -175,6 +175,7 @@ public class CGuiLocator :
                     else
                     {
                         level.addTutorial(typeof(CPathTutorial));
+                        target.release();
                     }
                 }
                 else

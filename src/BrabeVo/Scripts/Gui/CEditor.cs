@@ -621,6 +621,7 @@ public class CEditor : CRelator
                     resetState();
                     level.saveToFile(fileName, true);
                     level.setName(Path.GetFileName(fileName));
+                    lastFileName = Path.GetFileName(fileName);
                     string dataName = fileName.Substring(0, fileName.LastIndexOf('.')) + ".txt";
                     dataLoader = new WWW(Platform.getWWWLocalPrefix() + dataName);
                     state = E_STATE.POST_SAVE;

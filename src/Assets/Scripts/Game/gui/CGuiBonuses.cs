@@ -173,6 +173,7 @@ public class CGuiBonuses : CObject, IActionsReceiver, ITouchHierarchi {
             state = E_STATE.NONE;
             if (target != null) {
                 target.deactivate();
+                endeds.AddLast(target);
                 target = null;
             }
         }
