@@ -274,9 +274,25 @@ public class LevelTests
 		// with its back anim; a hit creep's green bar (hp.png) ends where its hp does, past the left cap of the red one
 		var data = DB.getData<CQueueActiveTowerData>( "active_tower" );
 		var tower = (CAnimator)level().getPartys( E_PARTY.TOWER ).First.Value;
-		int backs = 0, hits = 0;
+		int backs = 0, hits = 0, steps = 0;
+		// a walking creep faces the way it goes: its anim angle counts clockwise from up, as the animators' tables do
+		CParty walker = null;
+		Vector2 was = Vector2.zero;
 		Assert.True( CPlay.until( () =>
 		{
+			var first = level().getPartys( E_PARTY.CREEP ).First;
+			if ( first != null && first.Value == walker && ( walker.getPosite2() - was ).magnitude > 0.5f )
+			{
+				Vector2 step = walker.getPosite2() - was;
+				float a = walker.getAnimAngle() * Mathf.Deg2Rad;
+				Assert.True( Mathf.Sin( a ) * step.x + Mathf.Cos( a ) * step.y > 0.9f * step.magnitude );
+				++steps;
+			}
+			if ( first != null )
+			{
+				walker = (CParty)first.Value;
+				was = walker.getPosite2();
+			}
 			if ( tower.getCurAnim() == data.atackAnimFront || tower.getCurAnim() == data.atackAnimBack )
 			{
 				bool back = tower.getAnimAngle() < 90 || tower.getAnimAngle() >= 270;
@@ -295,7 +311,7 @@ public class LevelTests
 				Assert.Equal( hit[ 0 ].getPercentHp() * bar - cap, green.width, 1 );
 				++hits;
 			}
-			return backs > 0 && hits > 0;
+			return backs > 0 && hits > 0 && steps > 0;
 		}, 1800 ) );
 	}
 

@@ -4,10 +4,11 @@ using System.Collections.Generic;
 
 public static class Utils
 {
-	// angle of the direction from -> to, counterclockwise from +x, in [0, 2pi)
+	// angle of the direction from -> to, clockwise from up (+y), in [0, 2pi): the animators' direction tables, the arrows'
+	// frames and setRotate2 count so (0 = back/up, 90 = right, 180 = front/down)
 	public static float calcAngle( Vector2 from, Vector2 to )
 	{
-		float angle = Mathf.Atan2( to.y - from.y, to.x - from.x );
+		float angle = Mathf.Atan2( to.x - from.x, to.y - from.y );
 		return angle < 0 ? angle + 2 * Mathf.PI : angle;
 	}
 	
