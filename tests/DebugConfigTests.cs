@@ -299,9 +299,12 @@ public class DebugConfigTests
 		gui( "AI Off" );
 		Assert.True( CPlay.until( () => level().getPartys( E_PARTY.TOWER ).Count >= 2, 300 ) );
 		gui( "AI On" );
+		// the AI's probe towers, one a cell each step, are all released
+		Assert.DoesNotContain( CObject.getObjects(), o => o is CTower && ( (CTower)o ).getLevel() == level() && !( (CTower)o ).isActivated() );
 
-		// the moves CRecorder wrote for this level (log.txt in the working folder)
-		File.WriteAllText( "log.txt", "level1.lvl; 1; build; splash_tower; 5,3\n" );
+		// the moves CRecorder wrote for this level (log.txt in the working folder), the first one as a three-field line:
+		// the wave shifted once at second 0 (no creep comes at once), the tower built at 1 and upgraded at 2
+		File.WriteAllText( "log.txt", "level1.lvl; 0; beginwave\nlevel1.lvl; 1; build; active_tower; 5,3\nlevel1.lvl; 2; upgrade; 5,3\n" );
 		var output = new StringWriter();
 		TextWriter stdout = System.Console.Out;
 		System.Console.SetOut( output );
@@ -310,10 +313,13 @@ public class DebugConfigTests
 			gui( "Refresh" );
 			Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Edit On" ) ) );
 			gui( "Edit On" );
+			level().changeGold( 40 );// earned by then, for the upgrade
 			gui( "Log load" );
 			gui( "AI Off" );
 			Assert.True( CPlay.until( () => level().getPartys( E_PARTY.TOWER ).Count == 1, 90 ) );
 			Assert.Equal( new SHex( 5, 3 ), ( (CTower)level().getPartys( E_PARTY.TOWER ).First.Value ).getHex() );
+			Assert.True( level().getWavesMgr().getCurWave() == 0 && level().getPartys( E_PARTY.CREEP ).Count == 0 );
+			Assert.True( CPlay.until( () => ( (CTower)level().getPartys( E_PARTY.TOWER ).Last.Value ).getDataName() == "active_tower2", 60 ) );
 			gui( "Calc Wave" );
 		}
 		finally
@@ -322,6 +328,7 @@ public class DebugConfigTests
 			File.Delete( "log.txt" );
 		}
 		Assert.Contains( "Read begin", output.ToString() );
+		Assert.DoesNotContain( "Exception", output.ToString() );
 		Assert.Matches( "hp=[0-9]+", output.ToString() );
 		gui( "Return" );
 		Assert.True( CPlay.until( () => CPlay.isDrawn( "GUI:Episode 1" ) ) );

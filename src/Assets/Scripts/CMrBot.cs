@@ -43,7 +43,7 @@ public class CMrBot : CRelator
 	float t1,t2;
 
 	bool replay;
-	public int moment1,moment2;
+	public int moment1,moment2 = -1;
 	CLevel level;
 	
 	public CMrBot(CLevel _level)
@@ -162,7 +162,7 @@ public class CMrBot : CRelator
 								time_log[step].action1 = 5;
 								time_log[step].kind = data1[3];
 							}
-							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+data1[3]+"\n");
+							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+(data1.Length>3 ? data1[3] : "")+"\n");
 						}
 					}
 				}
@@ -342,6 +342,7 @@ public class CMrBot : CRelator
 					x1=i;y1=j;
 				
 				}								
+				t.release();
 			}
 		}
 		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
@@ -376,6 +377,7 @@ public class CMrBot : CRelator
 					best_point = getPoint(i,j);
 					x1=i;y1=j;
 				}								
+				t.release();
 			}
 		}
 		str.WriteLine();
@@ -446,8 +448,8 @@ public class CMrBot : CRelator
 							}
 						}
 					}
-					t.release();
 				}
+				t.release();
 				if(total_way<1)
 				total_way = 1;
 				map_way[i,j]=total_way;
@@ -531,8 +533,8 @@ public class CMrBot : CRelator
 							}
 						}
 					}				
-					t.release();
 				}
+				t.release();
 				if(total_way<1)
 				total_way = 1;
 				map_way[i,j]=total_way;			
@@ -710,8 +712,8 @@ public class CMrBot : CRelator
 							}
 						}
 					}				
-					t.release();
 				}
+				t.release();
 				if(total_way<1)
 				total_way = 1;
 				map_way[i,j]=total_way;			
@@ -925,6 +927,7 @@ public class CMrBot : CRelator
 				
 			level.changeGold(-t.getUpgradeGold());
 			t.upgrade();
+			break;
 			}
 		}
 		}
@@ -943,7 +946,7 @@ public class CMrBot : CRelator
 		if(replay)
 		{
 			moment1 = (int)level.getTime();
-			if(time_log[moment1].action1 > 0)
+			if(time_log[moment1].action1 > 0 && moment1 != moment2)// once a second
 			{
 			if(time_log[moment1].action1 == 1)//build
 			{
@@ -975,6 +978,7 @@ public class CMrBot : CRelator
 				level.getWavesMgr().shiftTime();
 			}
 			}
+			moment2 = moment1;
 		}
 		else
 		{
@@ -1009,7 +1013,7 @@ public class CMrBot : CRelator
 			UnityEngine.MonoBehaviour.print("Creeps move\n");//движение крипов
 			check_ways2();
 			set_hex_text();
-			new CQueueActiveTower(level, "active_tower");
+			new CQueueActiveTower(level, "active_tower").release();
 
 			find_best_way();
 			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
