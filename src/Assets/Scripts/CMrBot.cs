@@ -114,7 +114,7 @@ public class CMrBot : CRelator
 		try
 		{
 			replay = true;
-			StreamReader tr = new StreamReader("log.txt",false);
+			using StreamReader tr = new StreamReader("log.txt",false);
 			string s = string.Empty;
 			string[] data1,data2;
 			int step = 0;
@@ -169,9 +169,10 @@ public class CMrBot : CRelator
 			}
 			tr.Close();
 		}
-		catch(System.Exception)
+		catch(System.Exception e)
 		{
-			UnityEngine.MonoBehaviour.print(" file not found!\n");
+			replay = false;
+			UnityEngine.MonoBehaviour.print(" log not read: "+e.Message+"\n");
 		}
 	}
 
@@ -795,6 +796,7 @@ public class CMrBot : CRelator
 		
 		wn2 = Convert.ToInt32(s2h);
 		wdt2 = (float)Convert.ToDouble(s2h2);
+		wp2 = (float)Convert.ToDouble(s2h3);
 		if(sh4 == "simple")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
