@@ -275,13 +275,15 @@ public class LevelTests
 		var data = DB.getData<CQueueActiveTowerData>( "active_tower" );
 		var tower = (CAnimator)level().getPartys( E_PARTY.TOWER ).First.Value;
 		int backs = 0, hits = 0, steps = 0;
-		// a walking creep faces the way it goes: its anim angle counts clockwise from up, as the animators' tables do
+		// a creep walking to its next point faces the way it goes: its anim angle counts clockwise from up, as the
+		// animators' tables do
 		CParty walker = null;
 		Vector2 was = Vector2.zero;
+		float wasAngle = 0;
 		Assert.True( CPlay.until( () =>
 		{
 			var first = level().getPartys( E_PARTY.CREEP ).First;
-			if ( first != null && first.Value == walker && ( walker.getPosite2() - was ).magnitude > 0.5f )
+			if ( first != null && first.Value == walker && walker.getAnimAngle() == wasAngle && ( walker.getPosite2() - was ).magnitude > 0.5f )
 			{
 				Vector2 step = walker.getPosite2() - was;
 				float a = walker.getAnimAngle() * Mathf.Deg2Rad;
@@ -292,6 +294,7 @@ public class LevelTests
 			{
 				walker = (CParty)first.Value;
 				was = walker.getPosite2();
+				wasAngle = walker.getAnimAngle();
 			}
 			if ( tower.getCurAnim() == data.atackAnimFront || tower.getCurAnim() == data.atackAnimBack )
 			{
