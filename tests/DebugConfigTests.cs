@@ -401,6 +401,8 @@ public class DebugConfigTests
 				hits.Add( hp - ( hp = c.getHp() ) );
 			return c.isDied() || c.isReleased();
 		}, 900 ) );
-		Assert.True( hits.Count >= 2 && hits.TrueForAll( h => Mathf.Abs( h - hits[ 0 ] ) < 0.001f ), string.Join( " ", hits ) );
+		// two towers' hits in one frame are one change of hp: each change is a whole number of equal hits
+		float one = System.Linq.Enumerable.Min( hits );
+		Assert.True( hits.Count >= 2 && hits.TrueForAll( h => Mathf.Abs( h / one - (float)System.Math.Round( h / one ) ) < 0.001f ), string.Join( " ", hits ) );
 	}
 }
