@@ -15,7 +15,7 @@ public class CGesturesMgr : CRelator {
 
 	public CGesturesMgr() {
 			// init
-		gestures = new CGestureEx[3];
+		gestures = new CGestureEx[(int)E_GESTURE.COUNT];
 		for(int i=0 ; i<gestures.Length ; i++) {
 			gestures[i] = new CGestureEx();
 		}
@@ -27,7 +27,7 @@ public class CGesturesMgr : CRelator {
 	public override void onUpdate() {
 		int type;
 
-		for(int i=0 ; i<3 ; i++) {
+		for(int i=0 ; i<(int)E_GESTURE.COUNT ; i++) {
 			if(gestures[i].exists)
 				dropGesture((E_GESTURE)i);
 		}
@@ -69,7 +69,7 @@ public class CGesturesMgr : CRelator {
 			// факт касания
 		if(Fwk.getTouch().isDown()) {
 			touch = true;
-			for(int i=0 ; i<3 ; i++) {
+			for(int i=0 ; i<(int)E_GESTURE.COUNT ; i++) {
 				gestures[i].posite = Fwk.getTouch().getPosite2();
 				gestures[i].posite2 = Fwk.getTouch().getPosite2();
 				gestures[i].sumTime = 0.0f;
