@@ -48,7 +48,7 @@ public class CMeshesMgr : CObject {
 		} else {
 			CCache cache = new CCache();
 			cache.spriteData = spriteData;
-			cache.meshes = new Mesh[8][];
+			cache.meshes = new Mesh[(int)E_TRANSFORM.COUNT][];
 			cache.uses = 1;
 			sprites.Add(spriteData, cache);
 		}
