@@ -4,7 +4,7 @@ public class CGesturesMgr : CRelator {
 	private class CGestureEx : CGesture {
 		public bool exists;
 		public float sumTime;
-		public Vector2 posite2;
+		public Vector2 lastPosite;
 	}
 	private const float TAP_TIME = 0.1f;
 	private const float TAP_LENGTH = 5f;
@@ -59,9 +59,9 @@ public class CGesturesMgr : CRelator {
 
 				// выявление свайпа
 			type = (int)E_GESTURE.DRAG;
-			if(gestures[type].posite2!=Fwk.getTouch().getPosite2()) {
-				gestures[type].delta = Fwk.getTouch().getPosite2()-gestures[type].posite2;
-				gestures[type].posite2 = Fwk.getTouch().getPosite2();
+			if(gestures[type].lastPosite!=Fwk.getTouch().getPosite2()) {
+				gestures[type].delta = Fwk.getTouch().getPosite2()-gestures[type].lastPosite;
+				gestures[type].lastPosite = Fwk.getTouch().getPosite2();
 				gestures[type].exists = true;
 			}
 		}
@@ -71,7 +71,7 @@ public class CGesturesMgr : CRelator {
 			touch = true;
 			for(int i=0 ; i<(int)E_GESTURE.COUNT ; i++) {
 				gestures[i].posite = Fwk.getTouch().getPosite2();
-				gestures[i].posite2 = Fwk.getTouch().getPosite2();
+				gestures[i].lastPosite = Fwk.getTouch().getPosite2();
 				gestures[i].sumTime = 0.0f;
 			}
 		}
