@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class CCommand
 {
-	string[] s;
+	string[] words;
 	
 	public CCommand( string str ) { parse( str.ToLower() ); }
 	
-	public bool isEqual( string str ){ return s[0] == str; }
-	public bool isOptionExists( string opt ){ return s[ s.Length - 1 ].ToLower().LastIndexOf( opt.ToLower() ) >= 0; }
-	public string get( int index ){ return s[index]; }
-	public int getCount(){ return s.Length; }
+	public bool isEqual( string str ){ return words[0] == str; }
+	public bool isOptionExists( string opt ){ return words[ words.Length - 1 ].ToLower().LastIndexOf( opt.ToLower() ) >= 0; }
+	public string get( int index ){ return words[index]; }
+	public int getCount(){ return words.Length; }
 	
 	void parse( string str )
 	{
@@ -33,10 +33,10 @@ public class CCommand
 		}
 		
 		if ( count <= 1 )
-			s = new string[]{ str.Trim( ' ' ) };
+			words = new string[]{ str.Trim( ' ' ) };
 		else
 		{
-			s = new string[count];
+			words = new string[count];
 			
 			int  beginIndex = 0;
 			beginWord = false;
@@ -48,7 +48,7 @@ public class CCommand
 					if ( str[i] == ' ' )
 					{
 						beginWord		= false;
-						s[ count ]	= str.Substring( beginIndex, i - beginIndex );
+						words[ count ]	= str.Substring( beginIndex, i - beginIndex );
 						++count;
 					}
 				}
@@ -63,7 +63,7 @@ public class CCommand
 				
 				if ( beginWord && i == str.Length - 1 && str[i] != ' ' )
 				{
-					s[ count ] = str.Substring( beginIndex, i - beginIndex + 1 );
+					words[ count ] = str.Substring( beginIndex, i - beginIndex + 1 );
 					++count;
 				}
 			}
