@@ -39,11 +39,11 @@ public class CRC6Crypt : CCrypt {
 		Array.Copy(_iv, iv, iv.Length);
 	}
 
-	public UInt32 rightShift(UInt32 z_value, int z_shift) {
+	public UInt32 rotateRight(UInt32 z_value, int z_shift) {
 		return ((z_value>>z_shift)|(z_value<<(W-z_shift)));
 	}
 
-	public UInt32 leftShift(UInt32 z_value, int z_shift) {
+	public UInt32 rotateLeft(UInt32 z_value, int z_shift) {
 		return ((z_value<<z_shift)|(z_value>>(W-z_shift)));
 	}
 
@@ -96,8 +96,8 @@ public class CRC6Crypt : CCrypt {
 
 		for(int k=1 , _3V=3*Math.Max(l.Length, 2*rounds+4) ; k<=_3V ; k++) {
 
-			a=S[I] = leftShift((S[I]+a+b),offsetAmount(3));
-			b=l[J] = leftShift((l[J]+a+b),offsetAmount((int)(a+b)));
+			a=S[I] = rotateLeft((S[I]+a+b),offsetAmount(3));
+			b=l[J] = rotateLeft((l[J]+a+b),offsetAmount((int)(a+b)));
 
 			I=(I+1)%(2*rounds+4);
 			J=(J+1)%l.Length;
@@ -127,10 +127,10 @@ public class CRC6Crypt : CCrypt {
 		d=d+s[1];
 		UInt32 t; UInt32 u;
 		for(int i=1 ; i<=rounds ; i++) {
-			t = leftShift(b*(2*b+1), lgW);
-			u = leftShift(d*(2*d+1), lgW);
-			a = leftShift(a^t, offsetAmount((int)u))+s[2*i];
-			c = leftShift(c^u, offsetAmount((int)t))+s[2*i+1];
+			t = rotateLeft(b*(2*b+1), lgW);
+			u = rotateLeft(d*(2*d+1), lgW);
+			a = rotateLeft(a^t, offsetAmount((int)u))+s[2*i];
+			c = rotateLeft(c^u, offsetAmount((int)t))+s[2*i+1];
 			t=a;
 			a=b;
 			b=c;
@@ -148,10 +148,10 @@ public class CRC6Crypt : CCrypt {
 		UInt32 u; UInt32 t;
 		for(int i=rounds ; i>=1 ; i--) {
 			u=d; d=c; c=b; b=a; a=u;
-			u = leftShift(d*(2*d+1),offsetAmount(lgW));
-			t = leftShift(b*(2*b+1),offsetAmount(lgW));
-			a = rightShift(a-s[2*i],offsetAmount((int)u))^t;
-			c = rightShift(c-s[2*i+1],offsetAmount((int)t))^u;
+			u = rotateLeft(d*(2*d+1),offsetAmount(lgW));
+			t = rotateLeft(b*(2*b+1),offsetAmount(lgW));
+			a = rotateRight(a-s[2*i],offsetAmount((int)u))^t;
+			c = rotateRight(c-s[2*i+1],offsetAmount((int)t))^u;
 		}
 		d = d-s[1];
 		b = b-s[0];
