@@ -215,12 +215,12 @@ public class CRC6Crypt : CCrypt {
 			decryptBlock(key32);
 
 			if(inputStream.Position>=inputStream.Length) {
-				UInt32[] smth = new UInt32[4];
-				smth[0] = a;
-				smth[1] = b;
-				smth[2] = c;
-				smth[3] = d;
-				byte[] bytes = uint32ToByte(smth);
+				UInt32[] block = new UInt32[4];
+				block[0] = a;
+				block[1] = b;
+				block[2] = c;
+				block[3] = d;
+				byte[] bytes = uint32ToByte(block);
 				for(int i=bytes.Length-1 ; i>=0 ; i--) {
 					if(bytes[i]!=iv[iv.Length-i-1]) {// данные
 						writer.Write(bytes, 0, i+1);
