@@ -23,11 +23,11 @@ public class CRC6Crypt : CCrypt {
 			throw new Exception("Error iv length, want 128 bits");
 		}
 
-		q = (uint)Math.Round((Math.E-2)*Math.Pow(2,32));
+		q = (uint)Math.Round((Math.E-2)*Math.Pow(2,W));
 		if((q%2)==0)
 			q++;
 
-		p = (uint)Math.Round(((Math.Pow(5,0.5)+1)/2 - 1)*Math.Pow(2,32));
+		p = (uint)Math.Round(((Math.Pow(5,0.5)+1)/2 - 1)*Math.Pow(2,W));
 		if((p%2)==0)
 			p++;
 
