@@ -91,10 +91,10 @@ public class CFonts: CObject {
 				figShift = 4;
  			}
 			for (int i = 0; i < 10; ++i) {
-				if ((ushort)((ushort)'0' + (ushort)i) != (ushort)'1') {
-					figFontData.add(new CCharData((short)(figs.frames[0].sources[0].width + figShift),0,0,figs.frames[i],Fwk.getResMgr().getResource("@x/gui/figures.png -readable").getTexture()),(char)('0' + (ushort)i));
+				if ('0' + i != '1') {
+					figFontData.add(new CCharData((short)(figs.frames[0].sources[0].width + figShift),0,0,figs.frames[i],Fwk.getResMgr().getResource("@x/gui/figures.png -readable").getTexture()),(char)('0' + i));
 				}else{
-					figFontData.add(new CCharData((short)(figs.frames[0].sources[0].width + figShift),(short)onesShift,0,figs.frames[i],Fwk.getResMgr().getResource("@x/gui/figures.png -readable").getTexture()),(char)('0' + (ushort)i));					
+					figFontData.add(new CCharData((short)(figs.frames[0].sources[0].width + figShift),onesShift,0,figs.frames[i],Fwk.getResMgr().getResource("@x/gui/figures.png -readable").getTexture()),(char)('0' + i));					
 				}
 			}
 			figFontData.add(new CCharData((short)(figs.frames[0].sources[0].width + figShift),0,0,figs.frames[0],Fwk.getResMgr().getResource("@x/gui/figures.png -readable").getTexture()),' ');
