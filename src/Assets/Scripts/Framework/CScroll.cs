@@ -28,8 +28,8 @@ public class CScroll : CObject3D
 		pixelTex = new CTexture();
 		pixelTex.width = 1;
 		pixelTex.height = 1;
-		pixelTex.orignTex = new Texture2D((int)pixelTex.width, 
-				(int)pixelTex.height, TextureFormat.ARGB32, false);
+		pixelTex.orignTex = new Texture2D(pixelTex.width, 
+				pixelTex.height, TextureFormat.ARGB32, false);
 		(pixelTex.orignTex as Texture2D).SetPixel(0, 0, Color.white);
 		(pixelTex.orignTex as Texture2D).Apply();
 		
@@ -70,7 +70,7 @@ public class CScroll : CObject3D
 		layer3.release();
 		arrows.release();
 		
-		GameObject.DestroyImmediate(pixelTex.orignTex as Texture2D);
+		GameObject.DestroyImmediate(pixelTex.orignTex);
 	}
 
 	public CScrollArrows getArrows()
