@@ -162,7 +162,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
     public void onCreepWin(CCreep creep){}
     public void onLevelPauseOn(){}
     public void onLevelPauseOff(){}
-    public void onLevelScale(int sael){}
+    public void onLevelScale(int scale){}
     public void onLevelRefresh(){}
     public void onWaveShift(float timeLeft){}
     public void onWaveBegin(CWaveData wave){}
