@@ -271,8 +271,8 @@ public class CAchiver : IGameCollector, ILevelCollector{
         }
     }
     private void changeScore(E_SCORE score, int value){
-        long clock = this.socSender.getScore(this.scores[(int)score]);
-        if(clock < value){
+        long curScore = this.socSender.getScore(this.scores[(int)score]);
+        if(curScore < value){
             this.socSender.changeScore(this.scores[(int)score], value);
         }
     }
