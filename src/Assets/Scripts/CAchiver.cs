@@ -237,8 +237,8 @@ public class CAchiver : IGameCollector, ILevelCollector{
     //--- file operations
     public void save(){
         try{
-            using System.IO.FileStream inFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
-            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(inFile);
+            using System.IO.FileStream outFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
+            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(outFile);
             writer.Write(FORMAT_VERSION);
             writer.Write(this.killsCount);
             writer.Write(this.sellsCount);
@@ -251,7 +251,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
             writer.Write(this.defenseUses);
             writer.Write(this.damageUses);
             this.socSender.write(writer);
-            inFile.Close();
+            outFile.Close();
         } catch{
             Fwk.error("save file achivs.dat");
         }
