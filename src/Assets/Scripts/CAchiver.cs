@@ -22,7 +22,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
         this.socSender = new CSocialSender(connector);
         //---- Prepare achievs
 
-        this.achivs = new string[18];
+        this.achivs = new string[(int)E_ACHIV.COUNT];
         this.achivs[7] = "Goal_Defense_Achieve_CruelSport";
         this.achivs[6] = "Goal_Defense_Achieve_GameNoRules";
         this.achivs[0] = "Goal_Defense_Achieve_SportLegend";
@@ -42,7 +42,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
         this.achivs[4] = "Goal_Defense_Achieve_Protector";
         this.achivs[5] = "Goal_Defense_Achieve_HardFist";
 
-        this.scores = new string[5];
+        this.scores = new string[(int)E_SCORE.COUNT];
         this.scores[0] = "Goal_Defense_Box1";
         this.scores[1] = "Goal_Defense_Box2";
         this.scores[2] = "Goal_Defense_Box3";
