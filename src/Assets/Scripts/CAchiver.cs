@@ -131,9 +131,9 @@ public class CAchiver : IGameCollector, ILevelCollector{
             score = E_SCORE.EP4;
         }
         int stars = 0;
-        for(int i = 0; i < 10; i++){
-            if(!this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).locked)
-                stars += this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).stars;
+        for(int i = 0; i < CStore.LEVELS_PER_EPISODE; i++){
+            if(!this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).locked)
+                stars += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).stars;
         }
         this.changeAchiv(achiv, stars*100.0f/30);
         stars = 0;
@@ -150,9 +150,9 @@ public class CAchiver : IGameCollector, ILevelCollector{
         }
         this.changeScore(CAchiver.E_SCORE.ALL, (int)score2);
         score2 = 0;
-        for(int i = 0; i < 10; i++){
-            if(!this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).locked)
-                score2 += this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).score;
+        for(int i = 0; i < CStore.LEVELS_PER_EPISODE; i++){
+            if(!this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).locked)
+                score2 += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).score;
         }
         this.changeScore(score, (int)score2);
     }
