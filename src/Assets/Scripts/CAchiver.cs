@@ -143,18 +143,18 @@ public class CAchiver : IGameCollector, ILevelCollector{
         }
         this.changeAchiv(E_ACHIV.ALLSTARS, stars*100.0f/120);
 
-        float score2 = 0;
+        float scoreSum = 0;
         for(int i = 0; i < 40; i++){
             if(!this.lastLevel.getGame().getStore().getLevelData(i).locked)
-                score2 += this.lastLevel.getGame().getStore().getLevelData(i).score;
+                scoreSum += this.lastLevel.getGame().getStore().getLevelData(i).score;
         }
-        this.changeScore(CAchiver.E_SCORE.ALL, (int)score2);
-        score2 = 0;
+        this.changeScore(CAchiver.E_SCORE.ALL, (int)scoreSum);
+        scoreSum = 0;
         for(int i = 0; i < CStore.LEVELS_PER_EPISODE; i++){
             if(!this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).locked)
-                score2 += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).score;
+                scoreSum += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).score;
         }
-        this.changeScore(score, (int)score2);
+        this.changeScore(score, (int)scoreSum);
     }
     public void onLevelLose(){}
     public void onLifeLose(){}
