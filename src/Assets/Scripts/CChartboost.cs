@@ -12,15 +12,15 @@ public class CChartboost : ILevelCollector{
     private CChartboostManager manager;
     public CChartboost(){
         this.banners = new string[4];
-        this.banners[0] = string.Empty;
-        this.banners[1] = "on_logo2";
-        this.banners[2] = "on_win";
-        this.banners[3] = "on_pause";
+        this.banners[(int)E_BANNER.SPLASH] = string.Empty;
+        this.banners[(int)E_BANNER.SPLASH2] = "on_logo2";
+        this.banners[(int)E_BANNER.WIN] = "on_win";
+        this.banners[(int)E_BANNER.PAUSE] = "on_pause";
         if(!string.IsNullOrEmpty(Config.getUserConfig().chartboostAppSignature) && !string.IsNullOrEmpty(Config.getUserConfig().chartboostAppId)){
             Plugins.getChartboost().init(Config.getUserConfig().chartboostAppId, Config.getUserConfig().chartboostAppSignature);
             this.manager = new CChartboostManager();
-            manager.cache(this.banners[0]);
-            manager.showIfCached(this.banners[0]);
+            manager.cache(this.banners[(int)E_BANNER.SPLASH]);
+            manager.showIfCached(this.banners[(int)E_BANNER.SPLASH]);
         }
     }
     //----
@@ -30,8 +30,8 @@ public class CChartboost : ILevelCollector{
     }
     public void continueLoad(){
         if(this.manager != null){
-            this.manager.cache(this.banners[1]);
-            this.manager.showIfCached(this.banners[1]);
+            this.manager.cache(this.banners[(int)E_BANNER.SPLASH2]);
+            this.manager.showIfCached(this.banners[(int)E_BANNER.SPLASH2]);
         }
     }
     public bool isNeedWait(){
@@ -48,8 +48,8 @@ public class CChartboost : ILevelCollector{
     public void onTowerSell(CTower tower){}
     public void onLevelBegin(CLevel level){
         if(this.manager != null){
-            this.manager.cache(this.banners[3]);
-            this.manager.cache(this.banners[2]);
+            this.manager.cache(this.banners[(int)E_BANNER.PAUSE]);
+            this.manager.cache(this.banners[(int)E_BANNER.WIN]);
         }
     }
     public void onLevelEnd(){}
@@ -58,14 +58,14 @@ public class CChartboost : ILevelCollector{
     public void onLevelWaitWin(){}
     public void onLevelWin(){
         if(this.manager != null){
-            this.manager.showIfCached(this.banners[2]);
+            this.manager.showIfCached(this.banners[(int)E_BANNER.WIN]);
         }
     }
     public void onLevelWaitLose(){}
     public void onLevelLose(){}
     public void onLevelPausePanelOn(){
         if(this.manager != null){
-            this.manager.showIfCached(this.banners[3], true);
+            this.manager.showIfCached(this.banners[(int)E_BANNER.PAUSE], true);
         }
     }
     public void onLevelPausePanelOff(){}
