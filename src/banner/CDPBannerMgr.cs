@@ -334,21 +334,21 @@ public class CDPBannerMgr
                 closeRadius = 0.0f;
                 try
                 {
-                    int aid;
-                    string idt, varIdt;
-                    string idf = config["image_resolution"];
+                    int index;
+                    string keyResolution, closeValue;
+                    string resolution = config["image_resolution"];
                     foreach (KeyValuePair<string, string> pair in config)
                     {
-                        aid = pair.Key.IndexOf("close_");
-                        if (aid >= 0)
+                        index = pair.Key.IndexOf("close_");
+                        if (index >= 0)
                         {
-                            aid += "close_".Length;
-                            idt = pair.Key.Substring(aid, pair.Key.Length - aid);
-                            varIdt = idt;
-                            if (varIdt == idf)
+                            index += "close_".Length;
+                            keyResolution = pair.Key.Substring(index, pair.Key.Length - index);
+                            closeValue = keyResolution;
+                            if (closeValue == resolution)
                             {
-                                varIdt = pair.Value.Replace(" ", string.Empty);
-                                string[] vars = varIdt.Split(',');
+                                closeValue = pair.Value.Replace(" ", string.Empty);
+                                string[] vars = closeValue.Split(',');
                                 closePosite.x = float.Parse(vars[0]);
                                 closePosite.y = imageSize.y - float.Parse(vars[1]);
                                 closeRadius = float.Parse(vars[2]);
