@@ -335,7 +335,7 @@ public class CDPBannerMgr
                 try
                 {
                     int index;
-                    string keyResolution, closeValue;
+                    string keyResolution;
                     string resolution = config["image_resolution"];
                     foreach (KeyValuePair<string, string> pair in config)
                     {
@@ -344,11 +344,9 @@ public class CDPBannerMgr
                         {
                             index += "close_".Length;
                             keyResolution = pair.Key.Substring(index, pair.Key.Length - index);
-                            closeValue = keyResolution;
-                            if (closeValue == resolution)
+                            if (keyResolution == resolution)
                             {
-                                closeValue = pair.Value.Replace(" ", string.Empty);
-                                string[] vars = closeValue.Split(',');
+                                string[] vars = pair.Value.Replace(" ", string.Empty).Split(',');
                                 closePosite.x = float.Parse(vars[0]);
                                 closePosite.y = imageSize.y - float.Parse(vars[1]);
                                 closeRadius = float.Parse(vars[2]);
