@@ -111,7 +111,7 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	{
 		response = E_RESULT.NONE;
 		startTime = DateTime.Now;
-		var t = new Thread(waitOneSecond);
+		var t = new Thread(waitResponse);
 		t.Start();
 	}
 	public string unloadFriendsInfo()
@@ -122,7 +122,7 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	{
 		response = E_RESULT.NONE;
 		startTime = DateTime.Now;
-		var t = new Thread(waitOneSecond);
+		var t = new Thread(waitResponse);
 		t.Start();
 	}
 	public bool	isEndOfFriendsList()
@@ -133,7 +133,7 @@ public class CWebOdnoclassniki : IOdnoclassniki
 	{
 		return response;
 	}		
-	public void waitOneSecond()
+	public void waitResponse()
 	{
 		while( true )
 		{
