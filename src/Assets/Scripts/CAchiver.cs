@@ -22,7 +22,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
         this.socSender = new CSocialSender(connector);
         //---- Prepare achievs
 
-        this.achivs = new string[18];
+        this.achivs = new string[(int)E_ACHIV.COUNT];
         this.achivs[7] = "Goal_Defense_Achieve_CruelSport";
         this.achivs[6] = "Goal_Defense_Achieve_GameNoRules";
         this.achivs[0] = "Goal_Defense_Achieve_SportLegend";
@@ -42,7 +42,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
         this.achivs[4] = "Goal_Defense_Achieve_Protector";
         this.achivs[5] = "Goal_Defense_Achieve_HardFist";
 
-        this.scores = new string[5];
+        this.scores = new string[(int)E_SCORE.COUNT];
         this.scores[0] = "Goal_Defense_Box1";
         this.scores[1] = "Goal_Defense_Box2";
         this.scores[2] = "Goal_Defense_Box3";
@@ -131,9 +131,9 @@ public class CAchiver : IGameCollector, ILevelCollector{
             score = E_SCORE.EP4;
         }
         int stars = 0;
-        for(int i = 0; i < 10; i++){
-            if(!this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).locked)
-                stars += this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).stars;
+        for(int i = 0; i < CStore.LEVELS_PER_EPISODE; i++){
+            if(!this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).locked)
+                stars += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).stars;
         }
         this.changeAchiv(achiv, stars*100.0f/30);
         stars = 0;
@@ -143,18 +143,18 @@ public class CAchiver : IGameCollector, ILevelCollector{
         }
         this.changeAchiv(E_ACHIV.ALLSTARS, stars*100.0f/120);
 
-        float score2 = 0;
+        float scoreSum = 0;
         for(int i = 0; i < 40; i++){
             if(!this.lastLevel.getGame().getStore().getLevelData(i).locked)
-                score2 += this.lastLevel.getGame().getStore().getLevelData(i).score;
+                scoreSum += this.lastLevel.getGame().getStore().getLevelData(i).score;
         }
-        this.changeScore(CAchiver.E_SCORE.ALL, (int)score2);
-        score2 = 0;
-        for(int i = 0; i < 10; i++){
-            if(!this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).locked)
-                score2 += this.lastLevel.getGame().getStore().getLevelData(episode*10 + i).score;
+        this.changeScore(CAchiver.E_SCORE.ALL, (int)scoreSum);
+        scoreSum = 0;
+        for(int i = 0; i < CStore.LEVELS_PER_EPISODE; i++){
+            if(!this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).locked)
+                scoreSum += this.lastLevel.getGame().getStore().getLevelData(episode*CStore.LEVELS_PER_EPISODE + i).score;
         }
-        this.changeScore(score, (int)score2);
+        this.changeScore(score, (int)scoreSum);
     }
     public void onLevelLose(){}
     public void onLifeLose(){}
@@ -162,7 +162,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
     public void onCreepWin(CCreep creep){}
     public void onLevelPauseOn(){}
     public void onLevelPauseOff(){}
-    public void onLevelScale(int sael){}
+    public void onLevelScale(int scale){}
     public void onLevelRefresh(){}
     public void onWaveShift(float timeLeft){}
     public void onWaveBegin(CWaveData wave){}
@@ -237,8 +237,8 @@ public class CAchiver : IGameCollector, ILevelCollector{
     //--- file operations
     public void save(){
         try{
-            using System.IO.FileStream inFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
-            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(inFile);
+            using System.IO.FileStream outFile = System.IO.File.Open(Platform.getSavePath() + "/" + "achivs.dat", System.IO.FileMode.Create);
+            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(outFile);
             writer.Write(FORMAT_VERSION);
             writer.Write(this.killsCount);
             writer.Write(this.sellsCount);
@@ -251,7 +251,7 @@ public class CAchiver : IGameCollector, ILevelCollector{
             writer.Write(this.defenseUses);
             writer.Write(this.damageUses);
             this.socSender.write(writer);
-            inFile.Close();
+            outFile.Close();
         } catch{
             Fwk.error("save file achivs.dat");
         }
@@ -271,8 +271,8 @@ public class CAchiver : IGameCollector, ILevelCollector{
         }
     }
     private void changeScore(E_SCORE score, int value){
-        long clock = this.socSender.getScore(this.scores[(int)score]);
-        if(clock < value){
+        long curScore = this.socSender.getScore(this.scores[(int)score]);
+        if(curScore < value){
             this.socSender.changeScore(this.scores[(int)score], value);
         }
     }
