@@ -74,7 +74,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		backTop = new CImage(pixel.getTexture());
 		backTop.setScale2(Render.getWidth(), Render.getHeight() - back.getSizeY() + 2f);
 		backTop.setPosite(0f, back.getSizeY() - 2f, 0.01f);
-		btnPlay = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, 1, -1, 4, 5, 0);
+		btnPlay = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, ACTION_PLAY, -1, 4, 5, 0);
 		btnPlay.getText().setText(scene.getMgr().getGame().getLoc().getText("play"));
 		if (scene.getMgr().getFonts().isStandart()) {
 			btnPlay.setTextDelta(btnPlay.getCenterX(), btnPlay.getCenterY(), 0f);
@@ -83,7 +83,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnPlay.setTextDelta(btnPlay.getCenterX(), btnPlay.getCenterY() + btnPlay.getSizeY() * 0.07f, 0f);
 		}
 		btnPlay.enableTouch();
-		btnEpisode = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, 2, -1, 0, 1, 0);
+		btnEpisode = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, ACTION_EPISODES, -1, 0, 1, 0);
 		btnEpisode.getText().setText(scene.getMgr().getGame().getLoc().getText("episodes"));
 		if (scene.getMgr().getFonts().isStandart()) {
 			btnEpisode.setTextDelta(btnEpisode.getCenterX() + btnEpisode.getSizeX() * 0.05f, btnEpisode.getCenterY(), 0f);
@@ -92,9 +92,9 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnEpisode.setTextDelta(btnEpisode.getCenterX() + btnEpisode.getSizeX() * 0.05f, btnEpisode.getCenterY() + btnEpisode.getSizeY() * 0.05f, 0f);
 		}
 		btnEpisode.enableTouch();
-		btnOptions = new CButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 3, -1, 2, 3, 0);
+		btnOptions = new CButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_SETTINGS, -1, 2, 3, 0);
 		btnOptions.enableTouch();
-		btnShop = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, 4, -1, 6, 7, 0);
+		btnShop = new CTextButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, scene.getFont2(), this, ACTION_SHOP, -1, 6, 7, 0);
 		btnShop.getText().setText(scene.getMgr().getGame().getLoc().getText("shop"));
 		if (scene.getMgr().getFonts().isStandart()) {
 			btnShop.setTextDelta(btnShop.getCenterX() - btnShop.getSizeX() * 0.02f, btnShop.getCenterY() + btnShop.getSizeY() * 0.05f, 0f);
@@ -110,10 +110,10 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		btnOptions.setPosite2(vector);
 		float num = 0.2f;
 		if (scene.getMgr().getGame().isAchivesSupport()) {
-			btnAchis = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 5, -1, 9, 9, 9);
+			btnAchis = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_ACHIVES, -1, 9, 9, 9);
 			btnAchis.enableTouch();
 			btnAchis.setPosite2(btnAchis.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
-			btnScores = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 6, -1, 8, 8, 8);
+			btnScores = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_SCORES, -1, 8, 8, 8);
 			btnScores.enableTouch();
 			btnScores.setPosite2((float)Render.getWidth() - btnAchis.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
 		}
@@ -126,7 +126,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			else {
 				num3 = 26;
 			}
-			btnFacebook = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 8, -1, num3, num3, num3);
+			btnFacebook = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_FACEBOOK, -1, num3, num3, num3);
 			btnFacebook.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
 				btnFacebook.setPosite2(btnAchis.getSizeX() * (1f + num) + btnFacebook.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
@@ -143,7 +143,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			else {
 				num4 = 27;
 			}
-			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 9, -1, num4, num4, num4);
+			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TWITTER, -1, num4, num4, num4);
 			btnTwitter.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
 				btnTwitter.setPosite2(btnAchis.getSizeX() * (1f + num) + btnFacebook.getSizeX() * (1.5f + num * 2f), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
@@ -168,7 +168,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			}
 		}
 		int num6 = 16;
-		tellAFriend = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, 7, -1, num5, num5, num5);
+		tellAFriend = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TELLFRIEND, -1, num5, num5, num5);
 		tellAFriend.enableTouch();
 		tellAFriend.setPosite2((float)Render.getWidth() - tellAFriend.getFrameSizeX(num6) * (0.5f + num), (float)Render.getHeight() - tellAFriend.getFrameSizeY(num6) * ((!scene.getMgr().getGame().isAchivesSupport()) ? (0.5f + num) : (1.5f + num * 2f)));
 		scene.getMgr().getGame().getCollector().onMainMenu();
@@ -362,36 +362,36 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 	}
 
 	public void onAction(int actId) {
-		if (actId == 2) {
+		if (actId == ACTION_EPISODES) {
 			scene.modeEpisodes(scene.getMgr().getStore().getCurEpisode());
 		}
-		else if (actId == 3) {
+		else if (actId == ACTION_SETTINGS) {
 			scene.modeSettings();
 		}
-		else if (actId == 1) {
-			if (scene.getMgr().getStore().getCurLevel() % 10 == 0) {
+		else if (actId == ACTION_PLAY) {
+			if (scene.getMgr().getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE == 0) {
 				scene.getMgr().switchScene(typeof(CComicsScene));
 			}
 			else {
 				scene.getMgr().switchScene(typeof(CLevelScene));
 			}
 		}
-		else if (actId == 4) {
+		else if (actId == ACTION_SHOP) {
 			scene.modeShop(-1);
 		}
-		else if (actId == 5) {
+		else if (actId == ACTION_ACHIVES) {
 			scene.getMgr().getGame().getCollector().onAchievementsClick();
 			scene.getMgr().getGame().getAchiver().getSender().presentAchives();
 			state = E_STATE.WAIT_PRESENT;
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
 		}
-		else if (actId == 6) {
+		else if (actId == ACTION_SCORES) {
 			scene.getMgr().getGame().getCollector().onScoresClick();
 			scene.getMgr().getGame().getAchiver().getSender().presentScores();
 			state = E_STATE.WAIT_PRESENT;
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
 		}
-		else if (actId == 7) {
+		else if (actId == ACTION_TELLFRIEND) {
 			if (scene.getMgr().getLoc().areYouOK()) {
 				state = E_STATE.TELL_ODNOKLASSNIKI;
 				scene.modeOdnoclassnikiInvite();
@@ -401,12 +401,12 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 				emailAlg = new CEMailAlg(scene, this);
 			}
 		}
-		else if (actId == 8) {
+		else if (actId == ACTION_FACEBOOK) {
 			scene.getMgr().getGame().getCon().check();
 			state = E_STATE.FACEBOOK_CHECK;
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
 		}
-		else if (actId == 9) {
+		else if (actId == ACTION_TWITTER) {
 			scene.getMgr().getGame().getCon().check();
 			state = E_STATE.TWITTER_CHECK;
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
