@@ -103,74 +103,74 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnShop.setTextDelta(btnShop.getCenterX() - btnShop.getSizeX() * 0.02f, btnShop.getCenterY() + btnShop.getSizeY() * 0.07f, 0f);
 		}
 		btnShop.enableTouch();
-		Vector2 vector = new Vector2(Render.getWidth() * 0.52f - 9f * Render.getWidth() / 960f, Render.getHeight() * 0.55f);
-		btnPlay.setPosite2(vector);
-		btnEpisode.setPosite2(vector);
-		btnShop.setPosite2(vector);
-		btnOptions.setPosite2(vector);
-		float num = 0.2f;
+		Vector2 menuPosite = new Vector2(Render.getWidth() * 0.52f - 9f * Render.getWidth() / 960f, Render.getHeight() * 0.55f);
+		btnPlay.setPosite2(menuPosite);
+		btnEpisode.setPosite2(menuPosite);
+		btnShop.setPosite2(menuPosite);
+		btnOptions.setPosite2(menuPosite);
+		float margin = 0.2f;
 		if (scene.getMgr().getGame().isAchivesSupport()) {
 			btnAchis = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_ACHIVES, -1, 9, 9, 9);
 			btnAchis.enableTouch();
-			btnAchis.setPosite2(btnAchis.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
+			btnAchis.setPosite2(btnAchis.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			btnScores = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_SCORES, -1, 8, 8, 8);
 			btnScores.enableTouch();
-			btnScores.setPosite2((float)Render.getWidth() - btnAchis.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
+			btnScores.setPosite2((float)Render.getWidth() - btnAchis.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 		}
-		int num2 = 10;
+		int facebookSizeFrame = 10;
 		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().areYouOK()) {
-			int num3;
+			int facebookFrame;
 			if (scene.getMgr().getStore().specsForFacebook) {
-				num3 = 10;
+				facebookFrame = 10;
 			}
 			else {
-				num3 = 26;
+				facebookFrame = 26;
 			}
-			btnFacebook = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_FACEBOOK, -1, num3, num3, num3);
+			btnFacebook = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_FACEBOOK, -1, facebookFrame, facebookFrame, facebookFrame);
 			btnFacebook.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
-				btnFacebook.setPosite2(btnAchis.getSizeX() * (1f + num) + btnFacebook.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
+				btnFacebook.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			}
 			else {
-				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnFacebook.getFrameSizeY(num2) * (0.5f + num));
+				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
 			}
 		}
 		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().areYouOK()) {
-			int num4;
+			int twitterFrame;
 			if (scene.getMgr().getStore().specsForTwitter) {
-				num4 = 11;
+				twitterFrame = 11;
 			}
 			else {
-				num4 = 27;
+				twitterFrame = 27;
 			}
-			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TWITTER, -1, num4, num4, num4);
+			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TWITTER, -1, twitterFrame, twitterFrame, twitterFrame);
 			btnTwitter.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
-				btnTwitter.setPosite2(btnAchis.getSizeX() * (1f + num) + btnFacebook.getSizeX() * (1.5f + num * 2f), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
+				btnTwitter.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (1.5f + margin * 2f), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			}
 			else {
-				btnTwitter.setPosite2(btnFacebook.getSizeX() * (1.5f + num * 2f), (float)Render.getHeight() - btnFacebook.getFrameSizeY(num2) * (0.5f + num));
+				btnTwitter.setPosite2(btnFacebook.getSizeX() * (1.5f + margin * 2f), (float)Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
 			}
 		}
-		int num5;
+		int tellFrame;
 		if (scene.getMgr().getStore().specsTellFriendCount >= 3) {
-			num5 = 16;
+			tellFrame = 16;
 		}
 		else {
-			num5 = 28;
+			tellFrame = 28;
 		}
 		if (scene.getMgr().getLoc().areYouOK()) {
 			if (scene.getMgr().getStore().specsTellFriendCount >= 3) {
-				num5 = 29;
+				tellFrame = 29;
 			}
 			else {
-				num5 = 30;
+				tellFrame = 30;
 			}
 		}
-		int num6 = 16;
-		tellAFriend = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TELLFRIEND, -1, num5, num5, num5);
+		int tellSizeFrame = 16;
+		tellAFriend = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TELLFRIEND, -1, tellFrame, tellFrame, tellFrame);
 		tellAFriend.enableTouch();
-		tellAFriend.setPosite2((float)Render.getWidth() - tellAFriend.getFrameSizeX(num6) * (0.5f + num), (float)Render.getHeight() - tellAFriend.getFrameSizeY(num6) * ((!scene.getMgr().getGame().isAchivesSupport()) ? (0.5f + num) : (1.5f + num * 2f)));
+		tellAFriend.setPosite2((float)Render.getWidth() - tellAFriend.getFrameSizeX(tellSizeFrame) * (0.5f + margin), (float)Render.getHeight() - tellAFriend.getFrameSizeY(tellSizeFrame) * ((!scene.getMgr().getGame().isAchivesSupport()) ? (0.5f + margin) : (1.5f + margin * 2f)));
 		scene.getMgr().getGame().getCollector().onMainMenu();
 		scene.getMgr().getGame().getDPBannerMgr().showBanner();
 	}
@@ -288,9 +288,9 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			}
 		}
 		else if (state == E_STATE.TWITTER_CHECK) {
-			E_RESULT result2 = scene.getMgr().getGame().getCon().getResult();
-			if (result2 != 0) {
-				if (result2 == E_RESULT.SUCCESS) {
+			E_RESULT result = scene.getMgr().getGame().getCon().getResult();
+			if (result != 0) {
+				if (result == E_RESULT.SUCCESS) {
 					if (!scene.getMgr().getStore().specsForTwitter) {
 						scene.getMgr().getStore().specsForTwitter = true;
 						scene.getMgr().getStore().spectacles += 10;
