@@ -112,10 +112,10 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		if (scene.getMgr().getGame().isAchivesSupport()) {
 			btnAchis = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_ACHIVES, -1, 9, 9, 9);
 			btnAchis.enableTouch();
-			btnAchis.setPosite2(btnAchis.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
+			btnAchis.setPosite2(btnAchis.getSizeX() * (0.5f + margin), Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			btnScores = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_SCORES, -1, 8, 8, 8);
 			btnScores.enableTouch();
-			btnScores.setPosite2((float)Render.getWidth() - btnAchis.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
+			btnScores.setPosite2(Render.getWidth() - btnAchis.getSizeX() * (0.5f + margin), Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 		}
 		int facebookSizeFrame = 10;
 		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().areYouOK()) {
@@ -129,10 +129,10 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnFacebook = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_FACEBOOK, -1, facebookFrame, facebookFrame, facebookFrame);
 			btnFacebook.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
-				btnFacebook.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
+				btnFacebook.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (0.5f + margin), Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			}
 			else {
-				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + margin), (float)Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
+				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + margin), Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
 			}
 		}
 		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().areYouOK()) {
@@ -146,10 +146,10 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TWITTER, -1, twitterFrame, twitterFrame, twitterFrame);
 			btnTwitter.enableTouch();
 			if (scene.getMgr().getGame().isAchivesSupport()) {
-				btnTwitter.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (1.5f + margin * 2f), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
+				btnTwitter.setPosite2(btnAchis.getSizeX() * (1f + margin) + btnFacebook.getSizeX() * (1.5f + margin * 2f), Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 			}
 			else {
-				btnTwitter.setPosite2(btnFacebook.getSizeX() * (1.5f + margin * 2f), (float)Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
+				btnTwitter.setPosite2(btnFacebook.getSizeX() * (1.5f + margin * 2f), Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
 			}
 		}
 		int tellFrame;
@@ -170,7 +170,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		int tellSizeFrame = 16;
 		tellAFriend = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TELLFRIEND, -1, tellFrame, tellFrame, tellFrame);
 		tellAFriend.enableTouch();
-		tellAFriend.setPosite2((float)Render.getWidth() - tellAFriend.getFrameSizeX(tellSizeFrame) * (0.5f + margin), (float)Render.getHeight() - tellAFriend.getFrameSizeY(tellSizeFrame) * ((!scene.getMgr().getGame().isAchivesSupport()) ? (0.5f + margin) : (1.5f + margin * 2f)));
+		tellAFriend.setPosite2(Render.getWidth() - tellAFriend.getFrameSizeX(tellSizeFrame) * (0.5f + margin), Render.getHeight() - tellAFriend.getFrameSizeY(tellSizeFrame) * ((!scene.getMgr().getGame().isAchivesSupport()) ? (0.5f + margin) : (1.5f + margin * 2f)));
 		scene.getMgr().getGame().getCollector().onMainMenu();
 		scene.getMgr().getGame().getDPBannerMgr().showBanner();
 	}

@@ -56,7 +56,7 @@ public class CGuiLocator :
             locTower = false;
             target = _target;
             target.setAlpha(0.5f);
-            ((IPreDrawable)target).setCamera(level.getScene().getGuiCamera());
+            target.setCamera(level.getScene().getGuiCamera());
 
             guiGrid.locateTarget(target);
             guiGrid.disableRadius();
@@ -153,10 +153,10 @@ public class CGuiLocator :
                 {
                     if (level.isCanBuild(lastHex, locate))
                     {
-                        ((IObject3D)target).setPosite2(grid.fromHex(lastHex));
+                        target.setPosite2(grid.fromHex(lastHex));
                         target.useDefaultShader();
                         target.activate();
-                        ((IPreDrawable)target).setCamera(MainCamera.getCamera());
+                        target.setCamera(MainCamera.getCamera());
 
                         if (locTower)
                         {

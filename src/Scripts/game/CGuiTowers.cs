@@ -52,7 +52,7 @@ public class CGuiTowers :
                 DB.SELECT_SND, DB.CLICK_FAIL_SND, this, i, -1,
                 DB.getData<CTowerData>(cells[i].data.dataName).iconFrame + (!grey ? 0 : 1),
                 DB.getData<CTowerData>(cells[i].data.dataName).iconFrame + 1);
-            ((IPreDrawable)cells[i].button).setCamera(level.getScene().getGuiCamera());
+            cells[i].button.setCamera(level.getScene().getGuiCamera());
 
             if (i == 0)
                 posX -= cells[i].button.getSizeX() * 0.55f;

@@ -28,7 +28,7 @@ public class CDarkScene : CScene {
 
 	public override void release() {
 		if(isInited()) {
-			Object.DestroyImmediate((Texture2D)pixelTex.orignTex);
+			Object.DestroyImmediate(pixelTex.orignTex);
 			pixel.release();
 		}
 		base.release();

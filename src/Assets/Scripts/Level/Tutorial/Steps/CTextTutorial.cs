@@ -10,7 +10,7 @@ public class CTextTutorial : CTutorial {
 	private CMessage msg;
 
 	public CTextTutorial(CLevel level, int uid, string text, bool panelable = false) : base(level, uid) {
-		msg = new CMessage((CDarkScene)level.getScene(), text);
+		msg = new CMessage(level.getScene(), text);
 		msg.setCamera(level.getScene().getGuiCamera());
 		if(panelable) {
 			msg.setPosite(Render.getHalfWidth(), Render.getHalfHeight(), DB.LAYER_PANELS_TUTORIALS);

@@ -16,7 +16,7 @@ public class CUpgradeTutorial : CTutorial {
 		arrow = new CSprite("@x/gui/tutorial.bin", "@x/gui/tutorial.png");
 		arrow.setFrame(1);
 		arrow.setCamera(level.getScene().getGuiCamera());
-		msg = new CMessage((CDarkScene)level.getScene(), level.getGame().getLoc().getText("upgrade_tutorial"));
+		msg = new CMessage(level.getScene(), level.getGame().getLoc().getText("upgrade_tutorial"));
 		msg.disableBack();
 		msg.setCamera(level.getScene().getGuiCamera());
 		angle = Mathf.PI;
