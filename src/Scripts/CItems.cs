@@ -78,8 +78,8 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 	}
 
 	public void onAction(int actId) {
-		if (actId >= 4) {
-			actId -= 4;
+		if (actId >= ACTION_ITEM) {
+			actId -= ACTION_ITEM;
 			CItemScreen cItemScreen = (CItemScreen)shop.addScreen(typeof(CItemScreen));
 			CSprite obj = items[actId].button.cloneSprite();
 			obj.setFrame(items[actId].button.getCurFrame());
@@ -98,7 +98,7 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 			}
 			shop.resetScroll();
 		}
-		else if (actId == 1) {
+		else if (actId == ACTION_PURSE) {
 			shop.addScreen(typeof(CPurseScreen));
 		}
 	}
@@ -195,7 +195,7 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 					items[j].state = E_STATE.UNAVAILABLE;
 				}
 			}
-			items[j].button = new CButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, null, this, 4 + j, -1, num, num, num);
+			items[j].button = new CButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, null, this, ACTION_ITEM + j, -1, num, num, num);
 			items[j].ticket = new CTicket(shop.getScene(), items[j].price);
 			if (items[j].state == E_STATE.LOCKED || items[j].state == E_STATE.UNLOCKED) {
 				items[j].button.enableTouch();
