@@ -110,17 +110,17 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 	protected override void onChangePosite(ref Vector3 newPosite) {
 		base.onChangePosite(ref newPosite);
 		if (items != null) {
-			float num = (Render.getWidth() - items[0].button.getSizeX() * 4f) / 5f;
-			float num2 = items[0].button.getSizeY() * 0.5f;
-			float num3 = ((shop.getUpLine() - shop.getDownLine()) - name.getSizeY() - items[0].button.getSizeY() * 2f - num2) / 3f;
-			float num4 = num + items[0].button.getSizeX() / 2f;
-			num += items[0].button.getSizeX();
-			num2 += items[0].button.getSizeY();
-			float num5 = shop.getUpLine() - num3 - name.getSizeY() / 2f;
-			name.setPosite(newPosite.x + Render.getHalfWidth() - name.getCenterX(), newPosite.y + num5, newPosite.z - 1f);
-			num5 -= name.getSizeY() / 2f + num3 + items[0].button.getSizeY() / 2f;
+			float dx = (Render.getWidth() - items[0].button.getSizeX() * 4f) / 5f;
+			float dy = items[0].button.getSizeY() * 0.5f;
+			float spaceY = ((shop.getUpLine() - shop.getDownLine()) - name.getSizeY() - items[0].button.getSizeY() * 2f - dy) / 3f;
+			float startX = dx + items[0].button.getSizeX() / 2f;
+			dx += items[0].button.getSizeX();
+			dy += items[0].button.getSizeY();
+			float y = shop.getUpLine() - spaceY - name.getSizeY() / 2f;
+			name.setPosite(newPosite.x + Render.getHalfWidth() - name.getCenterX(), newPosite.y + y, newPosite.z - 1f);
+			y -= name.getSizeY() / 2f + spaceY + items[0].button.getSizeY() / 2f;
 			for (int i = 0; i < items.Length; i++) {
-				items[i].button.setPosite(newPosite.x + num4 - items[i].button.getCenterX() + (i % 4) * num, newPosite.y + num5 - items[i].button.getCenterY() - (i / 4) * num2, newPosite.z - 1f);
+				items[i].button.setPosite(newPosite.x + startX - items[i].button.getCenterX() + (i % 4) * dx, newPosite.y + y - items[i].button.getCenterY() - (i / 4) * dy, newPosite.z - 1f);
 				items[i].ticket.setPosite(items[i].button.getPositeX() + items[i].button.getMinX() + items[i].button.getSizeX() * 0.75f, items[i].button.getPositeY() + items[i].button.getMinY() + items[i].button.getSizeY() * 0.2f, items[i].button.getPositeZ() - 0.01f);
 			}
 			if (shop.getArrows() != null) {
@@ -144,30 +144,30 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 			}
 		}
 		items = new CItem[8];
-		SMakeObjectData[] array = DB.makeAvailableTowers();
-		SMakeObjectData[] array2 = DB.makeAvailableBonuses();
-		LinkedList<string> linkedList = null;
+		SMakeObjectData[] towers = DB.makeAvailableTowers();
+		SMakeObjectData[] bonuses = DB.makeAvailableBonuses();
+		LinkedList<string> unlocked = null;
 		for (int j = 0; j < items.Length; j++) {
 			items[j] = new CItem();
 			items[j].state = E_STATE.LOCKED;
-			int num;
+			int frame;
 			if (enableTowers) {
-				num = 50;
+				frame = 50;
 			}
 			else {
-				num = 51;
+				frame = 51;
 			}
 			if (enableTowers) {
-				linkedList = shop.getScene().getMgr().getStore().getUnlockedTowers();
-				if (j < array.Length) {
-					CTowerData cTowerData = (CTowerData)DB.getData(array[j].dataName);
-					num = cTowerData.iconFrame;
+				unlocked = shop.getScene().getMgr().getStore().getUnlockedTowers();
+				if (j < towers.Length) {
+					CTowerData cTowerData = (CTowerData)DB.getData(towers[j].dataName);
+					frame = cTowerData.iconFrame;
 					items[j].price = cTowerData.unlockSpecs;
 					items[j].unlock = cTowerData.unlockLevel;
 					items[j].descriptionLoc = cTowerData.description;
 					items[j].nameLoc = cTowerData.name;
-					items[j].dataName = array[j].dataName;
-					if (linkedList.Contains(items[j].dataName)) {
+					items[j].dataName = towers[j].dataName;
+					if (unlocked.Contains(items[j].dataName)) {
 						items[j].state = E_STATE.UNLOCKED;
 					}
 				}
@@ -177,16 +177,16 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 				}
 			}
 			else {
-				linkedList = shop.getScene().getMgr().getStore().getUnlockedBonuses();
-				if (j < array2.Length) {
-					CBonusData cBonusData = (CBonusData)DB.getData(array2[j].dataName);
-					num = cBonusData.bigIconFrame;
+				unlocked = shop.getScene().getMgr().getStore().getUnlockedBonuses();
+				if (j < bonuses.Length) {
+					CBonusData cBonusData = (CBonusData)DB.getData(bonuses[j].dataName);
+					frame = cBonusData.bigIconFrame;
 					items[j].price = cBonusData.unlockSpecs;
 					items[j].unlock = cBonusData.unlockLevel;
 					items[j].descriptionLoc = cBonusData.description;
 					items[j].nameLoc = cBonusData.name;
-					items[j].dataName = array2[j].dataName;
-					if (linkedList.Contains(items[j].dataName)) {
+					items[j].dataName = bonuses[j].dataName;
+					if (unlocked.Contains(items[j].dataName)) {
 						items[j].state = E_STATE.UNLOCKED;
 					}
 				}
@@ -195,7 +195,7 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 					items[j].state = E_STATE.UNAVAILABLE;
 				}
 			}
-			items[j].button = new CButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, null, this, ACTION_ITEM + j, -1, num, num, num);
+			items[j].button = new CButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, null, this, ACTION_ITEM + j, -1, frame, frame, frame);
 			items[j].ticket = new CTicket(shop.getScene(), items[j].price);
 			if (items[j].state == E_STATE.LOCKED || items[j].state == E_STATE.UNLOCKED) {
 				items[j].button.enableTouch();
