@@ -33,7 +33,7 @@ public class CSelTowers : CSelPanel, IActionsReceiver, ITouchHierarchi
 		for (int i = 0; i < moveds.Length; ++i)
 		{
 			CTowerData data = (CTowerData)DB.getData(moveds[i].data.dataName);
-			moveds[i].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, 3 + i, 100 + i, data.iconFrame, data.iconFrame);
+			moveds[i].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, ACTION_ICON + i, ACTION_UNICON + i, data.iconFrame, data.iconFrame);
 			moveds[i].icon.enableTouch();
 			moveds[i].icon.setCamera(scene.getGuiCamera());
 
@@ -41,7 +41,7 @@ public class CSelTowers : CSelPanel, IActionsReceiver, ITouchHierarchi
 			moveds[i].label.setCamera(scene.getGuiCamera());
 		}
 
-		topSlots = new CSlot[5];
+		topSlots = new CSlot[CStore.TOWERS_SLOTS];
 		for (int i = 0; i < topSlots.Length; ++i)
 		{
 			topSlots[i] = new CSlot();
@@ -139,16 +139,16 @@ public class CSelTowers : CSelPanel, IActionsReceiver, ITouchHierarchi
 	}
 	override public void onAction(int actId)
 	{
-		if (actId >= 100)
+		if (actId >= ACTION_UNICON)
 		{
-			actId -= 100;
+			actId -= ACTION_UNICON;
 			CItemPanel message = (CItemPanel)getScene().addPanel(typeof(CItemPanel));
 			CSprite sprite = moveds[actId].icon.cloneSprite();
 			sprite.setFrame(moveds[actId].icon.getCurFrame());
 			CTowerData data = (CTowerData)DB.getData(moveds[actId].data.dataName);
 			message.prepare(sprite, E_ITEM_TYPE.TOWER, moveds[actId].data.dataName, data.unlockSpecs, data.unlockLevel, data.name, data.description);
 		}
-		else if (actId == 2)
+		else if (actId == ACTION_OK)
 		{
 			getScene().getMgr().getStore().getTowersSlots().Clear();
 			for (int i = 0; i < topSlots.Length; ++i)
