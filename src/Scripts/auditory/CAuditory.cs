@@ -58,7 +58,7 @@ public class CAuditory : CAuditoryEvents {
             m_chairs[i].delta.y = (i + 1) * 0.02f;            
         }
 
-        recreate(0.5f + getLevel().getGame().getStore().getCurLevel() % 10 / 20.0f);
+        recreate(0.5f + getLevel().getGame().getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE / 20.0f);
 
         m_state = E_STATE.NONE;
 
