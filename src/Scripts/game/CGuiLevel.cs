@@ -24,7 +24,7 @@ public class CGuiLevel :
     private CGuiSlots selTowers;
     private CGuiSlots selBonuses;
     private float blinkTimeLeft;
-    private float blinkTimeLeft2;
+    private float specsBlinkTimeLeft;
     
     //----------------------------------------------------------------------------------------------
     
@@ -126,8 +126,8 @@ public class CGuiLevel :
 
     public void showLowSpecs()
     {
-        if (blinkTimeLeft2 <= 0)
-            blinkTimeLeft2 = BLINK_FULL_TIME;
+        if (specsBlinkTimeLeft <= 0)
+            specsBlinkTimeLeft = BLINK_FULL_TIME;
     }
 
     public void resetScale()
@@ -170,11 +170,11 @@ public class CGuiLevel :
                 gold.setColor(Color.red);
             }
         }
-        if (blinkTimeLeft2 > 0)
+        if (specsBlinkTimeLeft > 0)
         {
-            blinkTimeLeft2 -= Timer.delta;
-            if (blinkTimeLeft2 < 0 ||
-                ((int)(blinkTimeLeft2 / BLINK_TIME) % 2 == 1))
+            specsBlinkTimeLeft -= Timer.delta;
+            if (specsBlinkTimeLeft < 0 ||
+                ((int)(specsBlinkTimeLeft / BLINK_TIME) % 2 == 1))
             {
                 specs.setColor(DB.GOLD_COLOR);
             }
