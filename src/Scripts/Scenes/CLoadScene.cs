@@ -110,16 +110,16 @@ public class CLoadScene : CScene {
 				if (showedTexts.Count >= textsCount)
 					showedTexts.Clear ();
 
-				int[] a = new int[textsCount - showedTexts.Count];
+				int[] notShowed = new int[textsCount - showedTexts.Count];
 				textId = 0;
 				for (int i = 0; i < textsCount; i ++) {
 					if (!showedTexts.Contains (i)) {
-						a[textId] = i;
+						notShowed[textId] = i;
 						textId ++;
 					}
 				}
 
-				textId = a[Rand.getUInt ((uint)a.Length)];
+				textId = notShowed[Rand.getUInt ((uint)notShowed.Length)];
 				showedTexts.AddLast (textId);
 			}
 			
