@@ -302,17 +302,17 @@ public class CLevelScene : CPanelsScene {
 					list.AddLast (((CTowerData)DB.getData (node.Value.dataName)).texName);
 			}
 			
-			string mortStr = string.Empty;
+			string advertTower = string.Empty;
 			for (int i = 0, count = DB.irtMassive.Length; i < count; i ++) {
 				if (getMgr ().getGame ().getStore ().getCurLevel () == DB.irtMassive[i].level)
-					mortStr = DB.irtMassive[i].name;
+					advertTower = DB.irtMassive[i].name;
 			}
 			
-			if (!string.IsNullOrEmpty (mortStr)) {
-				if (!list.Contains (((CTowerData)DB.getData (mortStr)).spriteName))
-					list.AddLast (((CTowerData)DB.getData (mortStr)).spriteName);
-				if (!list.Contains (((CTowerData)DB.getData (mortStr)).texName))
-					list.AddLast (((CTowerData)DB.getData (mortStr)).texName);
+			if (!string.IsNullOrEmpty (advertTower)) {
+				if (!list.Contains (((CTowerData)DB.getData (advertTower)).spriteName))
+					list.AddLast (((CTowerData)DB.getData (advertTower)).spriteName);
+				if (!list.Contains (((CTowerData)DB.getData (advertTower)).texName))
+					list.AddLast (((CTowerData)DB.getData (advertTower)).texName);
 			}
 			
 			for (var creepNode = creepsData.First; creepNode != null; creepNode = creepNode.Next) {
