@@ -73,8 +73,8 @@ public class CNewTutorial : CTutorial {
 	}
 
 	public bool isTouchSelected(Vector2 touchPosite) {
-		Vector2 siteWH = Utils.toScreenCoords(msg.getCamera(), msg.getGraphics(), msg.getPosite());
-		CRect rect = new CRect(msg.getMinX() + siteWH.x, msg.getMinY() + siteWH.y, msg.getSizeX(), msg.getSizeY());
+		Vector2 screenPosite = Utils.toScreenCoords(msg.getCamera(), msg.getGraphics(), msg.getPosite());
+		CRect rect = new CRect(msg.getMinX() + screenPosite.x, msg.getMinY() + screenPosite.y, msg.getSizeX(), msg.getSizeY());
 		return rect.isCrossed(touchPosite, Platform.getFingerSize());
 	}
 
