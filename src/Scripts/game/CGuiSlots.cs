@@ -58,8 +58,7 @@ public class CGuiSlots :
         if (state == E_STATE.MOVE_TO_HIDE)
         {
             float speed = SPEED_960 * DB.getKoef() * Timer.delta;
-            Vector2 temp = button.getPosite2() - hidePosite;
-            if (temp.magnitude <= speed)
+            if ((button.getPosite2() - hidePosite).magnitude <= speed)
             {
                 button.setPosite2(hidePosite);
                 state = E_STATE.HIDE;
@@ -73,8 +72,7 @@ public class CGuiSlots :
         else if (state == E_STATE.MOVE_TO_SHOW)
         {
             float speed = SPEED_960 * DB.getKoef() * Timer.delta;
-            Vector2 temp = button.getPosite2() - showPosite;
-            if (temp.magnitude <= speed)
+            if ((button.getPosite2() - showPosite).magnitude <= speed)
             {
                 button.setPosite2(showPosite);
                 state = E_STATE.SHOW;
