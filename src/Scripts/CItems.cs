@@ -81,20 +81,20 @@ public class CItems : CObject3D, IObject3D, IActionsReceiver, ITouchHierarchi, I
 		if (actId >= ACTION_ITEM) {
 			actId -= ACTION_ITEM;
 			CItemScreen cItemScreen = (CItemScreen)shop.addScreen(typeof(CItemScreen));
-			CSprite obj = items[actId].button.cloneSprite();
-			obj.setFrame(items[actId].button.getCurFrame());
-			E_ITEM_TYPE eIType;
+			CSprite icon = items[actId].button.cloneSprite();
+			icon.setFrame(items[actId].button.getCurFrame());
+			E_ITEM_TYPE itemType;
 			if (enableTowers) {
-				eIType = E_ITEM_TYPE.TOWER;
+				itemType = E_ITEM_TYPE.TOWER;
 			}
 			else {
-				eIType = E_ITEM_TYPE.BONUS;
+				itemType = E_ITEM_TYPE.BONUS;
 			}
 			if (items[actId].state == E_STATE.LOCKED) {
-				cItemScreen.prepare(obj, eIType, items[actId].dataName, items[actId].price, items[actId].unlock, items[actId].nameLoc, items[actId].descriptionLoc);
+				cItemScreen.prepare(icon, itemType, items[actId].dataName, items[actId].price, items[actId].unlock, items[actId].nameLoc, items[actId].descriptionLoc);
 			}
 			else {
-				cItemScreen.prepare(obj, items[actId].nameLoc, items[actId].descriptionLoc);
+				cItemScreen.prepare(icon, items[actId].nameLoc, items[actId].descriptionLoc);
 			}
 			shop.resetScroll();
 		}
