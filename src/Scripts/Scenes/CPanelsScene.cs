@@ -62,9 +62,9 @@ public class CPanelsScene : CDarkScene {
 			node.Value.process ();
 			if (node.Value.isEnded ()) {
 				node.Value.release ();
-				LinkedListNode<CPanel> remove = node.Next;
+				LinkedListNode<CPanel> next = node.Next;
 				hidePanels.Remove (node);
-				node = remove;
+				node = next;
 				
 				if (!isPanelsExists ())
 					onEndPanels ();
@@ -153,9 +153,9 @@ public class CPanelsScene : CDarkScene {
 			while (node != null) {
 				if (node.Value == remPanel) {
 					hidePanels.AddLast (node.Value);
-					LinkedListNode<CPanel> remove = node.Next;
+					LinkedListNode<CPanel> next = node.Next;
 					waitPanels.Remove (node);
-					node = remove;
+					node = next;
 				}else node = node.Next;
 			}
 		}
