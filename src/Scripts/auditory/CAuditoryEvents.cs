@@ -108,9 +108,9 @@ public abstract class CAuditoryEvents : CParty, ILevelCollector {
 
                         reactionOff();
 
-                        LinkedListNode<CEvent> d = n.Next;
+                        LinkedListNode<CEvent> next = n.Next;
                         m_events.Remove(n);
-                        n = d;
+                        n = next;
                     }
                 }
             }
