@@ -16,11 +16,11 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
     public CGuiUpgrader(CLevel _level) {
         level = _level;
         float textWidth = Fwk.getResMgr().getResource("@x/gui/figures.bin").getSprite().frames[0].sources[0].width * 4f;
-        removeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, null, level.getScene().getNumsFont2(), this, 1, -1, 4, 5, 4);
+        removeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, null, level.getScene().getNumsFont2(), this, ACTION_REMOVE, -1, 4, 5, 4);
         removeBtn.setTextDelta(removeBtn.getCenterX() - 2f * DB.getKoef(), removeBtn.getMaxY() * 0.5f, textWidth);
         removeBtn.setPositeZ(DB.LAYER_GUI);
         removeBtn.getText().setColor(UPGRADE_FONT_COLOR);
-        upgradeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, DB.CLICK_FAIL_SND, level.getScene().getNumsFont2(), this, 2, 3, 1, 2, 3);
+        upgradeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, DB.CLICK_FAIL_SND, level.getScene().getNumsFont2(), this, ACTION_UPGRADE, ACTION_CANT_UPGRADE, 1, 2, 3);
         upgradeBtn.setTextDelta(upgradeBtn.getCenterX() - 2f * DB.getKoef(), upgradeBtn.getMaxY() * 0.5f, textWidth);
         upgradeBtn.setPositeZ(DB.LAYER_GUI);
         upgradeBtn.getText().setColor(UPGRADE_FONT_COLOR);
@@ -195,7 +195,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
     public void onTouchEndEmpty(UnityEngine.Vector2 posite) {
     }
     public void onAction(int actId) {
-        if (actId == 1) {
+        if (actId == ACTION_REMOVE) {
             if (level.getGame().getTutors().sell) {
                 Fwk.getSndMgr().playSound(DB.ITEM_BUY_SND);
                 target.sell();
@@ -211,7 +211,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             removeBtn.disableTouch();
             upgradeBtn.disableTouch();
             level.completeTutorial(typeof(CUpgradeTutorial), false);
-        } else if (actId == 2) {
+        } else if (actId == ACTION_UPGRADE) {
             Fwk.getSndMgr().playSound(DB.ITEM_BUY_SND);
             removeBtn.disableTouch();
             upgradeBtn.disableTouch();
@@ -222,7 +222,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             level.changeGold(-gold);
             level.completeTutorial(typeof(CUpgradeTutorial), true);
             level.getGame().getTutors().upgrade = true;
-        } else if (actId == 3) {
+        } else if (actId == ACTION_CANT_UPGRADE) {
             level.showLowGold();
         }
     }
