@@ -22,7 +22,7 @@ public class CSelBonuses : CSelPanel, IActionsReceiver {
 		moveds[5].data = new SMakeObjectData("defense_bonus", typeof(CDefenseBonus));
 		for (int i = 0; i < moveds.Length; i++) {
 			CBonusData data = (CBonusData)DB.getData(moveds[i].data.dataName);
-			moveds[i].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, 3 + i, 100 + i, data.bigIconFrame, data.bigIconFrame);
+			moveds[i].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, ACTION_ICON + i, ACTION_UNICON + i, data.bigIconFrame, data.bigIconFrame);
 			moveds[i].icon.enableTouch();
 			moveds[i].icon.setCamera(scene.getGuiCamera());
 			moveds[i].label = new CTicket(scene, data.unlockSpecs);
@@ -108,14 +108,14 @@ public class CSelBonuses : CSelPanel, IActionsReceiver {
 	}
 
 	override public void onAction(int actId) {
-		if (actId >= 100) {
-			actId -= 100;
+		if (actId >= ACTION_UNICON) {
+			actId -= ACTION_UNICON;
 			CItemPanel panel = (CItemPanel)getScene().addPanel(typeof(CItemPanel));
 			CSprite sprite = moveds[actId].icon.cloneSprite();
 			sprite.setFrame(moveds[actId].icon.getCurFrame());
 			CBonusData data = (CBonusData)DB.getData(moveds[actId].data.dataName);
 			panel.prepare(sprite, E_ITEM_TYPE.BONUS, moveds[actId].data.dataName, data.unlockSpecs, data.unlockLevel, data.name, data.description);
-		} else if (actId == 2) {
+		} else if (actId == ACTION_OK) {
 			getScene().getMgr().getStore().getBonusesSlots().Clear();
 			for (int ind = 0; ind < topSlots.Length; ind++) {
 				for (int i = 0; i < moveds.Length; i++) {
@@ -130,7 +130,7 @@ public class CSelBonuses : CSelPanel, IActionsReceiver {
 			getScene().getLevel().getGui().recreateBonuses();
 			getScene().removePanel(this);
 		} else {
-			if (actId >= 3 && moveds[actId - 3].state == E_STATE.DOWN && !getScene().getMgr().getGame().getTutors().bonusSlot && findTopSlot() == null) {
+			if (actId >= ACTION_ICON && moveds[actId - ACTION_ICON].state == E_STATE.DOWN && !getScene().getMgr().getGame().getTutors().bonusSlot && findTopSlot() == null) {
 				getScene().getLevel().addTutorial(typeof(CBonusSlotTutorial));
 			}
 			base.onAction(actId);
