@@ -154,7 +154,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
          }
       }else if (actId == ACTION_NEXT){
          if (isStarsShowed()){
-            if (getScene().getMgr().getStore().getCurLevel() % 10 == 0 || theEnd)
+            if (getScene().getMgr().getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE == 0 || theEnd)
                getScene().getMgr().switchScene(typeof(CComicsScene), theEnd);
             else
                getScene().getMgr().switchScene(typeof(CLevelScene));

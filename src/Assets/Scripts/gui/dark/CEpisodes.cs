@@ -12,7 +12,7 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
     {
         scroll = (CEpisodes)_scroll;
         number = _episodeNum;
-        levels = new CTextButton[10];
+        levels = new CTextButton[CStore.LEVELS_PER_EPISODE];
         for (int i = 0; i < levels.Length; ++i)
         {
             levels[i] = new CTextButton("@x/gui/levels.bin", "@x/gui/levels.png", null, null, getScene().getFont2(), this, i, -1, 0 + _episodeNum * 2, 1 + _episodeNum * 2, 0);
@@ -25,8 +25,8 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
         stars = new CSprite[levels.Length][];
         for (int i = 0; i < stars.Length; ++i)
         {
-            bool bLocked = getScene().getMgr().getStore().getLevelData(i + 10 * _episodeNum).locked;
-            int bStar = getScene().getMgr().getStore().getLevelData(i + 10 * _episodeNum).stars;
+            bool bLocked = getScene().getMgr().getStore().getLevelData(i + CStore.LEVELS_PER_EPISODE * _episodeNum).locked;
+            int bStar = getScene().getMgr().getStore().getLevelData(i + CStore.LEVELS_PER_EPISODE * _episodeNum).stars;
             if (bLocked)
             {
                 stars[i] = new CSprite[0];
@@ -78,9 +78,9 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
     }
     public void onAction(int actId)
     {
-        getScene().getMgr().getStore().setCurLevel(actId + getNumber() * 10);
+        getScene().getMgr().getStore().setCurLevel(actId + getNumber() * CStore.LEVELS_PER_EPISODE);
         getScene().getMgr().getGame().save(true);
-        if (getScene().getMgr().getStore().getCurLevel() % 10 == 0)
+        if (getScene().getMgr().getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE == 0)
             getScene().getMgr().switchScene(typeof(CComicsScene));
         else
             getScene().getMgr().switchScene(typeof(CLevelScene));
@@ -143,7 +143,7 @@ public class CEpisodes : CScroll, IActionsReceiver, ITouchHierarchi
     CSprite episodesBack;
     CSprite episodesCur;
     public CEpisodes(CMenuScene _scene, int _episode) :
-        base(_scene, _episode, typeof(CEpisode), 4)
+        base(_scene, _episode, typeof(CEpisode), CStore.EPISODES)
     {
         btnBack = new CButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_BACK, -1, 22, 23, 22);
         btnBack.enableTouch();

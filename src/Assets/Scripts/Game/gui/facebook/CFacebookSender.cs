@@ -29,14 +29,14 @@ public class CFacebookSender : CObject3D {
         receiver = _receiver;
         successAction = _successAction;
 
-        if (game.getSpecial().facebookShareByBoss == false && game.getStore().getCurLevel() % 10 == 9) { 
+        if (game.getSpecial().facebookShareByBoss == false && game.getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE == 9) { 
             share = E_TOP_SCORE.BOSS;
         } else if (game.getSpecial().facebookShareByAllStars == false) {
             int curStars = 0;
-            for (int ep = 0; ep < 4; ep++) {
+            for (int ep = 0; ep < CStore.EPISODES; ep++) {
                 curStars += game.getStore().calcEpisodeStars(ep);
             }
-            if (curStars >= 30 * 4) {
+            if (curStars >= 30 * CStore.EPISODES) {
                 share = E_TOP_SCORE.ALLSTARS;
             }
         }
