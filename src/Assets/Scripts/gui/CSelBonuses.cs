@@ -28,7 +28,7 @@ public class CSelBonuses : CSelPanel, IActionsReceiver {
 			moveds[i].label = new CTicket(scene, data.unlockSpecs);
 			moveds[i].label.setCamera(scene.getGuiCamera());
 		}
-		topSlots = new CSlot[3];
+		topSlots = new CSlot[CStore.BONUSES_SLOTS];
 		for (int i = 0; i < topSlots.Length; i++) {
 			topSlots[i] = new CSlot();
 			topSlots[i].delta = -moveds[0].icon.getCenter2() + new Vector2(dxs[i], back.getMaxY() * 0.63f);
@@ -102,7 +102,7 @@ public class CSelBonuses : CSelPanel, IActionsReceiver {
 			}
 		}
 		repeatPosite();
-		if (!this.getScene().getMgr().getGame().getTutors().bonus4 && this.getScene().getMgr().getGame().getStore().getBonusesSlots().Count >= 3) {
+		if (!this.getScene().getMgr().getGame().getTutors().bonus4 && this.getScene().getMgr().getGame().getStore().getBonusesSlots().Count >= CStore.BONUSES_SLOTS) {
 			getScene().getLevel().addTutorial(typeof(CBonus4Tutorial));
 		}
 	}
