@@ -429,7 +429,7 @@ public class CEditor : CRelator
                 IParty lastParty = selectedParty;
                 resetState();
                 
-                for (int p = 0; p < 6; p++)
+                for (int p = 0; p < (int)E_PARTY.COUNT; p++)
                 {
                     for (LinkedListNode<IParty> iter = level.getPartys((E_PARTY)p).First; iter != null; iter = iter.Next)
                     {
