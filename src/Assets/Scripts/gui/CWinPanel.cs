@@ -108,7 +108,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
                getScene().getMgr().getGame().save();
                
                if (Platform.getCurrent() == E_PLATFORM.IOS){
-                  string url = ((CUserConfig)Config.getUserConfig()).ratemeUrl;
+                  string url = Config.getUserConfig().ratemeUrl;
                   if (Platform.checkIOS6()){
                      url = url.Split('^')[0];
                   }else{
@@ -116,7 +116,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
                   }
                   UnityEngine.Application.OpenURL(url);
                }else{
-                  UnityEngine.Application.OpenURL(((CUserConfig)Config.getUserConfig()).ratemeUrl);
+                  UnityEngine.Application.OpenURL(Config.getUserConfig().ratemeUrl);
                }
             }
             rateme.release();

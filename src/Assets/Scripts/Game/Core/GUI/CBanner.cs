@@ -12,7 +12,7 @@ public class CBanner : CObject, ITouched, IDPBanner
 	public CBanner(CGame _game)
 	{
 		game = _game;
-		this.requestAddress = ((CUserConfig)Config.getUserConfig()).bannerRequestAddress;
+		this.requestAddress = Config.getUserConfig().bannerRequestAddress;
 	}
 	
 	public override void release()

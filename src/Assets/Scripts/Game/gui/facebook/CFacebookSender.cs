@@ -90,9 +90,9 @@ public class CFacebookSender : CObject3D {
 
                     newMessage(new CMessage(scene, scene.getMgr().getText("sending")));
                     if (share == E_TOP_SCORE.ALLSTARS) {
-                        Plugins.getFacebook().upload(((CUserConfig)Config.getUserConfig()).socialStarsLink, scene.getMgr().getText("facebook_allstars_text"), scene.getMgr().getText("download_game"), ((CUserConfig)Config.getUserConfig()).downloadUrl);
+                        Plugins.getFacebook().upload(Config.getUserConfig().socialStarsLink, scene.getMgr().getText("facebook_allstars_text"), scene.getMgr().getText("download_game"), Config.getUserConfig().downloadUrl);
                     } else {
-                        Plugins.getFacebook().upload(((CUserConfig)Config.getUserConfig()).socialBossLink, scene.getMgr().getText("fb_boss"), scene.getMgr().getText("download_game"), ((CUserConfig)Config.getUserConfig()).downloadUrl);
+                        Plugins.getFacebook().upload(Config.getUserConfig().socialBossLink, scene.getMgr().getText("fb_boss"), scene.getMgr().getText("download_game"), Config.getUserConfig().downloadUrl);
                     }
                 } else {
                     state = E_STATE.MESSAGE;

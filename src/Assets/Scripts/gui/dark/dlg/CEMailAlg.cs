@@ -73,8 +73,8 @@ public class CEMailAlg : CObject
         else if (state == E_STATE.WAIT2)
         {
             state = E_STATE.OPEN;
-            string str = scene.getMgr().getText("tell_text") + "<br>" + "<a href=\"" + ((CUserConfig)Config.getUserConfig()).downloadUrlIOS + "\">iOS</a>" +
-                                                                "<br>" + "<a href=\"" + ((CUserConfig)Config.getUserConfig()).downloadUrlAndroid + "\">Android</a>";
+            string str = scene.getMgr().getText("tell_text") + "<br>" + "<a href=\"" + Config.getUserConfig().downloadUrlIOS + "\">iOS</a>" +
+                                                                "<br>" + "<a href=\"" + Config.getUserConfig().downloadUrlAndroid + "\">Android</a>";
             Plugins.getMail().sendImage(string.Empty, scene.getMgr().getText("tell_theme"), str, "promo/tellfriend.jpg", "image.png");
         }
         else if (state == E_STATE.OPEN)
