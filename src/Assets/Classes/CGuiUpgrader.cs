@@ -26,7 +26,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
         upgradeBtn.getText().setColor(UPGRADE_FONT_COLOR);
         radius = new CGuiRadius(level, null);
         radius.setAlpha(0f);
-        Fwk.getTouch().reg((IEmptyTouched)this);
+        Fwk.getTouch().reg(this);
     }
     public override void release() {
         base.release();
@@ -36,7 +36,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
         if (sellMessage != null) {
             sellMessage.release();
         }
-        Fwk.getTouch().unreg((IEmptyTouched)this);
+        Fwk.getTouch().unreg(this);
     }
     public CTower getTarget() {
         return target;
@@ -48,11 +48,11 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             auraTimeLeft = AURA_PULSE_TIME;
             auraToMax = true;
             int frame = target.getMainFrame();
-            ((IObject3D)removeBtn).setPosite2(screenPosite.x + target.getFrameMinX(frame) - removeBtn.getSizeX() / 3f - removeBtn.getMaxX(), screenPosite.y + target.getFrameCenterY(frame));
+            removeBtn.setPosite2(screenPosite.x + target.getFrameMinX(frame) - removeBtn.getSizeX() / 3f - removeBtn.getMaxX(), screenPosite.y + target.getFrameCenterY(frame));
             removeBtn.getText().setText((target.getGold() / 2).ToString());
             removeBtn.enableTouch();
             checkButton(removeBtn);
-            ((IObject3D)upgradeBtn).setPosite2(screenPosite.x + target.getFrameMaxX(frame) + upgradeBtn.getSizeX() / 3f - upgradeBtn.getMinX(), screenPosite.y + target.getFrameCenterY(frame));
+            upgradeBtn.setPosite2(screenPosite.x + target.getFrameMaxX(frame) + upgradeBtn.getSizeX() / 3f - upgradeBtn.getMinX(), screenPosite.y + target.getFrameCenterY(frame));
             upgradeBtn.getText().setText(target.getUpgradeGold().ToString());
             checkButton(upgradeBtn);
             radius.setAlpha(1f);
@@ -202,7 +202,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
                 target = null;
                 resetTarget();
             } else if (sellMessage == null) {
-                sellMessage = new CMessage((CDarkScene)level.getScene(), level.getScene().getMgr().getText("sell_question"), true, false);
+                sellMessage = new CMessage(level.getScene(), level.getScene().getMgr().getText("sell_question"), true, false);
                 sellMessage.setPositeZ(DB.LAYER_MESSAGES);
                 sellMessage.setPosite2(Render.getHalfWidth() - sellMessage.getCenterX(), Render.getHalfHeight() - sellMessage.getCenterY());
                 sellMessage.setCamera(level.getScene().getGuiCamera());

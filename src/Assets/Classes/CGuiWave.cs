@@ -32,7 +32,7 @@ public class CGuiWave : CObject3D, IActionsReceiver, ITouchHierarchi
         level = _level;
         
         flag = new CTextButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", DB.SELECT_SND, null, level.getScene().getBoardFont(), this, 0, -1, 6, 40, 6);
-        ((IPreDrawable)flag).setCamera(level.getScene().getGuiCamera());
+        flag.setCamera(level.getScene().getGuiCamera());
         flag.setTextDelta(flag.getMaxX() - 30 * DB.getKoef(), flag.getMaxY() - 45 * DB.getKoef(), 0);
         flag.getText().setHorAlign(E_HALIGN.RIGHT);
         flag.getText().setVerAlign(E_VALIGN.BOTTOM);
@@ -281,7 +281,7 @@ public class CGuiWave : CObject3D, IActionsReceiver, ITouchHierarchi
     protected override void onChangePosite(ref Vector3 newPosite) {
         base.onChangePosite(ref newPosite);
         
-        ((IObject3D)flag).setPosite2((Vector2)newPosite);
+        flag.setPosite2(newPosite);
         Vector2 startPosite;
         if (Pather.getGameplaySize() == 320f) {
             startPosite = new Vector2(flag.getPositeX() + flag.getMinX() + 13, flag.getPositeY() + flag.getMinY() + 22);

@@ -411,7 +411,7 @@ public class CEditor : CRelator
                     create = create.Next;
                 }
 
-                Vector2 posite = (Vector2)MainCamera.fromSelfScreen(level.getPlainGraphics(), Fwk.getTouch().getPosite2());
+                Vector2 posite = MainCamera.fromSelfScreen(level.getPlainGraphics(), Fwk.getTouch().getPosite2());
                 if (centrateEnabled)
                 {
                     posite = level.getGrid().fromHex(level.getGrid().toHex(posite));
@@ -491,7 +491,7 @@ public class CEditor : CRelator
                             {
                                 windowRect.height = GUI_DELTA_Y * 3 + GUI_HEIGHT * 2;
                             }
-                            Vector2 posite = MainCamera.toScreenCoords(level.getFrontGraphics(), (Vector3)Fwk.getTouch().getPosite2());
+                            Vector2 posite = MainCamera.toScreenCoords(level.getFrontGraphics(), Fwk.getTouch().getPosite2());
                             windowRect.x = posite.x;
                             windowRect.y = Render.getHeight() - posite.y - windowRect.height;
 							if(windowRect.x < 0)
@@ -541,7 +541,7 @@ public class CEditor : CRelator
                     selectedParty.setPosite2(newPosite);
                     if (radius != null)
                     {
-                        radius.setPosite((Vector3)selectedParty.getPosite2());
+                        radius.setPosite(selectedParty.getPosite2());
                     }
                     level.restartMoves();
                 }

@@ -43,7 +43,7 @@ public class COdnoClassPanel : CObject3D, IActionsReceiver, ITouchHierarchi
             "@x/gui/odnoklassniki.png",
              DB.SELECT_SND,
             null,
-            (IActionsReceiver)this,
+            this,
             ACTION_SELECT,
             -1,
             FRAME_PANEL,

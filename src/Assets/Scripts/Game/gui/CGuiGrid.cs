@@ -221,7 +221,7 @@ public class CGuiGrid : CObject {
     }
 
     public void locateTarget(IGridParty target) {
-        ((IObject3D)target).setPosite2((Vector2)MainCamera.fromScreenCoords(level.getPlainGraphics(), new Vector2(Fwk.getTouch().getPosite2().x, Fwk.getTouch().getPosite2().y + Platform.getFingerSize() / 2f)));
+        target.setPosite2(MainCamera.fromScreenCoords(level.getPlainGraphics(), new Vector2(Fwk.getTouch().getPosite2().x, Fwk.getTouch().getPosite2().y + Platform.getFingerSize() / 2f)));
     }
 
     private void updateAlpha() {

@@ -19,7 +19,7 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
             levels[i].enableTouch();
             levels[i].getText().setText((i + 1).ToString());
             levels[i].setPositeZ(-1);
-            levels[i].setTextDelta(0, (float)levels[i].getSizeY() * 0.05f, 0);
+            levels[i].setTextDelta(0, levels[i].getSizeY() * 0.05f, 0);
         }
 
         stars = new CSprite[levels.Length][];
