@@ -37,8 +37,7 @@ public class CGuiBonuses : CObject, IActionsReceiver, ITouchHierarchi {
         while (node != null) {
             CBonusData data;
 
-            SMakeObjectData pair = node.Value;
-            data = (CBonusData)DB.getData(pair.dataName);
+            data = (CBonusData)DB.getData(node.Value.dataName);
 
             bonuses[idx] = new CTapBonus();
             bonuses[idx].button = new CBonusButton(_level, node.Value.type, data.specs, this, ACTION_ICON + idx, ACTION_UNICON + idx, ((CBonusData)DB.getData(node.Value.dataName)).iconFrame);

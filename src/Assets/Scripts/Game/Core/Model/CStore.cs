@@ -348,9 +348,7 @@ public class CStore
 			     slot != null; 
 			     slot = slot.Next)
 			{
-				SMakeObjectData slotData = (SMakeObjectData)slot.Value;
-
-				if (slotData.dataName == unlocked.Value)
+				if (slot.Value.dataName == unlocked.Value)
 				{
 					isBusy = false;
 					break;
