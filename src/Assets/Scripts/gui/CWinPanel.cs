@@ -42,8 +42,8 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
       if (getScene().getMgr().getGame().getSpecial().ratemeWins >= 3){
          if (getScene().getMgr().getGame().getSpecial().ratemeShows == 0){
             if (getScene().getMgr().getStore().getCurLevel() > 4){
-               float K = (getScene().getMgr().getStore().getCurLevel() + 1) * 0.1f;
-               if (K >= Rand.getFloat(0, 1))
+               float chance = (getScene().getMgr().getStore().getCurLevel() + 1) * 0.1f;
+               if (chance >= Rand.getFloat(0, 1))
                   canRateme = true;
             }
          }else if ((getScene().getMgr().getGame().getSpecial().ratemeShows > 0)){
@@ -95,12 +95,12 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
       fbookSender.process();
 
       if (rateme != null){
-         int rl = rateme.getIndex();
-         if (rl >= 0){
-            if (rl == 1){
+         int answer = rateme.getIndex();
+         if (answer >= 0){
+            if (answer == 1){
                getScene().getMgr().getGame().getSpecial().ratemeShows = -1;
                getScene().getMgr().getGame().getCollector().onRatemeSelect(-1);
-            }else if (rl == 2){
+            }else if (answer == 2){
                getScene().getMgr().getGame().getCollector().onRatemeSelect(0);
             }else{
                getScene().getMgr().getGame().getSpecial().ratemeShows = -1;
