@@ -26,7 +26,7 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
         for (int i = 0; i < stars.Length; ++i)
         {
             bool bLocked = getScene().getMgr().getStore().getLevelData(i + CStore.LEVELS_PER_EPISODE * _episodeNum).locked;
-            int bStar = getScene().getMgr().getStore().getLevelData(i + CStore.LEVELS_PER_EPISODE * _episodeNum).stars;
+            int starCount = getScene().getMgr().getStore().getLevelData(i + CStore.LEVELS_PER_EPISODE * _episodeNum).stars;
             if (bLocked)
             {
                 stars[i] = new CSprite[0];
@@ -37,7 +37,7 @@ public class CEpisode : CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
             }
             else
             {
-                stars[i] = new CSprite[bStar + 1];
+                stars[i] = new CSprite[starCount + 1];
                 for (int j = 0; j < stars[i].Length; ++j)
                 {
                     stars[i][j] = new CSprite("@x/gui/levels.bin", "@x/gui/levels.png");
