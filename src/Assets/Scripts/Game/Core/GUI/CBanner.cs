@@ -39,14 +39,14 @@ public class CBanner : CObject, ITouched, IDPBanner
 	
 	public void onError(object obj)
 	{
-		string some = obj != null ? obj.ToString() : "(null)";
-		Fwk.error ("DPBanner error: " + some);
+		string text = obj != null ? obj.ToString() : "(null)";
+		Fwk.error ("DPBanner error: " + text);
 	}
 	
 	public void onDebug(object obj)
 	{
-		string some = obj != null ? obj.ToString() : "(null)";
-		Fwk.debugle ("DPBanner: " + some);
+		string text = obj != null ? obj.ToString() : "(null)";
+		Fwk.debugle ("DPBanner: " + text);
 	}
 	
 	public void onUse(CDPBannerMgr _mgr)
