@@ -72,14 +72,14 @@ public class CBack : CPreDrawable
         CSprite sideA = new CSprite("@x/gui/tutorial.bin", "@x/gui/tutorial.png");
         sideA.setFrame(4);
         width = width + cornerA.getSizeX();
-        float tmp = (width - cornerA.getSizeX() * 2) / sideA.getSizeX();
-        int hor = (int)tmp;
-        if (tmp % 1 != 0)
+        float tiles = (width - cornerA.getSizeX() * 2) / sideA.getSizeX();
+        int hor = (int)tiles;
+        if (tiles % 1 != 0)
             hor++;
 
-        tmp = (height - cornerA.getSizeY() * 2) / sideA.getSizeY();
-        int ver = (int)tmp;
-        if (tmp % 1 != 0)
+        tiles = (height - cornerA.getSizeY() * 2) / sideA.getSizeY();
+        int ver = (int)tiles;
+        if (tiles % 1 != 0)
             ver++;
 
         if (hor <= 0)
