@@ -16,17 +16,17 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
     public CGuiUpgrader(CLevel _level) {
         level = _level;
         float textWidth = Fwk.getResMgr().getResource("@x/gui/figures.bin").getSprite().frames[0].sources[0].width * 4f;
-        removeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, null, level.getScene().getNumsFont2(), this, 1, -1, 4, 5, 4);
+        removeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, null, level.getScene().getNumsFont2(), this, ACTION_REMOVE, -1, 4, 5, 4);
         removeBtn.setTextDelta(removeBtn.getCenterX() - 2f * DB.getKoef(), removeBtn.getMaxY() * 0.5f, textWidth);
         removeBtn.setPositeZ(DB.LAYER_GUI);
         removeBtn.getText().setColor(UPGRADE_FONT_COLOR);
-        upgradeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, DB.CLICK_FAIL_SND, level.getScene().getNumsFont2(), this, 2, 3, 1, 2, 3);
+        upgradeBtn = new CTextButton(DB.GUI_UPGRADE_BIN, DB.GUI_UPGRADE_PNG, null, DB.CLICK_FAIL_SND, level.getScene().getNumsFont2(), this, ACTION_UPGRADE, ACTION_CANT_UPGRADE, 1, 2, 3);
         upgradeBtn.setTextDelta(upgradeBtn.getCenterX() - 2f * DB.getKoef(), upgradeBtn.getMaxY() * 0.5f, textWidth);
         upgradeBtn.setPositeZ(DB.LAYER_GUI);
         upgradeBtn.getText().setColor(UPGRADE_FONT_COLOR);
         radius = new CGuiRadius(level, null);
         radius.setAlpha(0f);
-        Fwk.getTouch().reg((IEmptyTouched)this);
+        Fwk.getTouch().reg(this);
     }
     public override void release() {
         base.release();
@@ -36,7 +36,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
         if (sellMessage != null) {
             sellMessage.release();
         }
-        Fwk.getTouch().unreg((IEmptyTouched)this);
+        Fwk.getTouch().unreg(this);
     }
     public CTower getTarget() {
         return target;
@@ -48,11 +48,11 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             auraTimeLeft = AURA_PULSE_TIME;
             auraToMax = true;
             int frame = target.getMainFrame();
-            ((IObject3D)removeBtn).setPosite2(screenPosite.x + target.getFrameMinX(frame) - removeBtn.getSizeX() / 3f - removeBtn.getMaxX(), screenPosite.y + target.getFrameCenterY(frame));
+            removeBtn.setPosite2(screenPosite.x + target.getFrameMinX(frame) - removeBtn.getSizeX() / 3f - removeBtn.getMaxX(), screenPosite.y + target.getFrameCenterY(frame));
             removeBtn.getText().setText((target.getGold() / 2).ToString());
             removeBtn.enableTouch();
             checkButton(removeBtn);
-            ((IObject3D)upgradeBtn).setPosite2(screenPosite.x + target.getFrameMaxX(frame) + upgradeBtn.getSizeX() / 3f - upgradeBtn.getMinX(), screenPosite.y + target.getFrameCenterY(frame));
+            upgradeBtn.setPosite2(screenPosite.x + target.getFrameMaxX(frame) + upgradeBtn.getSizeX() / 3f - upgradeBtn.getMinX(), screenPosite.y + target.getFrameCenterY(frame));
             upgradeBtn.getText().setText(target.getUpgradeGold().ToString());
             checkButton(upgradeBtn);
             radius.setAlpha(1f);
@@ -195,14 +195,14 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
     public void onTouchEndEmpty(UnityEngine.Vector2 posite) {
     }
     public void onAction(int actId) {
-        if (actId == 1) {
+        if (actId == ACTION_REMOVE) {
             if (level.getGame().getTutors().sell) {
                 Fwk.getSndMgr().playSound(DB.ITEM_BUY_SND);
                 target.sell();
                 target = null;
                 resetTarget();
             } else if (sellMessage == null) {
-                sellMessage = new CMessage((CDarkScene)level.getScene(), level.getScene().getMgr().getText("sell_question"), true, false);
+                sellMessage = new CMessage(level.getScene(), level.getScene().getMgr().getText("sell_question"), true, false);
                 sellMessage.setPositeZ(DB.LAYER_MESSAGES);
                 sellMessage.setPosite2(Render.getHalfWidth() - sellMessage.getCenterX(), Render.getHalfHeight() - sellMessage.getCenterY());
                 sellMessage.setCamera(level.getScene().getGuiCamera());
@@ -211,7 +211,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             removeBtn.disableTouch();
             upgradeBtn.disableTouch();
             level.completeTutorial(typeof(CUpgradeTutorial), false);
-        } else if (actId == 2) {
+        } else if (actId == ACTION_UPGRADE) {
             Fwk.getSndMgr().playSound(DB.ITEM_BUY_SND);
             removeBtn.disableTouch();
             upgradeBtn.disableTouch();
@@ -222,7 +222,7 @@ public class CGuiUpgrader : CObject, IActionsReceiver, IEmptyTouched, ITouchHier
             level.changeGold(-gold);
             level.completeTutorial(typeof(CUpgradeTutorial), true);
             level.getGame().getTutors().upgrade = true;
-        } else if (actId == 3) {
+        } else if (actId == ACTION_CANT_UPGRADE) {
             level.showLowGold();
         }
     }

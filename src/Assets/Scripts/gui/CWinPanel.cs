@@ -42,8 +42,8 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
       if (getScene().getMgr().getGame().getSpecial().ratemeWins >= 3){
          if (getScene().getMgr().getGame().getSpecial().ratemeShows == 0){
             if (getScene().getMgr().getStore().getCurLevel() > 4){
-               float K = (getScene().getMgr().getStore().getCurLevel() + 1) * 0.1f;
-               if (K >= Rand.getFloat(0, 1))
+               float chance = (getScene().getMgr().getStore().getCurLevel() + 1) * 0.1f;
+               if (chance >= Rand.getFloat(0, 1))
                   canRateme = true;
             }
          }else if ((getScene().getMgr().getGame().getSpecial().ratemeShows > 0)){
@@ -95,12 +95,12 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
       fbookSender.process();
 
       if (rateme != null){
-         int rl = rateme.getIndex();
-         if (rl >= 0){
-            if (rl == 1){
+         int answer = rateme.getIndex();
+         if (answer >= 0){
+            if (answer == 1){
                getScene().getMgr().getGame().getSpecial().ratemeShows = -1;
                getScene().getMgr().getGame().getCollector().onRatemeSelect(-1);
-            }else if (rl == 2){
+            }else if (answer == 2){
                getScene().getMgr().getGame().getCollector().onRatemeSelect(0);
             }else{
                getScene().getMgr().getGame().getSpecial().ratemeShows = -1;
@@ -108,7 +108,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
                getScene().getMgr().getGame().save();
                
                if (Platform.getCurrent() == E_PLATFORM.IOS){
-                  string url = ((CUserConfig)Config.getUserConfig()).ratemeUrl;
+                  string url = Config.getUserConfig().ratemeUrl;
                   if (Platform.checkIOS6()){
                      url = url.Split('^')[0];
                   }else{
@@ -116,7 +116,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
                   }
                   UnityEngine.Application.OpenURL(url);
                }else{
-                  UnityEngine.Application.OpenURL(((CUserConfig)Config.getUserConfig()).ratemeUrl);
+                  UnityEngine.Application.OpenURL(Config.getUserConfig().ratemeUrl);
                }
             }
             rateme.release();
@@ -154,7 +154,7 @@ public class CWinPanel : CResultPanel, IActionsReceiver , ITouchHierarchi{
          }
       }else if (actId == ACTION_NEXT){
          if (isStarsShowed()){
-            if (getScene().getMgr().getStore().getCurLevel() % 10 == 0 || theEnd)
+            if (getScene().getMgr().getStore().getCurLevel() % CStore.LEVELS_PER_EPISODE == 0 || theEnd)
                getScene().getMgr().switchScene(typeof(CComicsScene), theEnd);
             else
                getScene().getMgr().switchScene(typeof(CLevelScene));
