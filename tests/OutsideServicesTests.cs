@@ -76,7 +76,7 @@ public class OutsideServicesTests
 		try
 		{
 			CPlay.toMenu();
-			Assert.True( CPlay.game().getLoc().areYouOK() );
+			Assert.True( CPlay.game().getLoc().isRussian() );
 			int specs = store().spectacles;
 			CPlay.tap( roundButton( r => r.x > 480 ).center );
 			Assert.True( CPlay.until( () => shows( "odnoclassniki_error_connection" ) ) );

@@ -118,7 +118,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnScores.setPosite2((float)Render.getWidth() - btnAchis.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnAchis.getSizeY() * (0.5f + num));
 		}
 		int num2 = 10;
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().isRussian()) {
 			int num3;
 			if (scene.getMgr().getStore().specsForFacebook) {
 				num3 = 10;
@@ -135,7 +135,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + num), (float)Render.getHeight() - btnFacebook.getFrameSizeY(num2) * (0.5f + num));
 			}
 		}
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().isRussian()) {
 			int num4;
 			if (scene.getMgr().getStore().specsForTwitter) {
 				num4 = 11;
@@ -159,7 +159,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		else {
 			num5 = 28;
 		}
-		if (scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getLoc().isRussian()) {
 			if (scene.getMgr().getStore().specsTellFriendCount >= 3) {
 				num5 = 29;
 			}
@@ -392,7 +392,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
 		}
 		else if (actId == 7) {
-			if (scene.getMgr().getLoc().areYouOK()) {
+			if (scene.getMgr().getLoc().isRussian()) {
 				state = E_STATE.TELL_ODNOKLASSNIKI;
 				scene.modeOdnoclassnikiInvite();
 			}

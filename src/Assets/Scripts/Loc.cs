@@ -49,7 +49,7 @@ public class CLoc
 		}
 	}
 	
-	public bool areYouOK()
+	public bool isRussian()
 	{
 		return getLanguage() == "ru";
 	}

@@ -138,7 +138,7 @@ public class CMenuScene : CDarkScene {
 		list.AddLast ("@x/gui/tutorial.png");
 		list.AddLast ("@x/gui/tutorial.bin");
 
-		if (getMgr ().getLoc ().areYouOK ()) {
+		if (getMgr ().getLoc ().isRussian ()) {
 			list.AddLast ("@x/gui/odnoklassniki.png");
 			list.AddLast ("@x/gui/odnoklassniki.bin");
 		}

@@ -48,7 +48,7 @@ public class CFacebookSender : CObject3D {
     }
 
     public bool needSend() {
-        return share != E_TOP_SCORE.NONE && scene.getMgr().getLoc().areYouOK() == false;
+        return share != E_TOP_SCORE.NONE && scene.getMgr().getLoc().isRussian() == false;
     }
 
     public void trySend() {
