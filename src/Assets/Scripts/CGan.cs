@@ -354,7 +354,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "win_lives", lastLevel.getLifes());
         trackEvent(tempNameOfLevel, "win_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "win_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow = 0;
         losesInRow = 0;
     }
@@ -366,7 +366,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "lose_wave", lastLevel.getWavesMgr().getCurWave());
         trackEvent(tempNameOfLevel, "lose_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "lose_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow = 0;
         losesInRow++;
     }
@@ -418,7 +418,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "restart_wave", lastLevel.getWavesMgr().getCurWave());
         trackEvent(tempNameOfLevel, "restart_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "restart_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow++;
         losesInRow = 0;
     }
@@ -589,7 +589,7 @@ public class CGan : IGameCollector, ILevelCollector
         lastRunDay = DateTime.Now.Day;
     }
 
-    void onLEvilEnd(string tempNameOfLevel)
+    void trackLevelEnd(string tempNameOfLevel)
     {
         if (waveStarted)
         {
@@ -977,9 +977,9 @@ public class CGan : IGameCollector, ILevelCollector
         }
     }
 
-    private static void trackEvent(string secondStr, string property, int value)
+    private static void trackEvent(string action, string property, int value)
     {
-        Plugins.getGan().trackEvent(getGameVersion(), secondStr, property , value);
+        Plugins.getGan().trackEvent(getGameVersion(), action, property , value);
     }
 
 }
