@@ -551,7 +551,7 @@ public class CGan : IGameCollector, ILevelCollector
                 writer.Write(runsPerDay[i]);
             }
             writer.Write(accumMoney);
-            writer.Write((float) sumGameTime);
+            writer.Write(sumGameTime);
             writer.Write(firstPurse);
             fileStream.Close();
         }

@@ -36,8 +36,8 @@ public class CShop : CScroll, IActionsReceiver, ITouchHierarchi
 				pixelTex = new CTexture();
 		pixelTex.width = 1;
 		pixelTex.height = 1;
-		pixelTex.orignTex = new Texture2D((int)pixelTex.width, 
-				(int)pixelTex.height, TextureFormat.ARGB32, false);
+		pixelTex.orignTex = new Texture2D(pixelTex.width, 
+				pixelTex.height, TextureFormat.ARGB32, false);
 		(pixelTex.orignTex as Texture2D).SetPixel(0, 0, 
 				new Color(1.0f, 1.0f, 1.0f, 0.4f));
 		(pixelTex.orignTex as Texture2D).Apply();

@@ -126,7 +126,7 @@ public class CSimpleTower : CStayTower
 
     protected override void onChangeAccelAura( float newAccelAura )
     {
-        atackAnimSpeed = (float)newAccelAura * getAnimSumTime( getData<CSimpleTowerData>().atackAnimFront ) / ( (CShellData)DB.getData( getData<CSimpleTowerData>().shellData ) ).reloadTime;
+        atackAnimSpeed = newAccelAura * getAnimSumTime( getData<CSimpleTowerData>().atackAnimFront ) / ( (CShellData)DB.getData( getData<CSimpleTowerData>().shellData ) ).reloadTime;
         if( atackAnimSpeed <= 1.0f )
             atackAnimSpeed = 1.0f;
     }
@@ -155,7 +155,7 @@ public class CSimpleTower : CStayTower
 
         if( shell.GetType() == typeof(CBowlingShell) )
         {
-            float ypos = (float)getLevel().getPlainGraphics().preparePosite( new Vector3( 0.0f, getFrameMinY( frame ) - shell.getSizeY(), 0.0f ) ).y;
+            float ypos = getLevel().getPlainGraphics().preparePosite( new Vector3( 0.0f, getFrameMinY( frame ) - shell.getSizeY(), 0.0f ) ).y;
             shell.setPosite( getPosite() + new Vector3( getFrameMinX( frame ), ypos, 0.0f ) );
         }
         else

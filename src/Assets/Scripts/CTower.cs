@@ -160,7 +160,7 @@ public class CTower : CGraphGridParty
     {
         base.loadFromStream( bin, version );
         if( version >= 16 )
-            gold = (int)bin.ReadInt32();
+            gold = bin.ReadInt32();
     }
 
     protected override void onChangeHex( ref SHex newHex )
