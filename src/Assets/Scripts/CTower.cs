@@ -25,7 +25,7 @@ public class CTower : CGraphGridParty
     public override void activate()
     {
         base.activate();
-        getGraph().addWeight( getHex(), getRadius(), getWeightKoef() * 10.0f, getWeightKoef() * 8.0f );
+        getGraph().addWeight( getHex(), getRadius(), getWeightKoef() * DB.TOWER_WEIGHT, getWeightKoef() * DB.TOWER_BORDER_WEIGHT );
     
         callCapitans();
     }
@@ -36,7 +36,7 @@ public class CTower : CGraphGridParty
         {
             base.release();
             if( isActivated() )
-                getGraph().addWeight( getHex(), getRadius(), -getWeightKoef() * 10.0f, -getWeightKoef() * 8.0f );
+                getGraph().addWeight( getHex(), getRadius(), -getWeightKoef() * DB.TOWER_WEIGHT, -getWeightKoef() * DB.TOWER_BORDER_WEIGHT );
         }
     }
 
@@ -167,8 +167,8 @@ public class CTower : CGraphGridParty
     {
         if( isActivated() )
         {
-            getGraph().addWeight( getHex(), getRadius(), -getWeightKoef() * 10.0f, -getWeightKoef() * 8.0f );
-            getGraph().addWeight( newHex, getRadius(), getWeightKoef() * 10.0f, getWeightKoef() * 8.0f );
+            getGraph().addWeight( getHex(), getRadius(), -getWeightKoef() * DB.TOWER_WEIGHT, -getWeightKoef() * DB.TOWER_BORDER_WEIGHT );
+            getGraph().addWeight( newHex, getRadius(), getWeightKoef() * DB.TOWER_WEIGHT, getWeightKoef() * DB.TOWER_BORDER_WEIGHT );
         }
         base.onChangeHex( ref newHex );
         if( isActivated() )
