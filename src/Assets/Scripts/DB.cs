@@ -300,7 +300,7 @@ public static class DB {
 		{
 			CFakeBonusData dat = new CFakeBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 33;
 			dat.bigIconFrame = 64;
 			datas.Add("fake_bonus", dat);
@@ -308,7 +308,7 @@ public static class DB {
 		{
 			CRichBonusData dat = new CRichBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 30;
 			dat.bigIconFrame = 62;
 			datas.Add("rich_bonus", dat);
@@ -316,7 +316,7 @@ public static class DB {
 		{
 			CDamageBonusData dat = new CDamageBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.multiply = 1.5f;
 			dat.iconFrame = 31;
 			dat.bigIconFrame = 58;
@@ -325,7 +325,7 @@ public static class DB {
 		{
 			CFreezeBonusData dat = new CFreezeBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 28;
 			dat.bigIconFrame = 56;
 			datas.Add("freeze_bonus", dat);
