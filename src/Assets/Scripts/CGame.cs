@@ -107,8 +107,7 @@ public class CGame : CRelator, IMain
         enablePause();
         enableQuit();
 
-        string msg = "Build date : "+Config.getUserConfig().buildDate.ToString(new CultureInfo("ru-RU"));
-        Fwk.message(msg);
+        Fwk.message("Build date : "+Config.getUserConfig().buildDate.ToString(new CultureInfo("ru-RU")));
 
         restart();
     }

@@ -456,9 +456,8 @@ public class CGan : IGameCollector, ILevelCollector
     public void onBonusUse(CBonus bonus)
     {
         string tempNameOfLevel = getLevelName(lvlNum);
-        string bonusName = "unknown";
         string name = bonus.getDataName();
-        bonusName = name.Substring(0, name.LastIndexOf("_bonus"));
+        string bonusName = name.Substring(0, name.LastIndexOf("_bonus"));
         trackEvent(tempNameOfLevel, bonusName + "_wave", lastLevel.getWavesMgr().getCurWave());
     }
 	
