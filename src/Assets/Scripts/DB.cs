@@ -1187,12 +1187,12 @@ public static class DB {
 			dat.deathSound2 = C_BOSS_DEATH2_SND;
 			datas.Add("boss4_creep", dat);
 		}
-		irtMassive[0] = new InfoReklamTower(7, "splash_tower", 1);
-		irtMassive[1] = new InfoReklamTower(14, "kick_tower", 1);
-		irtMassive[2] = new InfoReklamTower(10, "cheer_tower", 0);
-		irtMassive[3] = new InfoReklamTower(30, "capitan_tower", 0);
-		irtMassive[4] = new InfoReklamTower(4, "bowling_tower", 0);
-		irtMassive[5] = new InfoReklamTower(20, "bowling_tower", 0);
+		advertTowers[0] = new InfoReklamTower(7, "splash_tower", 1);
+		advertTowers[1] = new InfoReklamTower(14, "kick_tower", 1);
+		advertTowers[2] = new InfoReklamTower(10, "cheer_tower", 0);
+		advertTowers[3] = new InfoReklamTower(30, "capitan_tower", 0);
+		advertTowers[4] = new InfoReklamTower(4, "bowling_tower", 0);
+		advertTowers[5] = new InfoReklamTower(20, "bowling_tower", 0);
 	}
 
 	/// <summary>
@@ -1346,5 +1346,5 @@ public static class DB {
 	/// <summary>
 	/// Информация о башнях в окошке с рекламой других башен
 	/// </summary>
-	public static InfoReklamTower[] irtMassive = new InfoReklamTower[6] ;
+	public static InfoReklamTower[] advertTowers = new InfoReklamTower[6] ;
 }

@@ -303,9 +303,9 @@ public class CLevelScene : CPanelsScene {
 			}
 			
 			string mortStr = string.Empty;
-			for (int i = 0, count = DB.irtMassive.Length; i < count; i ++) {
-				if (getMgr ().getGame ().getStore ().getCurLevel () == DB.irtMassive[i].level)
-					mortStr = DB.irtMassive[i].name;
+			for (int i = 0, count = DB.advertTowers.Length; i < count; i ++) {
+				if (getMgr ().getGame ().getStore ().getCurLevel () == DB.advertTowers[i].level)
+					mortStr = DB.advertTowers[i].name;
 			}
 			
 			if (!string.IsNullOrEmpty (mortStr)) {

@@ -376,19 +376,19 @@ public class CStore
 
 		if (getTowersSlots().Count < TOWERS_SLOTS)
 		{
-			int upperLimit = DB.irtMassive.Length;
+			int upperLimit = DB.advertTowers.Length;
 			bool findeed = false;
 			
 			for (int i = 0; i < upperLimit; ++i)
 			{
 				findeed = false;
-				if (getTowersSlots().Count + getAdvertTowersSlots().Count < TOWERS_SLOTS && maxLevel >= DB.irtMassive[i].level)
+				if (getTowersSlots().Count + getAdvertTowersSlots().Count < TOWERS_SLOTS && maxLevel >= DB.advertTowers[i].level)
 				{
 					for (LinkedListNode<SMakeObjectData> advSlot = getAdvertTowersSlots().First; 
 					     advSlot != null; 
 					     advSlot = advSlot.Next)
 					{
-						if (advSlot.Value.dataName.Equals(DB.irtMassive[i].name))
+						if (advSlot.Value.dataName.Equals(DB.advertTowers[i].name))
 						{
 							findeed = true;
 							break;
@@ -401,7 +401,7 @@ public class CStore
 					     unlocked != null && !findeed; 
 					     unlocked = unlocked.Next)
 					{
-						if (unlocked.Value.Equals(DB.irtMassive[i].name))
+						if (unlocked.Value.Equals(DB.advertTowers[i].name))
 						{
 							findeed = true;					
 							break;
@@ -412,7 +412,7 @@ public class CStore
 					
 					for (int j = 0; j < towers.Length; ++j)
 					{
-						if (towers[j].dataName.Equals(DB.irtMassive[i].name))
+						if (towers[j].dataName.Equals(DB.advertTowers[i].name))
 						{
 							getAdvertTowersSlots().AddLast(towers[j]);
 							break;
