@@ -24,7 +24,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 
 	private const int FRIENDS_COUNT_FOR_REQUEST = 10;
 	
-	private static float panelkaHeight = 0;
+	private static float panelHeight = 0;
 	
 	private CMenuScene scene = null;
 	
@@ -134,7 +134,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 		sendTextButton.enableTouch();
 		
 		panelPrototype = new COdnoClassPanel(scene, this);
-		panelkaHeight = panelPrototype.getPanelHeight();
+		panelHeight = panelPrototype.getPanelHeight();
 		
 		friendsPanels = new System.Collections.Generic.List<COdnoClassPanel>();
 		
@@ -146,10 +146,10 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 		upperPanelY = Render.getHeight() - headerText.getSizeY() * 1.75f;
 		listStartLimitY = upperPanelY;
 		
-		panelInterval = (upperPanelY - panelkaHeight * 3 - bottomStripe.getSizeY()) / 3;
+		panelInterval = (upperPanelY - panelHeight * 3 - bottomStripe.getSizeY()) / 3;
 		if (panelInterval < 0)
 		{
-			panelInterval = panelkaHeight / 10;
+			panelInterval = panelHeight / 10;
 		}
 
 		pixelBlack = new CPixel(Utils.hexToColor(0x000000));
@@ -545,7 +545,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 							plusPanels++;
 							
 							int lastCreatedPanel = friendsPanels.Count - 1;
-							friendsPanels[lastCreatedPanel].setPositionY(upperPanelY - lastCreatedPanel * (panelkaHeight + panelInterval));
+							friendsPanels[lastCreatedPanel].setPositionY(upperPanelY - lastCreatedPanel * (panelHeight + panelInterval));
 							
 							break;
 						}
@@ -681,13 +681,13 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 			if (upperPanelIndex + i < friendsPanels.Count)
 			{
 				tempPanel = friendsPanels[upperPanelIndex + i];
-				tempPanel.setPositionY(y - i * (panelkaHeight + panelInterval));
+				tempPanel.setPositionY(y - i * (panelHeight + panelInterval));
 			}
 		}
 		
 		tempPanel = friendsPanels[upperPanelIndex];
 		if (upperPanelIndex + 1 < friendsPanels.Count 
-			&& tempPanel.getPositionY() > Render.getHeight() + panelkaHeight * 0.5f)
+			&& tempPanel.getPositionY() > Render.getHeight() + panelHeight * 0.5f)
 		{
 			upperPanelIndex++;
 			
@@ -696,7 +696,7 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 			if (upperPanelIndex + 4 < friendsPanels.Count)
 			{
 				tempPanel = friendsPanels[upperPanelIndex + 4];
-				tempPanel.setPositionY(friendsPanels[upperPanelIndex + 3].getPositionY() - panelkaHeight - panelInterval);
+				tempPanel.setPositionY(friendsPanels[upperPanelIndex + 3].getPositionY() - panelHeight - panelInterval);
 			}
 			else if (!allFriendsLoaded)
 			{
@@ -706,14 +706,14 @@ public class COdnoClassInvite : CObject3D, IActionsReceiver, ITouchHierarchi
 			}
 		}
 		else if (upperPanelIndex > 0
-			&& tempPanel.getPositionY() < Render.getHeight() - panelkaHeight * 0.5f - panelInterval)
+			&& tempPanel.getPositionY() < Render.getHeight() - panelHeight * 0.5f - panelInterval)
 		{
 			upperPanelIndex--;
 			
 			scrollWhite.setPositeY(Render.getHeight() - scrollWhiteHeight - scrollOnePart * upperPanelIndex);
 			
 			tempPanel = friendsPanels[upperPanelIndex];
-			tempPanel.setPositionY(friendsPanels[upperPanelIndex + 1].getPositionY() + panelkaHeight + panelInterval);
+			tempPanel.setPositionY(friendsPanels[upperPanelIndex + 1].getPositionY() + panelHeight + panelInterval);
 		}
 	}
 	
