@@ -30,15 +30,15 @@ public class CMrBot : CRelator
 	int wn2;
 	float wdt2,wp2;
 
-	string sh = "10";
-	string sh2 = "1.0";
-	string sh3 = "0";
-	string sh4 = "direct";
+	string creepsText = "10";
+	string creepTimeText = "1.0";
+	string pauseText = "0";
+	string kindText = "direct";
 
-	string s2h = "0";
-	string s2h2 = "1.0";
-	string s2h3 = "10";
-	string s2h4 = "heavy";
+	string creeps2Text = "0";
+	string creepTime2Text = "1.0";
+	string pause2Text = "10";
+	string kind2Text = "heavy";
 	
 	float t1,t2;
 
@@ -59,15 +59,15 @@ public class CMrBot : CRelator
 	{
 		if(level.getScene().getEditor() != null)
 		{
-			sh = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-270,100,20),sh);
-			sh2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-300,100,20),sh2);
-			sh3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-330,100,20),sh3);
-			sh4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-360,100,20),sh4);
+			creepsText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-270,100,20),creepsText);
+			creepTimeText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-300,100,20),creepTimeText);
+			pauseText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-330,100,20),pauseText);
+			kindText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-360,100,20),kindText);
 
-			s2h = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-270,100,20),s2h);
-			s2h2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-300,100,20),s2h2);
-			s2h3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-330,100,20),s2h3);
-			s2h4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-360,100,20),s2h4);
+			creeps2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-270,100,20),creeps2Text);
+			creepTime2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-300,100,20),creepTime2Text);
+			pause2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-330,100,20),pause2Text);
+			kind2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-360,100,20),kind2Text);
 	
 			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 180, 100, 50),
 				!enabled ? "AI Off" : "AI On"))
@@ -791,48 +791,48 @@ public class CMrBot : CRelator
 	
 	void calcWave()
 	{
-		wn = Convert.ToInt32(sh);
-		wdt = (float)Convert.ToDouble(sh2);
+		wn = Convert.ToInt32(creepsText);
+		wdt = (float)Convert.ToDouble(creepTimeText);
 		
-		wn2 = Convert.ToInt32(s2h);
-		wdt2 = (float)Convert.ToDouble(s2h2);
-		wp2 = (float)Convert.ToDouble(s2h3);
-		if(sh4 == "simple")
+		wn2 = Convert.ToInt32(creeps2Text);
+		wdt2 = (float)Convert.ToDouble(creepTime2Text);
+		wp2 = (float)Convert.ToDouble(pause2Text);
+		if(kindText == "simple")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "simple_creep";
 		}
-		if(sh4 == "fast")
+		if(kindText == "fast")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "fast_creep";
 		}
-		if(sh4 == "heavy")
+		if(kindText == "heavy")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "heavy_creep";
 		}
-		if(sh4 == "direct")
+		if(kindText == "direct")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CDirectAccelCreep);
 			level.getData().waves[0].subWaves[0].creepData = "direct_accel_creep";
 		}
-		if(s2h4 == "simple")
+		if(kind2Text == "simple")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "simple_creep";
 		}
-		if(s2h4 == "fast")
+		if(kind2Text == "fast")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "fast_creep";
 		}
-		if(s2h4 == "heavy")
+		if(kind2Text == "heavy")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "heavy_creep";
 		}
-		if(s2h4 == "direct")
+		if(kind2Text == "direct")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CDirectAccelCreep);
 			level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
