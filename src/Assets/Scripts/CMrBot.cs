@@ -25,10 +25,10 @@ public class CMrBot : CRelator
 	int l_x = 14;
 	int l_y = 7;
 	int x1,y1;
-	int wn;
-	float wdt,wp;
-	int wn2;
-	float wdt2,wp2;
+	int creeps;
+	float creepTime,pauseTime;
+	int creeps2;
+	float creepTime2,pauseTime2;
 
 	string creepsText = "10";
 	string creepTimeText = "1.0";
@@ -791,12 +791,12 @@ public class CMrBot : CRelator
 	
 	void calcWave()
 	{
-		wn = Convert.ToInt32(creepsText);
-		wdt = (float)Convert.ToDouble(creepTimeText);
+		creeps = Convert.ToInt32(creepsText);
+		creepTime = (float)Convert.ToDouble(creepTimeText);
 		
-		wn2 = Convert.ToInt32(creeps2Text);
-		wdt2 = (float)Convert.ToDouble(creepTime2Text);
-		wp2 = (float)Convert.ToDouble(pause2Text);
+		creeps2 = Convert.ToInt32(creeps2Text);
+		creepTime2 = (float)Convert.ToDouble(creepTime2Text);
+		pauseTime2 = (float)Convert.ToDouble(pause2Text);
 		if(kindText == "simple")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
@@ -838,11 +838,11 @@ public class CMrBot : CRelator
 			level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
 		}
 
-		level.getData().waves[0].subWaves[0].count = wn;
-		level.getData().waves[0].subWaves[0].creepTime = wdt;
-		level.getData().waves[0].subWaves[1].count = wn2;
-		level.getData().waves[0].subWaves[1].creepTime = wdt2;
-		level.getData().waves[0].subWaves[1].pauseTime = wp2;
+		level.getData().waves[0].subWaves[0].count = creeps;
+		level.getData().waves[0].subWaves[0].creepTime = creepTime;
+		level.getData().waves[0].subWaves[1].count = creeps2;
+		level.getData().waves[0].subWaves[1].creepTime = creepTime2;
+		level.getData().waves[0].subWaves[1].pauseTime = pauseTime2;
 		level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
 		int q1 = sandboxProcess(0.03f,level.getData().waves[0]);
 		UnityEngine.MonoBehaviour.print("hp="+q1.ToString()+"\n");
