@@ -847,7 +847,7 @@ public class CMrBot : CRelator
 		int q1 = sandboxProcess(0.03f,level.getData().waves[0]);
 		UnityEngine.MonoBehaviour.print("hp="+q1.ToString()+"\n");
 	}
-	void BT(int x,int y,string knd)
+	void buildTower(int x,int y,string knd)
 	{
 		SHex h;
 		h.x = x;
@@ -914,7 +914,7 @@ public class CMrBot : CRelator
 			}
 		}
 	}
-	void UT(int x,int y)
+	void upgradeTower(int x,int y)
 	{
 		SHex h;
 		h.x=x;
@@ -952,12 +952,12 @@ public class CMrBot : CRelator
 			{
 			if(time_log[moment1].action1 == 1)//build
 			{
-				BT(time_log[moment1].x,time_log[moment1].y,time_log[moment1].kind);
+				buildTower(time_log[moment1].x,time_log[moment1].y,time_log[moment1].kind);
 			}
 			
 			if(time_log[moment1].action1 == 2)//upgrade
 			{
-				UT(time_log[moment1].x,time_log[moment1].y);
+				upgradeTower(time_log[moment1].x,time_log[moment1].y);
 			}
 			if(time_log[moment1].action1 == 4)//nextWave
 			{
