@@ -40,7 +40,7 @@ public class CMrBot : CRelator
 	string pause2Text = "10";
 	string kind2Text = "heavy";
 	
-	float t1,t2;
+	float startTime,passedTime;
 
 	bool replay;
 	public int moment1,moment2 = -1;
@@ -492,10 +492,10 @@ public class CMrBot : CRelator
 					t.setPosite2(level.getGrid().fromHex(h2));
 					t.activate();
 					
-					int NWW = 0;
+					int waveIndex = 0;
 					if(level.getWavesMgr().getCurWave()>=0)
-					NWW = level.getWavesMgr().getCurWave();
-					h = level.getData().waves[NWW].subWaves[0].startHex;//escape
+					waveIndex = level.getWavesMgr().getCurWave();
+					h = level.getData().waves[waveIndex].subWaves[0].startHex;//escape
 					LinkedList<SHex> ways = new LinkedList<SHex>();//path
 					if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
 					{
@@ -548,16 +548,16 @@ public class CMrBot : CRelator
 	void check_waves()
 	{
 		int i = 0;
-		float kkk = 0;
+		float waveWeight = 0;
 		for(i=0;i<level.getData().waves.Length;i++)
 		{
 			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
 			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
 			if(level.getWavesMgr().getCurWave()<=i)
 			{
-				kkk = 0.25f;
+				waveWeight = 0.25f;
 				if(i==level.getWavesMgr().getCurWave()-1)
-				kkk = 1;
+				waveWeight = 1;
 				LinkedList<SHex> ways = new LinkedList<SHex>();//path
 				string s = string.Empty;
 				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
@@ -569,7 +569,7 @@ public class CMrBot : CRelator
 					}
 					if(way_num<1)
 					way_num = 1;
-					if(kkk == 1)
+					if(waveWeight == 1)
 					best_way = way_num;
 					
 					s += "\n";
@@ -584,39 +584,39 @@ public class CMrBot : CRelator
 	void check_lines()
 	{
 		int i = 0;
-		float kkk = 0;
+		float waveWeight = 0;
 		for(i=0;i<level.getData().waves.Length;i++)
 		{
 			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
 			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
 			if(level.getWavesMgr().getCurWave()<=i)
 			{
-				kkk = 0;
+				waveWeight = 0;
 				if(i==level.getWavesMgr().getCurWave()-1)
-				kkk = 1;
+				waveWeight = 1;
 				LinkedList<SHex> ways = new LinkedList<SHex>();//path
 				string s = string.Empty;
 				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
 				{
 					int way_num = 0;
-					if(kkk == 1)
+					if(waveWeight == 1)
 					best_way = way_num;
 					var fe0 = ways.First;
 					SHex h0 = new SHex();
 					h0.x = fe0.Value.x;
 					h0.y = fe0.Value.y;
-					int lw = 0;
+					int lineLength = 0;
 					for(var fe = ways.First;fe!=null;fe = fe.Next)
 					{
 						s = s +fe.Value+"; ";
 						if(fe.Value.x == h0.x && Math.Abs(fe.Value.y - h0.y) == 1 )
 						{
-							lw++;
-							map_line[fe.Value.x,fe.Value.y] = lw;
+							lineLength++;
+							map_line[fe.Value.x,fe.Value.y] = lineLength;
 						}
 						else
 						{
-							lw = 0;
+							lineLength = 0;
 						}
 						h0.x = fe.Value.x;
 						h0.y = fe.Value.y;
@@ -637,7 +637,7 @@ public class CMrBot : CRelator
 		System.IO.StreamWriter str = new StreamWriter("way.txt",false);
 		if(iter==0)
 		{
-			t1 = UnityEngine.Time.time;
+			startTime = UnityEngine.Time.time;
 		}
 		for(int i=0;i<l_x;i++)
 		{
@@ -723,10 +723,10 @@ public class CMrBot : CRelator
 		}
 		if(iter == 2)//calc progr speed
 		{
-			t2 = UnityEngine.Time.time-t1;
+			passedTime = UnityEngine.Time.time-startTime;
 			str.WriteLine();
 		}
-		str.WriteLine(t2.ToString());
+		str.WriteLine(passedTime.ToString());
 		str.Close();
 		return (iter+1);
 	}
@@ -757,10 +757,10 @@ public class CMrBot : CRelator
 		}
 		//'base'points
 		float total_way = 0;
-		float h3;
+		float towerPoints;
         foreach (CTower t2 in level.getPartys(E_PARTY.TOWER))
         {
-			h3 = 0;
+			towerPoints = 0;
 			if(!t2.isReleased())
 			{
 				for(int i2 =0;i2<l_x;i2++)
@@ -777,11 +777,11 @@ public class CMrBot : CRelator
 						if(getDist(hh2,hh1)<t2.getRadius())//my neigh
 						{
 						
-							h3+=map[i2,j2];
+							towerPoints+=map[i2,j2];
 						}
 					}
 				}
-				total_way+=h3;
+				total_way+=towerPoints;
 			}
 		}	
 		
@@ -844,8 +844,8 @@ public class CMrBot : CRelator
 		level.getData().waves[0].subWaves[1].creepTime = creepTime2;
 		level.getData().waves[0].subWaves[1].pauseTime = pauseTime2;
 		level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
-		int q1 = sandboxProcess(0.03f,level.getData().waves[0]);
-		UnityEngine.MonoBehaviour.print("hp="+q1.ToString()+"\n");
+		int lifes = sandboxProcess(0.03f,level.getData().waves[0]);
+		UnityEngine.MonoBehaviour.print("hp="+lifes.ToString()+"\n");
 	}
 	void buildTower(int x,int y,string knd)
 	{
