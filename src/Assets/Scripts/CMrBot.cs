@@ -9,7 +9,7 @@ public class CMrBot : CRelator
 	{
 		public int x;
 		public int y;
-		public int  action1;
+		public int  action;
 		public string kind;
 	}	
 	private repl[] time_log = new repl[10000];
@@ -43,7 +43,7 @@ public class CMrBot : CRelator
 	float startTime,passedTime;
 
 	bool replay;
-	public int moment1,moment2 = -1;
+	public int moment,lastMoment = -1;
 	CLevel level;
 	
 	public CMrBot(CLevel _level)
@@ -133,7 +133,7 @@ public class CMrBot : CRelator
 						{
 							if(data1[2] == " build")
 							{
-								time_log[step].action1 = 1;
+								time_log[step].action = 1;
 								time_log[step].kind = data1[3];
 								data2 = data1[4].Split(',');
 								time_log[step].x = Convert.ToInt16(data2[0]);
@@ -141,25 +141,25 @@ public class CMrBot : CRelator
 							}
 							if(data1[2] == " upgrade")
 							{
-								time_log[step].action1 = 2;
+								time_log[step].action = 2;
 								data2 = data1[3].Split(',');
 								time_log[step].x = Convert.ToInt16(data2[0]);
 								time_log[step].y = Convert.ToInt16(data2[1]);
 							}
 							if(data1[2] == " sell")
 							{
-								time_log[step].action1 = 3;
+								time_log[step].action = 3;
 								data2 = data1[3].Split(',');
 								time_log[step].x = Convert.ToInt16(data2[0]);
 								time_log[step].y = Convert.ToInt16(data2[1]);
 							}
 							if(data1[2] == " beginwave")
 							{
-								time_log[step].action1 = 4;
+								time_log[step].action = 4;
 							}
 							if(data1[2] == " timescale")
 							{
-								time_log[step].action1 = 5;
+								time_log[step].action = 5;
 								time_log[step].kind = data1[3];
 							}
 							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+(data1.Length>3 ? data1[3] : "")+"\n");
@@ -852,7 +852,7 @@ public class CMrBot : CRelator
 		SHex h;
 		h.x = x;
 		h.y = y;
-		UnityEngine.MonoBehaviour.print("T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
+		UnityEngine.MonoBehaviour.print("T="+moment.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
 		if(knd == " active_tower")
 		{
 
@@ -919,9 +919,9 @@ public class CMrBot : CRelator
 		SHex h;
 		h.x=x;
 		h.y=y;
-		if(moment1!=moment2)
+		if(moment!=lastMoment)
 		{
-		UnityEngine.MonoBehaviour.print("U="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
+		UnityEngine.MonoBehaviour.print("U="+moment.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
         foreach (CTower t in level.getPartys(E_PARTY.TOWER))
         {
 			if(t.getHex() == h && t.isUpgradable() && level.isHaveGold(t.getUpgradeGold()))
@@ -933,7 +933,7 @@ public class CMrBot : CRelator
 			}
 		}
 		}
-		moment2 = moment1;
+		lastMoment = moment;
 	}
 	
 	void action()
@@ -947,40 +947,40 @@ public class CMrBot : CRelator
 		}
 		if(replay)
 		{
-			moment1 = (int)level.getTime();
-			if(time_log[moment1].action1 > 0 && moment1 != moment2)// once a second
+			moment = (int)level.getTime();
+			if(time_log[moment].action > 0 && moment != lastMoment)// once a second
 			{
-			if(time_log[moment1].action1 == 1)//build
+			if(time_log[moment].action == 1)//build
 			{
-				buildTower(time_log[moment1].x,time_log[moment1].y,time_log[moment1].kind);
+				buildTower(time_log[moment].x,time_log[moment].y,time_log[moment].kind);
 			}
 			
-			if(time_log[moment1].action1 == 2)//upgrade
+			if(time_log[moment].action == 2)//upgrade
 			{
-				upgradeTower(time_log[moment1].x,time_log[moment1].y);
+				upgradeTower(time_log[moment].x,time_log[moment].y);
 			}
-			if(time_log[moment1].action1 == 4)//nextWave
+			if(time_log[moment].action == 4)//nextWave
 			{
 				level.getWavesMgr().shiftTime();
 			}
-			if(time_log[moment1].action1 == 5)//speed info
+			if(time_log[moment].action == 5)//speed info
 			{
-				if(time_log[moment1].kind == " 1x")
+				if(time_log[moment].kind == " 1x")
 				{
 						level.setScale(1);
 				}
-				if(time_log[moment1].kind == " 2x")
+				if(time_log[moment].kind == " 2x")
 				{
 						level.setScale(2);
 				}
-				if(time_log[moment1].kind == " 4x")
+				if(time_log[moment].kind == " 4x")
 				{
 						level.setScale(4);
 				}
 				level.getWavesMgr().shiftTime();
 			}
 			}
-			moment2 = moment1;
+			lastMoment = moment;
 		}
 		else
 		{
