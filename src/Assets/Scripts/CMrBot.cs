@@ -24,7 +24,7 @@ public class CMrBot : CRelator
 	CStaticText[,] h_text = new CStaticText[15,8];
 	int l_x = 14;
 	int l_y = 7;
-	int x1,y1;
+	int best_x,best_y;
 	int creeps;
 	float creepTime,pauseTime;
 	int creeps2;
@@ -305,7 +305,7 @@ public class CMrBot : CRelator
 				{
 					total_upg = 10;
 				}
-				if(t.getHexX() == x1 && t.getHexY() == y1)
+				if(t.getHexX() == best_x && t.getHexY() == best_y)
 				continue;
 				if(total_upg<1)
 				{
@@ -340,13 +340,13 @@ public class CMrBot : CRelator
 				if(map_way[i,j]>best_way && level.isCanBuild(h, t))//ставить вышку
 				{
 					best_way = map_way[i,j];
-					x1=i;y1=j;
+					best_x=i;best_y=j;
 				
 				}								
 				t.release();
 			}
 		}
-		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+best_x.ToString()+","+best_y.ToString());
 				
 	}
 	
@@ -376,13 +376,13 @@ public class CMrBot : CRelator
 				if(getPoint(i,j)>best_point && level.isCanBuild(h,t))//ставить вышку
 				{
 					best_point = getPoint(i,j);
-					x1=i;y1=j;
+					best_x=i;best_y=j;
 				}								
 				t.release();
 			}
 		}
 		str.WriteLine();
-		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Write("="+best_point+" "+best_x+"x"+best_y);
 		str.Close();
 	}
 
@@ -458,7 +458,7 @@ public class CMrBot : CRelator
 			}
 		}
 		str.WriteLine();
-		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Write("="+best_point+" "+best_x+"x"+best_y);
 		str.Close();
 	}
 	
@@ -939,8 +939,8 @@ public class CMrBot : CRelator
 	void action()
 	{
 		SHex h;
-		h.x = x1;
-		h.y = y1;
+		h.x = best_x;
+		h.y = best_y;
 		if(t0 == null)
 		{
 			t0 = new CStaticText(level.getScene().getFont1());
@@ -1018,7 +1018,7 @@ public class CMrBot : CRelator
 			new CQueueActiveTower(level, "active_tower").release();
 
 			find_best_way();
-			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+best_x.ToString()+","+best_y.ToString());
 			
 			if(mode == 0)
 			upgrade_and_sell();//переодическое улучшение вышек
