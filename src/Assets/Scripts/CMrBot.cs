@@ -116,7 +116,7 @@ public class CMrBot : CRelator
 			replay = true;
 			using StreamReader tr = new StreamReader("log.txt",false);
 			string s = string.Empty;
-			string[] data1,data2;
+			string[] fields,coords;
 			int step = 0;
 			UnityEngine.MonoBehaviour.print("Read begin \n");
 			while (!tr.EndOfStream)
@@ -124,45 +124,45 @@ public class CMrBot : CRelator
 				s = tr.ReadLine(); 
 				if(s.Length>0)
 				{
-					data1 = s.Split(';');
-					if(data1[0] == level.getName())
+					fields = s.Split(';');
+					if(fields[0] == level.getName())
 					{
-						if(data1.Length>1 && data1[1] != " pauseoff")
-						step = (int)Convert.ToDouble(data1[1]);
-						if(data1.Length>2)// action type
+						if(fields.Length>1 && fields[1] != " pauseoff")
+						step = (int)Convert.ToDouble(fields[1]);
+						if(fields.Length>2)// action type
 						{
-							if(data1[2] == " build")
+							if(fields[2] == " build")
 							{
 								time_log[step].action = 1;
-								time_log[step].kind = data1[3];
-								data2 = data1[4].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								time_log[step].kind = fields[3];
+								coords = fields[4].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " upgrade")
+							if(fields[2] == " upgrade")
 							{
 								time_log[step].action = 2;
-								data2 = data1[3].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								coords = fields[3].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " sell")
+							if(fields[2] == " sell")
 							{
 								time_log[step].action = 3;
-								data2 = data1[3].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								coords = fields[3].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " beginwave")
+							if(fields[2] == " beginwave")
 							{
 								time_log[step].action = 4;
 							}
-							if(data1[2] == " timescale")
+							if(fields[2] == " timescale")
 							{
 								time_log[step].action = 5;
-								time_log[step].kind = data1[3];
+								time_log[step].kind = fields[3];
 							}
-							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+(data1.Length>3 ? data1[3] : "")+"\n");
+							UnityEngine.MonoBehaviour.print(step+" "+fields[1]+"_"+fields[2]+"_"+(fields.Length>3 ? fields[3] : "")+"\n");
 						}
 					}
 				}
