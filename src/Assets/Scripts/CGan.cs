@@ -484,10 +484,10 @@ public class CGan : IGameCollector, ILevelCollector
 			trackEvent("System", "buy_last_level_" + dataName, lastPlayingLevel);
 		}
         
-		int starsNum = game.getStore().spectacles;
-        if (starsNum >= 0 && starsNum <= 100000)
+		int specs = game.getStore().spectacles;
+        if (specs >= 0 && specs <= 100000)
         {
-            trackEvent("System", "buy_staginess_" + dataName, starsNum);
+            trackEvent("System", "buy_staginess_" + dataName, specs);
         }
         if (game.getStore().isRealPlay())
         {
