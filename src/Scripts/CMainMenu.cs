@@ -118,7 +118,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			btnScores.setPosite2(Render.getWidth() - btnAchis.getSizeX() * (0.5f + margin), Render.getHeight() - btnAchis.getSizeY() * (0.5f + margin));
 		}
 		int facebookSizeFrame = 10;
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().isRussian()) {
 			int facebookFrame;
 			if (scene.getMgr().getStore().specsForFacebook) {
 				facebookFrame = 10;
@@ -135,7 +135,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 				btnFacebook.setPosite2(btnFacebook.getSizeX() * (0.5f + margin), Render.getHeight() - btnFacebook.getFrameSizeY(facebookSizeFrame) * (0.5f + margin));
 			}
 		}
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().isRussian()) {
 			int twitterFrame;
 			if (scene.getMgr().getStore().specsForTwitter) {
 				twitterFrame = 11;
@@ -159,7 +159,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 		else {
 			tellFrame = 28;
 		}
-		if (scene.getMgr().getLoc().areYouOK()) {
+		if (scene.getMgr().getLoc().isRussian()) {
 			if (scene.getMgr().getStore().specsTellFriendCount >= 3) {
 				tellFrame = 29;
 			}
@@ -392,7 +392,7 @@ public class CMainMenu : CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRe
 			newMessage(new CMessage(scene, scene.getMgr().getText("connect"), false));
 		}
 		else if (actId == ACTION_TELLFRIEND) {
-			if (scene.getMgr().getLoc().areYouOK()) {
+			if (scene.getMgr().getLoc().isRussian()) {
 				state = E_STATE.TELL_ODNOKLASSNIKI;
 				scene.modeOdnoclassnikiInvite();
 			}

@@ -354,7 +354,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "win_lives", lastLevel.getLifes());
         trackEvent(tempNameOfLevel, "win_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "win_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow = 0;
         losesInRow = 0;
     }
@@ -366,7 +366,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "lose_wave", lastLevel.getWavesMgr().getCurWave());
         trackEvent(tempNameOfLevel, "lose_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "lose_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow = 0;
         losesInRow++;
     }
@@ -418,7 +418,7 @@ public class CGan : IGameCollector, ILevelCollector
         trackEvent(tempNameOfLevel, "restart_wave", lastLevel.getWavesMgr().getCurWave());
         trackEvent(tempNameOfLevel, "restart_money", lastLevel.getGold());
         trackEvent(tempNameOfLevel, "restart_staginess", lastLevel.getLocalSpecs());
-        onLEvilEnd(tempNameOfLevel);
+        trackLevelEnd(tempNameOfLevel);
         refreshesInRow++;
         losesInRow = 0;
     }
@@ -456,9 +456,8 @@ public class CGan : IGameCollector, ILevelCollector
     public void onBonusUse(CBonus bonus)
     {
         string tempNameOfLevel = getLevelName(lvlNum);
-        string bonusName = "unknown";
         string name = bonus.getDataName();
-        bonusName = name.Substring(0, name.LastIndexOf("_bonus"));
+        string bonusName = name.Substring(0, name.LastIndexOf("_bonus"));
         trackEvent(tempNameOfLevel, bonusName + "_wave", lastLevel.getWavesMgr().getCurWave());
     }
 	
@@ -485,10 +484,10 @@ public class CGan : IGameCollector, ILevelCollector
 			trackEvent("System", "buy_last_level_" + dataName, lastPlayingLevel);
 		}
         
-		int starsNum = game.getStore().spectacles;
-        if (starsNum >= 0 && starsNum <= 100000)
+		int specs = game.getStore().spectacles;
+        if (specs >= 0 && specs <= 100000)
         {
-            trackEvent("System", "buy_staginess_" + dataName, starsNum);
+            trackEvent("System", "buy_staginess_" + dataName, specs);
         }
         if (game.getStore().isRealPlay())
         {
@@ -551,7 +550,7 @@ public class CGan : IGameCollector, ILevelCollector
                 writer.Write(runsPerDay[i]);
             }
             writer.Write(accumMoney);
-            writer.Write((float) sumGameTime);
+            writer.Write(sumGameTime);
             writer.Write(firstPurse);
             fileStream.Close();
         }
@@ -589,7 +588,7 @@ public class CGan : IGameCollector, ILevelCollector
         lastRunDay = DateTime.Now.Day;
     }
 
-    void onLEvilEnd(string tempNameOfLevel)
+    void trackLevelEnd(string tempNameOfLevel)
     {
         if (waveStarted)
         {
@@ -977,9 +976,9 @@ public class CGan : IGameCollector, ILevelCollector
         }
     }
 
-    private static void trackEvent(string secondStr, string property, int value)
+    private static void trackEvent(string action, string property, int value)
     {
-        Plugins.getGan().trackEvent(getGameVersion(), secondStr, property , value);
+        Plugins.getGan().trackEvent(getGameVersion(), action, property , value);
     }
 
 }

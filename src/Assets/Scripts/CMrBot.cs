@@ -9,7 +9,7 @@ public class CMrBot : CRelator
 	{
 		public int x;
 		public int y;
-		public int  action1;
+		public int  action;
 		public string kind;
 	}	
 	private repl[] time_log = new repl[10000];
@@ -24,26 +24,26 @@ public class CMrBot : CRelator
 	CStaticText[,] h_text = new CStaticText[15,8];
 	int l_x = 14;
 	int l_y = 7;
-	int x1,y1;
-	int wn;
-	float wdt,wp;
-	int wn2;
-	float wdt2,wp2;
+	int best_x,best_y;
+	int creeps;
+	float creepTime,pauseTime;
+	int creeps2;
+	float creepTime2,pauseTime2;
 
-	string sh = "10";
-	string sh2 = "1.0";
-	string sh3 = "0";
-	string sh4 = "direct";
+	string creepsText = "10";
+	string creepTimeText = "1.0";
+	string pauseText = "0";
+	string kindText = "direct";
 
-	string s2h = "0";
-	string s2h2 = "1.0";
-	string s2h3 = "10";
-	string s2h4 = "heavy";
+	string creeps2Text = "0";
+	string creepTime2Text = "1.0";
+	string pause2Text = "10";
+	string kind2Text = "heavy";
 	
-	float t1,t2;
+	float startTime,passedTime;
 
 	bool replay;
-	public int moment1,moment2 = -1;
+	public int moment,lastMoment = -1;
 	CLevel level;
 	
 	public CMrBot(CLevel _level)
@@ -59,15 +59,15 @@ public class CMrBot : CRelator
 	{
 		if(level.getScene().getEditor() != null)
 		{
-			sh = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-270,100,20),sh);
-			sh2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-300,100,20),sh2);
-			sh3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-330,100,20),sh3);
-			sh4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-360,100,20),sh4);
+			creepsText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-270,100,20),creepsText);
+			creepTimeText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-300,100,20),creepTimeText);
+			pauseText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-330,100,20),pauseText);
+			kindText = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-120,Render.getHeight()-360,100,20),kindText);
 
-			s2h = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-270,100,20),s2h);
-			s2h2 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-300,100,20),s2h2);
-			s2h3 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-330,100,20),s2h3);
-			s2h4 = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-360,100,20),s2h4);
+			creeps2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-270,100,20),creeps2Text);
+			creepTime2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-300,100,20),creepTime2Text);
+			pause2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-330,100,20),pause2Text);
+			kind2Text = UnityEngine.GUI.TextField(new UnityEngine.Rect(Render.getWidth()-220,Render.getHeight()-360,100,20),kind2Text);
 	
 			if(UnityEngine.GUI.Button(new UnityEngine.Rect(Render.getWidth() - 120, Render.getHeight() - 180, 100, 50),
 				!enabled ? "AI Off" : "AI On"))
@@ -116,7 +116,7 @@ public class CMrBot : CRelator
 			replay = true;
 			using StreamReader tr = new StreamReader("log.txt",false);
 			string s = string.Empty;
-			string[] data1,data2;
+			string[] fields,coords;
 			int step = 0;
 			UnityEngine.MonoBehaviour.print("Read begin \n");
 			while (!tr.EndOfStream)
@@ -124,45 +124,45 @@ public class CMrBot : CRelator
 				s = tr.ReadLine(); 
 				if(s.Length>0)
 				{
-					data1 = s.Split(';');
-					if(data1[0] == level.getName())
+					fields = s.Split(';');
+					if(fields[0] == level.getName())
 					{
-						if(data1.Length>1 && data1[1] != " pauseoff")
-						step = (int)Convert.ToDouble(data1[1]);
-						if(data1.Length>2)// action type
+						if(fields.Length>1 && fields[1] != " pauseoff")
+						step = (int)Convert.ToDouble(fields[1]);
+						if(fields.Length>2)// action type
 						{
-							if(data1[2] == " build")
+							if(fields[2] == " build")
 							{
-								time_log[step].action1 = 1;
-								time_log[step].kind = data1[3];
-								data2 = data1[4].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								time_log[step].action = 1;
+								time_log[step].kind = fields[3];
+								coords = fields[4].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " upgrade")
+							if(fields[2] == " upgrade")
 							{
-								time_log[step].action1 = 2;
-								data2 = data1[3].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								time_log[step].action = 2;
+								coords = fields[3].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " sell")
+							if(fields[2] == " sell")
 							{
-								time_log[step].action1 = 3;
-								data2 = data1[3].Split(',');
-								time_log[step].x = Convert.ToInt16(data2[0]);
-								time_log[step].y = Convert.ToInt16(data2[1]);
+								time_log[step].action = 3;
+								coords = fields[3].Split(',');
+								time_log[step].x = Convert.ToInt16(coords[0]);
+								time_log[step].y = Convert.ToInt16(coords[1]);
 							}
-							if(data1[2] == " beginwave")
+							if(fields[2] == " beginwave")
 							{
-								time_log[step].action1 = 4;
+								time_log[step].action = 4;
 							}
-							if(data1[2] == " timescale")
+							if(fields[2] == " timescale")
 							{
-								time_log[step].action1 = 5;
-								time_log[step].kind = data1[3];
+								time_log[step].action = 5;
+								time_log[step].kind = fields[3];
 							}
-							UnityEngine.MonoBehaviour.print(step+" "+data1[1]+"_"+data1[2]+"_"+(data1.Length>3 ? data1[3] : "")+"\n");
+							UnityEngine.MonoBehaviour.print(step+" "+fields[1]+"_"+fields[2]+"_"+(fields.Length>3 ? fields[3] : "")+"\n");
 						}
 					}
 				}
@@ -305,7 +305,7 @@ public class CMrBot : CRelator
 				{
 					total_upg = 10;
 				}
-				if(t.getHexX() == x1 && t.getHexY() == y1)
+				if(t.getHexX() == best_x && t.getHexY() == best_y)
 				continue;
 				if(total_upg<1)
 				{
@@ -340,13 +340,13 @@ public class CMrBot : CRelator
 				if(map_way[i,j]>best_way && level.isCanBuild(h, t))//ставить вышку
 				{
 					best_way = map_way[i,j];
-					x1=i;y1=j;
+					best_x=i;best_y=j;
 				
 				}								
 				t.release();
 			}
 		}
-		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+		UnityEngine.MonoBehaviour.print("bw="+best_way.ToString()+" "+best_x.ToString()+","+best_y.ToString());
 				
 	}
 	
@@ -376,13 +376,13 @@ public class CMrBot : CRelator
 				if(getPoint(i,j)>best_point && level.isCanBuild(h,t))//ставить вышку
 				{
 					best_point = getPoint(i,j);
-					x1=i;y1=j;
+					best_x=i;best_y=j;
 				}								
 				t.release();
 			}
 		}
 		str.WriteLine();
-		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Write("="+best_point+" "+best_x+"x"+best_y);
 		str.Close();
 	}
 
@@ -458,7 +458,7 @@ public class CMrBot : CRelator
 			}
 		}
 		str.WriteLine();
-		str.Write("="+best_point+" "+x1+"x"+y1);
+		str.Write("="+best_point+" "+best_x+"x"+best_y);
 		str.Close();
 	}
 	
@@ -492,10 +492,10 @@ public class CMrBot : CRelator
 					t.setPosite2(level.getGrid().fromHex(h2));
 					t.activate();
 					
-					int NWW = 0;
+					int waveIndex = 0;
 					if(level.getWavesMgr().getCurWave()>=0)
-					NWW = level.getWavesMgr().getCurWave();
-					h = level.getData().waves[NWW].subWaves[0].startHex;//escape
+					waveIndex = level.getWavesMgr().getCurWave();
+					h = level.getData().waves[waveIndex].subWaves[0].startHex;//escape
 					LinkedList<SHex> ways = new LinkedList<SHex>();//path
 					if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
 					{
@@ -548,16 +548,16 @@ public class CMrBot : CRelator
 	void check_waves()
 	{
 		int i = 0;
-		float kkk = 0;
+		float waveWeight = 0;
 		for(i=0;i<level.getData().waves.Length;i++)
 		{
 			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
 			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
 			if(level.getWavesMgr().getCurWave()<=i)
 			{
-				kkk = 0.25f;
+				waveWeight = 0.25f;
 				if(i==level.getWavesMgr().getCurWave()-1)
-				kkk = 1;
+				waveWeight = 1;
 				LinkedList<SHex> ways = new LinkedList<SHex>();//path
 				string s = string.Empty;
 				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
@@ -569,7 +569,7 @@ public class CMrBot : CRelator
 					}
 					if(way_num<1)
 					way_num = 1;
-					if(kkk == 1)
+					if(waveWeight == 1)
 					best_way = way_num;
 					
 					s += "\n";
@@ -584,39 +584,39 @@ public class CMrBot : CRelator
 	void check_lines()
 	{
 		int i = 0;
-		float kkk = 0;
+		float waveWeight = 0;
 		for(i=0;i<level.getData().waves.Length;i++)
 		{
 			SHex h = level.getData().waves[i].subWaves[0].startHex;//escape
 			UnityEngine.MonoBehaviour.print("N= "+i.ToString()+" from "+h.ToString()+" to "+level.getCupHex().ToString());
 			if(level.getWavesMgr().getCurWave()<=i)
 			{
-				kkk = 0;
+				waveWeight = 0;
 				if(i==level.getWavesMgr().getCurWave()-1)
-				kkk = 1;
+				waveWeight = 1;
 				LinkedList<SHex> ways = new LinkedList<SHex>();//path
 				string s = string.Empty;
 				if(level.getGraph().calcPath(h, level.getCupHex(), ways, E_SEARCH.DEFAULT))
 				{
 					int way_num = 0;
-					if(kkk == 1)
+					if(waveWeight == 1)
 					best_way = way_num;
 					var fe0 = ways.First;
 					SHex h0 = new SHex();
 					h0.x = fe0.Value.x;
 					h0.y = fe0.Value.y;
-					int lw = 0;
+					int lineLength = 0;
 					for(var fe = ways.First;fe!=null;fe = fe.Next)
 					{
 						s = s +fe.Value+"; ";
 						if(fe.Value.x == h0.x && Math.Abs(fe.Value.y - h0.y) == 1 )
 						{
-							lw++;
-							map_line[fe.Value.x,fe.Value.y] = lw;
+							lineLength++;
+							map_line[fe.Value.x,fe.Value.y] = lineLength;
 						}
 						else
 						{
-							lw = 0;
+							lineLength = 0;
 						}
 						h0.x = fe.Value.x;
 						h0.y = fe.Value.y;
@@ -637,7 +637,7 @@ public class CMrBot : CRelator
 		System.IO.StreamWriter str = new StreamWriter("way.txt",false);
 		if(iter==0)
 		{
-			t1 = UnityEngine.Time.time;
+			startTime = UnityEngine.Time.time;
 		}
 		for(int i=0;i<l_x;i++)
 		{
@@ -723,10 +723,10 @@ public class CMrBot : CRelator
 		}
 		if(iter == 2)//calc progr speed
 		{
-			t2 = UnityEngine.Time.time-t1;
+			passedTime = UnityEngine.Time.time-startTime;
 			str.WriteLine();
 		}
-		str.WriteLine(t2.ToString());
+		str.WriteLine(passedTime.ToString());
 		str.Close();
 		return (iter+1);
 	}
@@ -757,10 +757,10 @@ public class CMrBot : CRelator
 		}
 		//'base'points
 		float total_way = 0;
-		float h3;
+		float towerPoints;
         foreach (CTower t2 in level.getPartys(E_PARTY.TOWER))
         {
-			h3 = 0;
+			towerPoints = 0;
 			if(!t2.isReleased())
 			{
 				for(int i2 =0;i2<l_x;i2++)
@@ -777,11 +777,11 @@ public class CMrBot : CRelator
 						if(getDist(hh2,hh1)<t2.getRadius())//my neigh
 						{
 						
-							h3+=map[i2,j2];
+							towerPoints+=map[i2,j2];
 						}
 					}
 				}
-				total_way+=h3;
+				total_way+=towerPoints;
 			}
 		}	
 		
@@ -791,68 +791,68 @@ public class CMrBot : CRelator
 	
 	void calcWave()
 	{
-		wn = Convert.ToInt32(sh);
-		wdt = (float)Convert.ToDouble(sh2);
+		creeps = Convert.ToInt32(creepsText);
+		creepTime = (float)Convert.ToDouble(creepTimeText);
 		
-		wn2 = Convert.ToInt32(s2h);
-		wdt2 = (float)Convert.ToDouble(s2h2);
-		wp2 = (float)Convert.ToDouble(s2h3);
-		if(sh4 == "simple")
+		creeps2 = Convert.ToInt32(creeps2Text);
+		creepTime2 = (float)Convert.ToDouble(creepTime2Text);
+		pauseTime2 = (float)Convert.ToDouble(pause2Text);
+		if(kindText == "simple")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "simple_creep";
 		}
-		if(sh4 == "fast")
+		if(kindText == "fast")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "fast_creep";
 		}
-		if(sh4 == "heavy")
+		if(kindText == "heavy")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[0].creepData = "heavy_creep";
 		}
-		if(sh4 == "direct")
+		if(kindText == "direct")
 		{
 			level.getData().waves[0].subWaves[0].creepType = typeof(CDirectAccelCreep);
 			level.getData().waves[0].subWaves[0].creepData = "direct_accel_creep";
 		}
-		if(s2h4 == "simple")
+		if(kind2Text == "simple")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "simple_creep";
 		}
-		if(s2h4 == "fast")
+		if(kind2Text == "fast")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "fast_creep";
 		}
-		if(s2h4 == "heavy")
+		if(kind2Text == "heavy")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CCreep);
 			level.getData().waves[0].subWaves[1].creepData = "heavy_creep";
 		}
-		if(s2h4 == "direct")
+		if(kind2Text == "direct")
 		{
 			level.getData().waves[0].subWaves[1].creepType = typeof(CDirectAccelCreep);
 			level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
 		}
 
-		level.getData().waves[0].subWaves[0].count = wn;
-		level.getData().waves[0].subWaves[0].creepTime = wdt;
-		level.getData().waves[0].subWaves[1].count = wn2;
-		level.getData().waves[0].subWaves[1].creepTime = wdt2;
-		level.getData().waves[0].subWaves[1].pauseTime = wp2;
+		level.getData().waves[0].subWaves[0].count = creeps;
+		level.getData().waves[0].subWaves[0].creepTime = creepTime;
+		level.getData().waves[0].subWaves[1].count = creeps2;
+		level.getData().waves[0].subWaves[1].creepTime = creepTime2;
+		level.getData().waves[0].subWaves[1].pauseTime = pauseTime2;
 		level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
-		int q1 = sandboxProcess(0.03f,level.getData().waves[0]);
-		UnityEngine.MonoBehaviour.print("hp="+q1.ToString()+"\n");
+		int lifes = sandboxProcess(0.03f,level.getData().waves[0]);
+		UnityEngine.MonoBehaviour.print("hp="+lifes.ToString()+"\n");
 	}
-	void BT(int x,int y,string knd)
+	void buildTower(int x,int y,string knd)
 	{
 		SHex h;
 		h.x = x;
 		h.y = y;
-		UnityEngine.MonoBehaviour.print("T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
+		UnityEngine.MonoBehaviour.print("T="+moment.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
 		if(knd == " active_tower")
 		{
 
@@ -914,14 +914,14 @@ public class CMrBot : CRelator
 			}
 		}
 	}
-	void UT(int x,int y)
+	void upgradeTower(int x,int y)
 	{
 		SHex h;
 		h.x=x;
 		h.y=y;
-		if(moment1!=moment2)
+		if(moment!=lastMoment)
 		{
-		UnityEngine.MonoBehaviour.print("U="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
+		UnityEngine.MonoBehaviour.print("U="+moment.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
         foreach (CTower t in level.getPartys(E_PARTY.TOWER))
         {
 			if(t.getHex() == h && t.isUpgradable() && level.isHaveGold(t.getUpgradeGold()))
@@ -933,54 +933,54 @@ public class CMrBot : CRelator
 			}
 		}
 		}
-		moment2 = moment1;
+		lastMoment = moment;
 	}
 	
 	void action()
 	{
 		SHex h;
-		h.x = x1;
-		h.y = y1;
+		h.x = best_x;
+		h.y = best_y;
 		if(t0 == null)
 		{
 			t0 = new CStaticText(level.getScene().getFont1());
 		}
 		if(replay)
 		{
-			moment1 = (int)level.getTime();
-			if(time_log[moment1].action1 > 0 && moment1 != moment2)// once a second
+			moment = (int)level.getTime();
+			if(time_log[moment].action > 0 && moment != lastMoment)// once a second
 			{
-			if(time_log[moment1].action1 == 1)//build
+			if(time_log[moment].action == 1)//build
 			{
-				BT(time_log[moment1].x,time_log[moment1].y,time_log[moment1].kind);
+				buildTower(time_log[moment].x,time_log[moment].y,time_log[moment].kind);
 			}
 			
-			if(time_log[moment1].action1 == 2)//upgrade
+			if(time_log[moment].action == 2)//upgrade
 			{
-				UT(time_log[moment1].x,time_log[moment1].y);
+				upgradeTower(time_log[moment].x,time_log[moment].y);
 			}
-			if(time_log[moment1].action1 == 4)//nextWave
+			if(time_log[moment].action == 4)//nextWave
 			{
 				level.getWavesMgr().shiftTime();
 			}
-			if(time_log[moment1].action1 == 5)//speed info
+			if(time_log[moment].action == 5)//speed info
 			{
-				if(time_log[moment1].kind == " 1x")
+				if(time_log[moment].kind == " 1x")
 				{
 						level.setScale(1);
 				}
-				if(time_log[moment1].kind == " 2x")
+				if(time_log[moment].kind == " 2x")
 				{
 						level.setScale(2);
 				}
-				if(time_log[moment1].kind == " 4x")
+				if(time_log[moment].kind == " 4x")
 				{
 						level.setScale(4);
 				}
 				level.getWavesMgr().shiftTime();
 			}
 			}
-			moment2 = moment1;
+			lastMoment = moment;
 		}
 		else
 		{
@@ -1018,7 +1018,7 @@ public class CMrBot : CRelator
 			new CQueueActiveTower(level, "active_tower").release();
 
 			find_best_way();
-			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+			UnityEngine.MonoBehaviour.print(best_way.ToString()+" "+best_x.ToString()+","+best_y.ToString());
 			
 			if(mode == 0)
 			upgrade_and_sell();//переодическое улучшение вышек

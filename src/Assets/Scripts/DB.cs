@@ -300,7 +300,7 @@ public static class DB {
 		{
 			CFakeBonusData dat = new CFakeBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 33;
 			dat.bigIconFrame = 64;
 			datas.Add("fake_bonus", dat);
@@ -308,7 +308,7 @@ public static class DB {
 		{
 			CRichBonusData dat = new CRichBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 30;
 			dat.bigIconFrame = 62;
 			datas.Add("rich_bonus", dat);
@@ -316,7 +316,7 @@ public static class DB {
 		{
 			CDamageBonusData dat = new CDamageBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.multiply = 1.5f;
 			dat.iconFrame = 31;
 			dat.bigIconFrame = 58;
@@ -325,7 +325,7 @@ public static class DB {
 		{
 			CFreezeBonusData dat = new CFreezeBonusData();
 			dat.specs = 0;
-			dat.time = DB.TOWER_WEIGHT;
+			dat.time = 10.0f;
 			dat.iconFrame = 28;
 			dat.bigIconFrame = 56;
 			datas.Add("freeze_bonus", dat);
@@ -1187,12 +1187,12 @@ public static class DB {
 			dat.deathSound2 = C_BOSS_DEATH2_SND;
 			datas.Add("boss4_creep", dat);
 		}
-		irtMassive[0] = new InfoReklamTower(7, "splash_tower", 1);
-		irtMassive[1] = new InfoReklamTower(14, "kick_tower", 1);
-		irtMassive[2] = new InfoReklamTower(10, "cheer_tower", 0);
-		irtMassive[3] = new InfoReklamTower(30, "capitan_tower", 0);
-		irtMassive[4] = new InfoReklamTower(4, "bowling_tower", 0);
-		irtMassive[5] = new InfoReklamTower(20, "bowling_tower", 0);
+		advertTowers[0] = new InfoReklamTower(7, "splash_tower", 1);
+		advertTowers[1] = new InfoReklamTower(14, "kick_tower", 1);
+		advertTowers[2] = new InfoReklamTower(10, "cheer_tower", 0);
+		advertTowers[3] = new InfoReklamTower(30, "capitan_tower", 0);
+		advertTowers[4] = new InfoReklamTower(4, "bowling_tower", 0);
+		advertTowers[5] = new InfoReklamTower(20, "bowling_tower", 0);
 	}
 
 	/// <summary>
@@ -1346,5 +1346,5 @@ public static class DB {
 	/// <summary>
 	/// Информация о башнях в окошке с рекламой других башен
 	/// </summary>
-	public static InfoReklamTower[] irtMassive = new InfoReklamTower[6] ;
+	public static InfoReklamTower[] advertTowers = new InfoReklamTower[6] ;
 }
