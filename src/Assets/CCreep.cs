@@ -28,7 +28,7 @@ public class CCreep : CGridParty
     private const float KICK_SPEED = 8f;
     private const float BOSS_ANIM_MIN = 0.8f;
     private const float BOSS_ANIM_MAX = 4f;
-    private const float BOSS_ANIM_ACCEL = (4f - 0.8f) / 3f;
+    private const float BOSS_ANIM_ACCEL = (BOSS_ANIM_MAX - BOSS_ANIM_MIN) / 3f;
 
     protected int state;
     protected LinkedList<SHex> path;
@@ -218,7 +218,7 @@ public class CCreep : CGridParty
                 slowTime -= Timer.delta;
                 if(slowTime > 0)
                 {
-                    slowKoef = 1f - (1f - 0.9f) * (slowTime / SLOW_TIME);
+                    slowKoef = 1f - (1f - SLOW_KOEF) * (slowTime / SLOW_TIME);
                 }
             }
             else
