@@ -610,19 +610,19 @@ public class CCreep : CGridParty
                 }
                 else
                 {
-                    bool ff = true;
+                    bool loseLife = true;
                     LinkedListNode<IGridParty> it = getLevel().getGrid().getPartys(getLevel().getTargetCupHex()).First;
                     while(it != null)
                     {
                         if (it.Value.GetType() == typeof(CCup))
                         {
-                            ff = !((CCup)it.Value).lowArmor();
+                            loseLife = !((CCup)it.Value).lowArmor();
                             break;
                         }
                         it = it.Next;
                     }
                     
-                    if(ff)
+                    if(loseLife)
                     {
                         getLevel().loseLife();
                         die(E_DEATH.CUPPED);
