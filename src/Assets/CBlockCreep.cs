@@ -206,8 +206,7 @@ public class CBlockCreep : CKickCreep
 
         while (it != null)
         {
-            var dfd = ((CTower)it.Value).getPosite2() - getPosite2();
-            diff = dfd.magnitude;
+            diff = (((CTower)it.Value).getPosite2() - getPosite2()).magnitude;
             if (!((CTower)it.Value).isBlocked() && !((CTower)it.Value).isVictim())
             {
                 if (foundTower == null || diff < nearMinDiff)
@@ -234,8 +233,7 @@ public class CBlockCreep : CKickCreep
         {
             if (!((CTower)it.Value).isBlocked() && !((CTower)it.Value).isVictim() && !banneds.Contains((CTower)it.Value))
             {
-                var dfd = ((CTower)it.Value).getPosite2() - getPosite2();
-                diff = dfd.magnitude;
+                diff = (((CTower)it.Value).getPosite2() - getPosite2()).magnitude;
                 candidates.AddLast(new CCandidate((CTower)it.Value, ((CTower)it.Value).getGold() / diff));
                 if (candidates.Last.Value.priority > maxPrior)
                     maxPrior = candidates.Last.Value.priority;
