@@ -15,7 +15,7 @@ public class CJumpCreep : CKickCreep {
 
 	public override void process() {
 		base.process();
-		if (state == (int) E_STATE.JUMP) {
+		if (state == E_STATE.JUMP) {
 			if (jumpState == E_JUMP_STATE.WAIT_START) {
 				if (getCurAnimFrame() >= getData<CJumpCreepData>().startJumpFrame) {
 					jumpState = E_JUMP_STATE.WAIT_END;
@@ -39,7 +39,7 @@ public class CJumpCreep : CKickCreep {
 	}
 
 	public override bool attack(float damage, CShell shell) {
-		if (state == (int) E_STATE.JUMP) {
+		if (state == E_STATE.JUMP) {
 			return (shell == null || (shell.GetType() != typeof(CArcShell) && shell.GetType() != typeof(CBowlingShell))) && base.attack(damage / 3.0f, shell);
 		}
 		return base.attack(damage, shell);
@@ -70,7 +70,7 @@ public class CJumpCreep : CKickCreep {
 		if (withJump) {
 			jumpState = E_JUMP_STATE.WAIT_START;
 			targetPosite = getGrid().fromHex(path.First.Value);
-			state = (int) E_STATE.JUMP;
+			state = E_STATE.JUMP;
 			rotateAnim(jumpAnimIndex, Utils.calcAngleDeg(getPosite2(), targetPosite));
 			playAnim();
 			path.RemoveFirst();
