@@ -194,12 +194,12 @@ public class CQueueActiveTower : CQueueTower
         if (outTower != null && !outTower.isReleased())
             bin.Write(outTower.getId());
         else
-            bin.Write((int)-1);
+            bin.Write(-1);
 
         if (outCreep != null && !outCreep.isReleased() && !outCreep.isDied())
             bin.Write(outCreep.getId());
         else
-            bin.Write((int)-1);
+            bin.Write(-1);
     }
 
     public override void loadFromStream(BinaryReader bin, int version)

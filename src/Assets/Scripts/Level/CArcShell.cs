@@ -91,7 +91,7 @@ public class CArcShell : CShell {
 			}
 
 			for(var it = creeps.First; it != null; it = it.Next) {
-				((CCreep)it.Value).attack((float)damage, this);
+				((CCreep)it.Value).attack(damage, this);
 				if(getLevel().getModesMgr().isDamageEnabled()) {
 					var hit = new CHit(getLevel(), "damage_hit");
 					hit.activate();
@@ -124,10 +124,10 @@ public class CArcShell : CShell {
 	//-----------------------------------------------------saveToStream
 	public override void saveToStream(BinaryWriter bin, bool editorSave) {
 		base.saveToStream(bin, editorSave);
-		bin.Write((float)leftTime);
+		bin.Write(leftTime);
 		Utils.writeVector3(bin, targetPosite / DB.getKoef());
 		Utils.writeVector3(bin, parabolaSpeed / DB.getKoef());
-		bin.Write((float)flyTime);
+		bin.Write(flyTime);
 	}
 
 	//-----------------------------------------------------loadFromStream

@@ -180,13 +180,13 @@ public class CBowlingShell : CShell {
 		base.saveToStream(bin, editorSave);
 
 		Utils.writeVector2(bin, targetPosite / DB.getKoef());
-		bin.Write((float)sumDistance);
-		bin.Write((float)attenuate);
+		bin.Write(sumDistance);
+		bin.Write(attenuate);
 
-		bin.Write((int)towerHex.x);
-		bin.Write((int)towerHex.y);
-		bin.Write((int)lastHex.x);
-		bin.Write((int)lastHex.y);
+		bin.Write(towerHex.x);
+		bin.Write(towerHex.y);
+		bin.Write(lastHex.x);
+		bin.Write(lastHex.y);
 
 		Utils.writeIntList(bin, attakedsIds);
 	}

@@ -37,8 +37,8 @@ public class CDirectAccelCreep : CKickCreep {
 
 	public override void saveToStream(System.IO.BinaryWriter bin, bool editorSave) {
 		base.saveToStream(bin, editorSave);
-		bin.Write((int) lastDirect);
-		bin.Write((float) speed);
+		bin.Write(lastDirect);
+		bin.Write(speed);
 	}
 
 	public override void loadFromStream(System.IO.BinaryReader bin, int version) {

@@ -131,7 +131,7 @@ public class CGoldEffect: CDynamicText, IParty {
 
 	public void saveToStream(System.IO.BinaryWriter bin, bool editorSave) {
         Utils.writeVector2(bin, getPosite2() / DB.getKoef());
-        bin.Write((float)sumTime);
+        bin.Write(sumTime);
         bin.Write(getText());
     }
 

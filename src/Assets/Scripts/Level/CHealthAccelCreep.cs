@@ -31,7 +31,7 @@ public class CHealthAccelCreep : CKickCreep {
 
 	public override void saveToStream(System.IO.BinaryWriter bin, bool editorSave) {
 		base.saveToStream(bin, editorSave);
-		bin.Write((float) speed);
+		bin.Write(speed);
 	}
 
 	public override void loadFromStream(System.IO.BinaryReader bin, int version) {

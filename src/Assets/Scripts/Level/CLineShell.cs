@@ -102,8 +102,8 @@ public class CLineShell : CShell {
 			bin.Write(-1);
 		}
 		Utils.writeVector3(bin, targetPosite / DB.getKoef());
-		bin.Write((float)damage);
-		bin.Write((float)speed);
+		bin.Write(damage);
+		bin.Write(speed);
 	}
 
 	//-----------------------------------------------------loadFromStream
@@ -172,7 +172,7 @@ public class CLineShell : CShell {
 					}
 				}
 
-				targetCreep.attack((float)damage, this);
+				targetCreep.attack(damage, this);
 				disableTargeting();
 				release();
 			}
