@@ -9,23 +9,23 @@ public class CGraphGridParty : CGridParty
 
     public override void activate() {
         base.activate();
-        getGraph().block((IGridParty)this);
+        getGraph().block(this);
     }
 
     public override void release() {
         if (!isReleased()) {
             base.release();
             if (isActivated()) {
-                getGraph().unblock((IGridParty)this);
+                getGraph().unblock(this);
             }
         }
     }
 
     public override void flip() {
         if (isActivated()) {
-            getGraph().unblock((IGridParty)this);
+            getGraph().unblock(this);
             base.flip();
-            getGraph().block((IGridParty)this);
+            getGraph().block(this);
         } else {
             error("Non activated flipping");
         }
@@ -37,8 +37,8 @@ public class CGraphGridParty : CGridParty
 
     protected override void onChangeHex(ref SHex newHex) {
         if (isActivated()) {
-            getGraph().unblock(getHex(), (IGridParty)this);
-            getGraph().block(newHex, (IGridParty)this);
+            getGraph().unblock(getHex(), this);
+            getGraph().block(newHex, this);
         }
         base.onChangeHex(ref newHex);
     }
