@@ -296,12 +296,12 @@ public class CQueueActiveTower : CQueueTower
 
         // update target
         if (outCreep != null)
-            ((CLineShell)shell).setTarget(outCreep);
+            shell.setTarget(outCreep);
         else
             if (outTower != null)
                 shell.setTarget(outTower);
             else
-                ((CLineShell)shell).setTarget(targetPosite);
+                shell.setTarget(targetPosite);
 
         // set tower
         shell.setTower(this);

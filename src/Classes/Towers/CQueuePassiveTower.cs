@@ -208,7 +208,7 @@ public class CQueuePassiveTower : CQueueTower
                 if (targetCreep != null)
                 {
                     Fwk.getSndMgr().playSound(DB.THROW_SND);
-                    ((CLineShell)shells.First.Value).setTarget(targetCreep);
+                    shells.First.Value.setTarget(targetCreep);
                 }
                 else
                 {
@@ -219,7 +219,7 @@ public class CQueuePassiveTower : CQueueTower
                     }
                     else
                     {
-                        ((CLineShell)shells.First.Value).setTarget(lastTarget);
+                        shells.First.Value.setTarget(lastTarget);
                     }
                 }
 
@@ -456,7 +456,7 @@ public class CQueuePassiveTower : CQueueTower
             Vector3 delta = getPosite() - willShells.First.Value.getPosite();
 
             // set target
-            ((CLineShell)shell).setTarget(b + delta.normalized * Render.getHeight() * 1.5f);
+            shell.setTarget(b + delta.normalized * Render.getHeight() * 1.5f);
             willShells.RemoveFirst();
         }
 
