@@ -279,7 +279,7 @@ public class CQueuePassiveTower : CQueueTower
         }
 
         // calc atack state and new atack time
-        int pepFrame = this.getData<CQueuePassiveTowerData>().atackAnimBack;
+        int attackAnim = this.getData<CQueuePassiveTowerData>().atackAnimBack;
         int attackFrame = this.getData<CQueuePassiveTowerData>().atackFrame;
         bool angry = multiAttack || 
             getCurAnim() == this.getData<CQueuePassiveTowerData>().atackAnimBack ||
@@ -289,7 +289,7 @@ public class CQueuePassiveTower : CQueueTower
         if (angry)
         {
             data = new CStateData(true, 
-                                  shell.calcMoveTime() - getAnimTime(pepFrame) * 1.0f,
+                                  shell.calcMoveTime() - getAnimTime(attackAnim) * 1.0f,
                                   1.0f);
         }
         else
@@ -297,21 +297,21 @@ public class CQueuePassiveTower : CQueueTower
             if (atacks.Count == 0)
             {
                 data = new CStateData(false, 
-                                      shell.calcMoveTime() - getAnimTime(pepFrame) * attackFrame,
+                                      shell.calcMoveTime() - getAnimTime(attackAnim) * attackFrame,
                                       2.0f);
             }
             else
             {
                 // calc atackTime
                 float beginTime = atacks.Last.Value.leftTime + 
-                    getAnimSumTime(pepFrame) * atacks.Last.Value.animSpeed;
-                float atackTime = shell.calcMoveTime() - getAnimTime(pepFrame) * attackFrame;
+                    getAnimSumTime(attackAnim) * atacks.Last.Value.animSpeed;
+                float atackTime = shell.calcMoveTime() - getAnimTime(attackAnim) * attackFrame;
 
                 // calc data
                 if (atackTime < beginTime)
                 {
                     data = new CStateData(true, 
-                                          shell.calcMoveTime() - getAnimTime(pepFrame) * 1.0f,
+                                          shell.calcMoveTime() - getAnimTime(attackAnim) * 1.0f,
                                           1.0f);
                 }
                 else
