@@ -423,12 +423,12 @@ public class CQueuePassiveTower : CQueueTower
 
     public Vector3 getTakeDelta()
     {
-        int backFrame = this.getData<CQueuePassiveTowerData>().positeFrameFront;
-        int frontFrame = this.getData<CQueuePassiveTowerData>().positeFrameBack;
+        int frontFrame = this.getData<CQueuePassiveTowerData>().positeFrameFront;
+        int backFrame = this.getData<CQueuePassiveTowerData>().positeFrameBack;
 
         return new Vector3(getCenterX(), 
                            0, 
-                           (getFrameMinY(backFrame) + getFrameMinY(frontFrame)) / 2);
+                           (getFrameMinY(frontFrame) + getFrameMinY(backFrame)) / 2);
     }
 
     //--------------------------------------------------------------------------
