@@ -452,11 +452,10 @@ public class CQueuePassiveTower : CQueueTower
             CQueueShell shell = willShells.First.Value;
 
             // calc coords
-            Vector3 b = getPosite();
             Vector3 delta = getPosite() - willShells.First.Value.getPosite();
 
             // set target
-            shell.setTarget(b + delta.normalized * Render.getHeight() * 1.5f);
+            shell.setTarget(getPosite() + delta.normalized * Render.getHeight() * 1.5f);
             willShells.RemoveFirst();
         }
 
