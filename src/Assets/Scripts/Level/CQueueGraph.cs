@@ -125,13 +125,13 @@ public class CQueueGraph {
         var target = findTower(firstList);
 
         if(target != null) {
-            CCell t1 = null;
+            CCell next = null;
             while(target != cell) {
-                t1 = target;
+                next = target;
                 target = target.prev;
             }
 
-            return (CQueuePassiveTower)t1.tower;
+            return (CQueuePassiveTower)next.tower;
         }
 
         return null;
