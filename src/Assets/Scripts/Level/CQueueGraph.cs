@@ -119,7 +119,6 @@ public class CQueueGraph {
         cell.viewed = true;
         cell.length = 0;
         var firstList = new LinkedList<CCell>();
-        firstList = new LinkedList<CCell>();
         firstList.AddLast(cell);
 
         var target = findTower(firstList);
