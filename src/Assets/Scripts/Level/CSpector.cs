@@ -86,7 +86,7 @@ public class CSpector : IGameCollector, ILevelCollector {
 
             float R = lastLevel.getGrid().getHexLength() * 1.5f;
             var iter = inHex3.First;
-            bool t0 = false;
+            bool found = false;
             while(iter != null) {
                 if(lastLevel.getTime() - iter.Value.time > 0.3f) {
                     var n = iter.Next;
@@ -95,7 +95,7 @@ public class CSpector : IGameCollector, ILevelCollector {
                 } else {
                     if((iter.Value.posite - creep.getPosite2()).magnitude <= R) {
                         iter.Value.kills++;
-                        t0 = true;
+                        found = true;
                     }
 
                     if(iter.Value.kills >= 3) {
@@ -111,7 +111,7 @@ public class CSpector : IGameCollector, ILevelCollector {
                 }
             }
 
-            if(!t0) {
+            if(!found) {
                 inHex3.AddLast(new CInHex3(lastLevel, creep));
             }
             
@@ -320,15 +320,15 @@ public class CSpector : IGameCollector, ILevelCollector {
             if(specs > lastLevel.getGame().getStore().getCurLevelData().tripleSpecs &&  
                 lastLevel.getGame().getStore().getCurLevelData().tripleSpecs <= 0 &&  
                 lastLevel.getWavesMgr().isEnded(creep.getWave())) {
-                bool f = true;
+                bool waveCleared = true;
                 for(var cl = lastLevel.getPartys(E_PARTY.CREEP).First; cl != null; cl = cl.Next) {
                     if(!((CCreep)cl.Value).isDied() && ((CCreep)cl.Value).getWave() == creep.getWave()) {
-                        f = false;
+                        waveCleared = false;
                         break;
                     }
                 }
 
-                if(f) {
+                if(waveCleared) {
                     result = specs - lastLevel.getGame().getStore().getCurLevelData().tripleSpecs;
                     lastLevel.getGame().getStore().getCurLevelData().tripleSpecs = specs;
                 }
