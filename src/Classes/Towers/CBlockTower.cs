@@ -113,7 +113,7 @@ public class CBlockTower : CTower {
 		blocked = true;
 		getGraph().unblock(this, true);
 		rotater.setPosite(getPosite());
-		rotater.setRotate2(Rand.getFloat(-10.0f, BLOCK_SPEED));
+		rotater.setRotate2(Rand.getFloat(-10.0f, 10.0f));
 		if(getLevel().getGui().getTowers().getUpgrader().getTarget() != null && getLevel().getGui().getTowers().getUpgrader().getTarget().getId() == getId()) {
 			getLevel().getGui().getTowers().getUpgrader().resetTarget();
 		}
