@@ -18,7 +18,7 @@ public class CGoldEffect: CDynamicText, IParty {
 		level = _level;
 		id = level.generateId();
 		dataName = _dataName;
-		money = new CSprite("@x/gui/spectacle.bin", "@x/gui/spectacle.png");
+		money = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
 		money.setAnim(1);
 		money.setPositeZ(DB.LAYER_EFFECTS);
 		money.playAnim(true);
@@ -45,7 +45,7 @@ public class CGoldEffect: CDynamicText, IParty {
 			if (money2 != null) {
 				money2.release();
 			}
-            money2 = new CSprite("@x/gui/spectacle.bin", "@x/gui/spectacle.png");
+            money2 = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
             money2.setAnim(money.getCurAnim());
             money2.setPositeZ(DB.LAYER_EFFECTS);
             money2.setAnimFrame(money.getCurAnimFrame());

@@ -34,14 +34,14 @@ public class CSpectacleEffect: CDynamicText, IParty {
 		id = level.generateId();
 		setColor(new Color(1.0f, 1.0f, 1.0f, 1.0f));
 		setHorAlign(E_HALIGN.RIGHT);
-		diamond = new CSprite("@x/gui/spectacle.bin", "@x/gui/spectacle.png");
+		diamond = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
 		diamond.setAnim(0);
 		diamond.playAnim(true);
 		diamond.setPositeZ(DB.LAYER_EFFECTS - 0.3f);
-		flash = new CSprite("@x/gui/spectacle.bin", "@x/gui/spectacle.png");
+		flash = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
 		flash.setFrame(0);
 		flash.setPositeZ(DB.LAYER_EFFECTS - 0.1f);
-		star = new CSprite("@x/gui/spectacle.bin", "@x/gui/spectacle.png");
+		star = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
 		star.setPositeZ(DB.LAYER_EFFECTS - 0.2f);
 		star.setFrame(5);
 		repeatPosite();
