@@ -11,7 +11,7 @@ public class CRadiusBonus : CBonus
         : base(_level, _dataName) {
             radius = new CGuiRadius(_level, null);
             radius.make(getData<CRadiusBonusData>().radius, true);
-            mark = new CSprite("@x/gui/interface@small.bin", "@x/gui/interface@small.png");
+            mark = new CSprite(DB.GUI_LEVEL_BIN, DB.GUI_LEVEL_PNG);
             mark.setFrame(getData<CBonusData>().iconFrame);
             getLevel().getGui().getTowers().getLocator().show();
     }
