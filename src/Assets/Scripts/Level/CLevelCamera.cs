@@ -53,7 +53,7 @@ public class CLevelCamera {
     public void start() {
         startY = float.MinValue;
         acceleration = false;
-        for(int p = 0; p < 6; p++) {
+        for(int p = 0; p < (int)E_PARTY.COUNT; p++) {
             for(var e = level.getPartys((E_PARTY)p).First; e != null; e = e.Next) {
                 if(e.Value.isReleased()) continue;
                 if(!e.Value.GetType().IsSubclassOf(typeof(CPreDrawable))) continue;
