@@ -45,7 +45,7 @@ public class CRadiusBonus : CBonus
 
     public override bool activate(CBonusButton button) {
         if (getLevel().getGrid().isHexExists(getLevel().getGrid().toHex(gamePosite))) {
-            for (int i = getData<CRadiusBonusData>().meteors, n = 0; n < i; n++) {
+            for (int count = getData<CRadiusBonusData>().meteors, n = 0; n < count; n++) {
                 CMeteor meteor = new CMeteor(getLevel(), string.Empty);
                 meteor.activate();
                 meteor.run(gamePosite, getData<CRadiusBonusData>().radius, getData<CRadiusBonusData>().damage, n == 0 || n == 1, n == 0);
