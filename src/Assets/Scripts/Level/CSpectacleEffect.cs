@@ -32,7 +32,7 @@ public class CSpectacleEffect: CDynamicText, IParty {
 		: base(_level.getScene().getNumsFont2()) {
 		level = _level;
 		id = level.generateId();
-		setColor(new Color(1.0f, 1.0f, 1.0f, 1.0f));
+		setColor(Color.white);
 		setHorAlign(E_HALIGN.RIGHT);
 		diamond = new CSprite(DB.GUI_SPECTACLE_BIN, DB.GUI_SPECTACLE_PNG);
 		diamond.setAnim(0);
