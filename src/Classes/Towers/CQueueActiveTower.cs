@@ -194,12 +194,12 @@ public class CQueueActiveTower : CQueueTower
         if (outTower != null && !outTower.isReleased())
             bin.Write(outTower.getId());
         else
-            bin.Write((int)-1);
+            bin.Write(-1);
 
         if (outCreep != null && !outCreep.isReleased() && !outCreep.isDied())
             bin.Write(outCreep.getId());
         else
-            bin.Write((int)-1);
+            bin.Write(-1);
     }
 
     public override void loadFromStream(BinaryReader bin, int version)
@@ -296,12 +296,12 @@ public class CQueueActiveTower : CQueueTower
 
         // update target
         if (outCreep != null)
-            ((CLineShell)shell).setTarget(outCreep);
+            shell.setTarget(outCreep);
         else
             if (outTower != null)
                 shell.setTarget(outTower);
             else
-                ((CLineShell)shell).setTarget(targetPosite);
+                shell.setTarget(targetPosite);
 
         // set tower
         shell.setTower(this);

@@ -208,7 +208,7 @@ public class CQueuePassiveTower : CQueueTower
                 if (targetCreep != null)
                 {
                     Fwk.getSndMgr().playSound(DB.THROW_SND);
-                    ((CLineShell)shells.First.Value).setTarget(targetCreep);
+                    shells.First.Value.setTarget(targetCreep);
                 }
                 else
                 {
@@ -219,7 +219,7 @@ public class CQueuePassiveTower : CQueueTower
                     }
                     else
                     {
-                        ((CLineShell)shells.First.Value).setTarget(lastTarget);
+                        shells.First.Value.setTarget(lastTarget);
                     }
                 }
 
@@ -279,7 +279,7 @@ public class CQueuePassiveTower : CQueueTower
         }
 
         // calc atack state and new atack time
-        int pepFrame = this.getData<CQueuePassiveTowerData>().atackAnimBack;
+        int attackAnim = this.getData<CQueuePassiveTowerData>().atackAnimBack;
         int attackFrame = this.getData<CQueuePassiveTowerData>().atackFrame;
         bool angry = multiAttack || 
             getCurAnim() == this.getData<CQueuePassiveTowerData>().atackAnimBack ||
@@ -289,7 +289,7 @@ public class CQueuePassiveTower : CQueueTower
         if (angry)
         {
             data = new CStateData(true, 
-                                  shell.calcMoveTime() - getAnimTime(pepFrame) * 1.0f,
+                                  shell.calcMoveTime() - getAnimTime(attackAnim) * 1.0f,
                                   1.0f);
         }
         else
@@ -297,21 +297,21 @@ public class CQueuePassiveTower : CQueueTower
             if (atacks.Count == 0)
             {
                 data = new CStateData(false, 
-                                      shell.calcMoveTime() - getAnimTime(pepFrame) * attackFrame,
+                                      shell.calcMoveTime() - getAnimTime(attackAnim) * attackFrame,
                                       2.0f);
             }
             else
             {
                 // calc atackTime
                 float beginTime = atacks.Last.Value.leftTime + 
-                    getAnimSumTime(pepFrame) * atacks.Last.Value.animSpeed;
-                float atackTime = shell.calcMoveTime() - getAnimTime(pepFrame) * attackFrame;
+                    getAnimSumTime(attackAnim) * atacks.Last.Value.animSpeed;
+                float atackTime = shell.calcMoveTime() - getAnimTime(attackAnim) * attackFrame;
 
                 // calc data
                 if (atackTime < beginTime)
                 {
                     data = new CStateData(true, 
-                                          shell.calcMoveTime() - getAnimTime(pepFrame) * 1.0f,
+                                          shell.calcMoveTime() - getAnimTime(attackAnim) * 1.0f,
                                           1.0f);
                 }
                 else
@@ -423,12 +423,12 @@ public class CQueuePassiveTower : CQueueTower
 
     public Vector3 getTakeDelta()
     {
-        int backFrame = this.getData<CQueuePassiveTowerData>().positeFrameFront;
-        int frontFrame = this.getData<CQueuePassiveTowerData>().positeFrameBack;
+        int frontFrame = this.getData<CQueuePassiveTowerData>().positeFrameFront;
+        int backFrame = this.getData<CQueuePassiveTowerData>().positeFrameBack;
 
         return new Vector3(getCenterX(), 
                            0, 
-                           (getFrameMinY(backFrame) + getFrameMinY(frontFrame)) / 2);
+                           (getFrameMinY(frontFrame) + getFrameMinY(backFrame)) / 2);
     }
 
     //--------------------------------------------------------------------------
@@ -452,11 +452,10 @@ public class CQueuePassiveTower : CQueueTower
             CQueueShell shell = willShells.First.Value;
 
             // calc coords
-            Vector3 b = getPosite();
             Vector3 delta = getPosite() - willShells.First.Value.getPosite();
 
             // set target
-            ((CLineShell)shell).setTarget(b + delta.normalized * Render.getHeight() * 1.5f);
+            shell.setTarget(getPosite() + delta.normalized * Render.getHeight() * 1.5f);
             willShells.RemoveFirst();
         }
 

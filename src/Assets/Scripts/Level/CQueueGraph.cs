@@ -119,19 +119,18 @@ public class CQueueGraph {
         cell.viewed = true;
         cell.length = 0;
         var firstList = new LinkedList<CCell>();
-        firstList = new LinkedList<CCell>();
         firstList.AddLast(cell);
 
         var target = findTower(firstList);
 
         if(target != null) {
-            CCell t1 = null;
+            CCell next = null;
             while(target != cell) {
-                t1 = target;
+                next = target;
                 target = target.prev;
             }
 
-            return (CQueuePassiveTower)t1.tower;
+            return (CQueuePassiveTower)next.tower;
         }
 
         return null;
