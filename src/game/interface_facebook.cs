@@ -3,7 +3,7 @@ public interface IFacebook
 {
 	void release ();
 
-	void authorize (string accessToken, string timInterval);
+	void authorize (string accessToken, string timeInterval);
 
 	void upload (
 			 string imageLink,

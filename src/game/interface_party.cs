@@ -23,8 +23,8 @@ public interface IParty : IObject3D, IDrawable, IPreDrawable
 
 	/// Считать объект из потока.
 	/// @param bin Поток.
-	/// @param vsrsion Версия меш-файла, из которого производится чтение.
-	void loadFromStream (System.IO.BinaryReader bin, int vsrsion);
+	/// @param version Версия меш-файла, из которого производится чтение.
+	void loadFromStream (System.IO.BinaryReader bin, int version);
 
 	/// @return Идентификатор объекта.
 	int getId ();

@@ -204,7 +204,7 @@ public class CWebFacebook : IFacebook
 	public CWebFacebook() {}
 	public void release() {}
 	//! INATIVEFACEBOOK interface
-	public void 	authorize( string accessToken, string timInterval )
+	public void 	authorize( string accessToken, string timeInterval )
 	{
 	}
 	public void 	upload( string imageLink, string message, string linkName, string link )
